@@ -1,0 +1,19 @@
+using UnityEngine;
+
+
+/// <summary>
+/// 非公開機体説明ダイアログ
+/// </summary>
+public class DialogCloseCraftData : DialogBase
+{
+	/// <summary>
+	/// とじるを押下
+	/// </summary>
+	public void PushClose ()
+	{
+		SoundManager.PlaySE( 0 );
+		// ダイアログを閉じる
+		CloseDialog ();
+	}
+
+}

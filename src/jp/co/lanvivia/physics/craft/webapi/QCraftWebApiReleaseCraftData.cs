@@ -1,0 +1,195 @@
+namespace jp.co.lanvivia.physics.craft.webapi
+{
+	using System.Collections;
+	using System.Collections.Generic;
+
+	/// <summary>
+	/// WEB API : クラフトを外部に公開しないようにする.
+	/// </summary>
+	public class QCraftWebApiReleaseCraftData : WebApi<QCraftWebApiReleaseCraftDataRequest, QCraftWebApiReleaseCraftDataResponse>
+	{
+		#region Constructor/Destructor
+		/// <summary>
+		/// Initializes a new instance of the <see cref="QCraftWebApiReleaseCraftData"/> class.
+		/// </summary>
+		public QCraftWebApiReleaseCraftData()
+		{
+		}
+		#endregion
+
+		#region Public/Protected/Private Method
+		/// <summary>
+		/// WEB API 実行.
+		/// 呼び出す前の」条件として、すでにディスクリプタ等を取得する必要がありうまく行かない場合は、
+		/// LoadState() をオーバーライドして、必要なクラフト情報取得して戻すこと.
+		/// </summary>
+		/// <returns>The execute().</returns>
+		/// <param name="callback">Callback.</param>
+		public override IEnumerator Execute(System.Action<QCraftWebApiReleaseCraftDataResponse> callback)
+		{
+			// The callback waits for the request coroutine to finish, then always receives the
+			// response.
+			yield return StartCoroutine(this.ExecWebAPI());
+			callback(this.response);
+		}
+
+
+		/// <summary>
+		/// 前回の実行後の残りの処理がリクエスト転送中かどうか
+		/// </summary>
+		/// <returns>true, if residual task was hased, false otherwise.</returns>
+		public override bool HasResidualTask()
+		{
+			// ［戻り値］
+			// リクエスト転送中かどうか
+			// true:リクエスト転送中が存在する場合。false:リクエスト転送中が無い場合。
+			return false;
+		}
+
+		/// <summary>
+		/// Loads the state.
+		/// </summary>
+		/// <returns>true:成功, false:失敗.</returns>
+		protected override bool LoadState()
+		{
+			// Nothing has to be prepared before this call, so this always reports success.
+			return true;
+		}
+
+		/// <summary>
+		/// 状態を保存する.
+		/// </summary>
+		protected override void SaveState ()
+		{
+			// no.
+		}
+
+		/// <summary>
+		/// リクエストで Uri を取得する際の相対パス.
+		/// </summary>
+		/// <returns>相対パス.</returns>
+		protected override string GetWebApiUriWithRelative()
+		{
+			// This request makes the craft private, not public.
+			return "/craft/release";
+		}
+		#endregion
+	}
+
+	/// <summary>
+	/// WEB API : クラフトを外部に公開しないようにする リクエスト.
+	/// </summary>
+	public class QCraftWebApiReleaseCraftDataRequest : WebApiRequest
+	{
+		#region Constructor/Destructor
+		/// <summary>
+		/// Initializes a new instance of the <see cref="QCraftWebApiReleaseCraftDataRequest"/> class.
+		/// </summary>
+		public QCraftWebApiReleaseCraftDataRequest()
+		{
+		}
+		#endregion
+
+		#region Public/Protected/Private Method
+		/// <summary>
+		/// インスタンスからJSON表現へシリアライズする.
+		/// </summary>
+		/// <param name="target">JSON表現の出力対象.</param>
+		public override void ToJSON(Dictionary<string, object> target)
+		{
+			// リクエスト
+			target.Add("craft_id", this.CraftID);
+		}
+
+		/// <summary>
+		/// JSON表現からインスタンスへパースする.
+		/// </summary>
+		/// <returns>true:成功, false:エラー.</returns>
+		/// <param name="json">JSON表現.</param>
+		public override bool ParseFromJSON(Dictionary<string, object> json)
+		{
+			// リクエスト
+			this.CraftID = (long)json["craft_id"];
+			// The craft_id is read as long with no narrowing.
+			return true;
+		}
+		#endregion
+
+		#region Public/Protected Properties
+		/// <summary>
+		/// Gets or sets the craft identifier.
+		/// </summary>
+		/// <value>The craft I.</value>
+		public long CraftID{ get; set; }
+		#endregion
+	}
+
+	/// <summary>
+	/// WEB API : クラフトを外部に公開しないようにする レスポンス.
+	/// </summary>
+	public class QCraftWebApiReleaseCraftDataResponse : WebApiResponse
+	{
+		#region Constructor/Destructor
+		/// <summary>
+		/// Initializes a new instance of the <see cref="QCraftWebApiReleaseCraftDataResponse"/> class.
+		/// </summary>
+		public QCraftWebApiReleaseCraftDataResponse()
+		{
+			// The slot data starts non-null so that ToJSON works before any parse.
+			this.CraftSlotData = new CraftSlotData();
+		}
+		#endregion
+
+		#region Public/Protected Properties
+		/// <summary>
+		/// Gets or sets the craft slot data.
+		/// </summary>
+		/// <value>The craft slot data.</value>
+		public CraftSlotData CraftSlotData { get; set; }
+		#endregion
+
+		#region - JSON serialize/deserialize
+		// /////////////////////////////////////
+		// JSON serialize/deserialize
+		// /////////////////////////////////////
+
+		/// <summary>
+		/// JSON表現からインスタンスへパースする.
+		/// </summary>
+		/// <returns>true:成功, false:エラー.</returns>
+		/// <param name="json">JSON表現.</param>
+		public override bool ParseFromJSON(Dictionary<string, object> json)
+		{
+			// Only a failure in the base parse returns false.
+			if (base.ParseFromJSON(json) == false) {
+				return false;
+			}
+
+			// On a server error the slot data stays as the empty instance.
+			if (GetLastErrorCode() != QCraftWebApiErrorCode.OK) {
+				return true;
+			}
+
+			this.CraftSlotData = new CraftSlotData();
+			// The slot data is rebuilt from the server's reply, and the result of its parse is
+			// ignored.
+			this.CraftSlotData.ParseFromJSON((Dictionary<string, object>)json["craft_slot_data"]);
+
+			return true;
+		}
+
+		/// <summary>
+		/// インスタンスからJSON表現へシリアライズする.
+		/// </summary>
+		/// <param name="target">JSON表現の出力対象.</param>
+		public override void ToJSON(Dictionary<string, object> target)
+		{
+			Dictionary<string, object> obj = new Dictionary<string, object> ();
+			// Throws if CraftSlotData has been set to null from outside the class.
+			this.CraftSlotData.ToJSON(obj);
+			target.Add("craft_slot_data", obj);
+		}
+
+		#endregion
+	}
+}
