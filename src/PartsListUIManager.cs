@@ -129,7 +129,7 @@ public class PartsIcon : IconBase
             yield return null;
         }
 
-        if (_ga.Result == jp.co.zenvelia.resman.res.AssetLoadManager.LOAD_RESULT.NONE)
+        if (_ga.Result == jp.co.zenvelia.resman.res.AssetErrorCode.NONE)
         {
             m_Image.sprite = _ga.Asset as Sprite;
             m_Image.color = Color.white;

@@ -424,6 +424,10 @@ public class SoundManager : MonoBehaviour
 
 	private static SoundManager m_Instance;
 
+	public static class SEDATA { public const int SE_BUTTON = 0, SE_ARRIVAL = 1; }
+	public static class SE_ID { public const int BUTTON = 0; }
+	public static class BGMDATA { public const int BGM_BUILD = 1; }
+
 	/// <summary>
 	/// Only the first SoundManager survives scene loads. Any later copy destroys itself, so its
 	/// inspector lists are ignored.
@@ -789,7 +793,7 @@ public class WebApiCallManager : MonoBehaviour
 	/// _isViewConnecting is accepted but never read in this method. The coroutine finishes only
 	/// after any error dialog has been closed, so callers that yield on it also wait for the user.
 	/// </summary>
-	public IEnumerator ExecWebApi<API, REQUEST, RESPONSE>(API _api, bool _enableRetry, System.Action<RESPONSE> _callback, bool _isViewConnecting = true) where API : WebApi<REQUEST, RESPONSE> where REQUEST : WebApiRequest, new() where RESPONSE : WebApiResponse, new()
+	public IEnumerator ExecWebApi<API, REQUEST, RESPONSE>(API _api, bool showLostConnection, System.Action<RESPONSE> afterProcess, bool showConnecting = true) where API : WebApi<REQUEST, RESPONSE> where REQUEST : WebApiRequest, new() where RESPONSE : WebApiResponse, new()
 	{
 		RESPONSE _response = null;
 
@@ -817,7 +821,7 @@ public class WebApiCallManager : MonoBehaviour
 				// エラーが返ってきたら何らかの表示を出す
 
 				// リトライさせるかどうかで出すものを変える
-				if (_enableRetry)
+				if (showLostConnection)
 				{
 					// リトライ可能な場合はリトライ待機画面
 					yield return this.StartCoroutine(this.ShowRetryDialog(_showResult));
@@ -833,7 +837,7 @@ public class WebApiCallManager : MonoBehaviour
 		{
 			// レスポンスすら返ってこない場合
 			// リトライさせるかどうかで出すものを変える
-			if (_enableRetry)
+			if (showLostConnection)
 			{
 				// リトライ可能な場合はリトライ待機画面
 				yield return this.StartCoroutine(this.ShowRetryDialog(_showResult));
@@ -846,7 +850,7 @@ public class WebApiCallManager : MonoBehaviour
 		}
 
 		// no response でスロット読み込みをやっているので、リトライする場合は型を維持する為にnew()する
-		if (_enableRetry)
+		if (showLostConnection)
 		{
 			if (_result)
 			{
@@ -858,10 +862,15 @@ public class WebApiCallManager : MonoBehaviour
 		// skipped, so callers can read it from _api after the yield.
 		_api.Response = _response;
 
-		if (_callback != null && _response != null)
+		if (afterProcess != null && _response != null)
 		{
-			_callback(_response);
+			afterProcess(_response);
 		}
+	}
+
+	public IEnumerator ExecWebApi<REQUEST, RESPONSE>(WebApi<REQUEST, RESPONSE> _api, bool showLostConnection, System.Action<RESPONSE> afterProcess, bool showConnecting = true) where REQUEST : WebApiRequest, new() where RESPONSE : WebApiResponse, new()
+	{
+		return ExecWebApi<WebApi<REQUEST, RESPONSE>, REQUEST, RESPONSE>(_api, showLostConnection, afterProcess, showConnecting);
 	}
 }
 public class WebViewManager

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using jp.co.lanvivia;
 using jp.co.lanvivia.physics;
-using jp.co.lanvivia.physics.webapi;
 using jp.co.lanvivia.physics.craft;
 using jp.co.lanvivia.physics.craft.define;
 using jp.co.lanvivia.physics.craft.webapi;

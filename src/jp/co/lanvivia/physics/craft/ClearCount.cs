@@ -1,5 +1,4 @@
 using UnityEngine;
-using jp.co.lanvivia.physics.use;
 
 namespace jp.co.lanvivia.physics.craft
 {

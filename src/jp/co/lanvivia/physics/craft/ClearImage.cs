@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using jp.co.lanvivia.physics.use;
 
 namespace jp.co.lanvivia.physics.craft
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using jp.co.lanvivia.physics.use;
 
 namespace jp.co.lanvivia.physics.craft
 {

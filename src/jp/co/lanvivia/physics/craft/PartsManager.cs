@@ -6,7 +6,6 @@ namespace jp.co.lanvivia.physics.craft {
 	using jp.co.zenvelia.resman.res;
 	using jp.co.lanvivia;
 	using jp.co.lanvivia.qcraft;
-	using com.lanvivia.physics.approval;
 	using jp.co.lanvivia.physics.craft.define;
 
 	public class PartsManager : MonoBehaviour {
@@ -252,7 +251,7 @@ namespace jp.co.lanvivia.physics.craft {
 			}
 			// Any result other than Success stops the load and sets m_IsLoadFail. Callers check
 			// this flag after every part they place and abort.
-			if(gameAsset.Result != GameAsset.LoadResult.Success) {
+			if(gameAsset.Result != AssetErrorCode.NONE) {
 				Debug.LogWarning("Missing Asset UUID = " + partsInfo.uuid);
 				PhysicsPersonalManager.StartMissingAssetProcess(); // no asset
 				m_IsLoadFail = true;

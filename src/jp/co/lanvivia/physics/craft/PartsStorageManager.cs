@@ -1,7 +1,6 @@
 using UnityEngine;
 using jp.co.lanvivia.FileArchiver;
 using System.Collections.Generic;
-using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 
 namespace jp.co.lanvivia.physics.craft

@@ -63,5 +63,7 @@ namespace jp.co.zenvelia.resman.res
 		}
 
 		public int RefCount { get; set; }
+
+		public Exception Exception { get; set; }
 	}
 }

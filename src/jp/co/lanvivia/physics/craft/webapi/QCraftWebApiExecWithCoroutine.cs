@@ -71,5 +71,9 @@ namespace jp.co.lanvivia.physics.craft.webapi
 		public virtual int GetLastErrorCode() {
 			return lastErrorCode;
 		}
+
+		public string GetDebugMessage() {
+			return "通信エラーが発生しました。(" + lastErrorCode + ")";
+		}
 	}
 }

@@ -3,6 +3,7 @@ namespace jp.co.lanvivia.physics.craft.webapi{
 	using System.Collections.Generic;
 	using System.Text;
 	using UnityEngine;
+	using MiniJSON;
 
 	/// <summary>
 	/// QCraftクラフトWEBAPIの設定保存クラス.

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using LitJson;
 using System;
-using jp.co.lanvivia.physics.craft.ui;
 
 namespace jp.co.lanvivia.physics.craft.webapi
 {
@@ -82,7 +81,7 @@ namespace jp.co.lanvivia.physics.craft.webapi
 
 			protected WebApiCommonHeader header = new WebApiCommonHeader();
 			protected TRequest request = new TRequest();
-			protected readonly TResponse response = new TResponse();
+			protected TResponse response = new TResponse();
 
 			protected WebApi() {
 			}
@@ -129,7 +128,7 @@ namespace jp.co.lanvivia.physics.craft.webapi
 
         // getWebApiUrlWithFqdn
         protected virtual string GetWebApiUrlWithFqdn() {
-			return "https://qc.example/qcsrv/";
+			return Environment.GetEnvironmentVariable("GAME_WEBAPI_URL") ?? "https://qc.example/qcsrv/";
         }
 
 		protected virtual string GetWebApiUriWithRelative() {
@@ -156,6 +155,7 @@ namespace jp.co.lanvivia.physics.craft.webapi
 
 		public TResponse Response {
 			get { return response; }
+			set { response = value; }
 		}
 
 	}

@@ -27,6 +27,12 @@ namespace jp.co.zenvelia.resman.res.loader
         //リソースのロードを開始する抽象メソッド
         public abstract void Load();
 
+        //ログ用のファイル形式名
+        protected static string _GetFileType(FileType fileType)
+        {
+            return fileType.ToString();
+        }
+
         //アセットバンドルからGameAssetにアセットをセットするコルーチン
         public static IEnumerator LoadAssetFromAssetBundle(AssetBundle assetBundle, GameAsset asset, AssetInformation assetInformation)
         {

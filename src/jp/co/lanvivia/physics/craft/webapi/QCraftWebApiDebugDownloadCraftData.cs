@@ -1,0 +1,68 @@
+namespace jp.co.lanvivia.physics.craft.webapi
+{
+	using System.Collections;
+	using System.Collections.Generic;
+
+	/// <summary>
+	/// WEB API : クラフトデータをIDでダウンロードする(デバッグ).
+	/// </summary>
+	public class QCraftWebApiDebugDownloadCraftData : WebApi<QCraftWebApiDebugDownloadCraftDataRequest, QCraftWebApiDebugDownloadCraftDataResponse>
+	{
+		/// <summary>
+		/// WEB API 実行.
+		/// </summary>
+		/// <param name="callback">Callback.</param>
+		public override IEnumerator Execute(System.Action<QCraftWebApiDebugDownloadCraftDataResponse> callback)
+		{
+			yield return StartCoroutine(this.ExecWebAPI());
+			callback(this.response);
+		}
+
+		/// <summary>
+		/// リクエストで Uri を取得する際の相対パス.
+		/// </summary>
+		/// <returns>相対パス.</returns>
+		protected override string GetWebApiUriWithRelative()
+		{
+			return "/debug/download";
+		}
+	}
+
+	public class QCraftWebApiDebugDownloadCraftDataRequest : WebApiRequest {
+		public long CraftID { get; set; }
+
+		public override void ToJSON(Dictionary<string, object> target) {
+			target.Add("craft_id", CraftID);
+		}
+
+		public override bool ParseFromJSON(Dictionary<string, object> json) {
+			CraftID = (long)json["craft_id"];
+			return true;
+		}
+	}
+
+	public class QCraftWebApiDebugDownloadCraftDataResponse : WebApiResponse {
+		public PartsStorageManager CraftData { get; set; }
+
+		public QCraftWebApiDebugDownloadCraftDataResponse() : base() {
+			CraftData = new PartsStorageManager();
+		}
+
+		public override bool ParseFromJSON(Dictionary<string, object> json) {
+			if (base.ParseFromJSON(json) == false) return false;
+
+			if (GetLastErrorCode() != QCraftWebApiErrorCode.OK) return true;
+
+			CraftData = new PartsStorageManager();
+			CraftData.ParseFromJSON((Dictionary<string, object>)json["craft_data"]);
+
+			return true;
+		}
+
+		public override void ToJSON(Dictionary<string, object> target) {
+			Dictionary<string, object> dic = new Dictionary<string, object>();
+			CraftData.ToJSON(dic);
+			target.Add("craft_data", dic);
+		}
+	}
+}
