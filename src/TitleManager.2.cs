@@ -765,8 +765,8 @@ public class WebApiCallManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Used when retry is off. It always reports false, so ExecWebApi never swaps in a fresh
-	/// response on this path.
+	/// Used when retry is off. It always reports false, so ExecWebApi never runs the call again
+	/// on this path.
 	/// </summary>
 	private IEnumerator ShowSingleButtonDialog(System.Action<bool> _result, string _msg)
 	{
@@ -790,7 +790,7 @@ public class WebApiCallManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// _isViewConnecting is accepted but never read in this method. The coroutine finishes only
+	/// showConnecting shows the connecting indicator while the call runs. The coroutine finishes only
 	/// after any error dialog has been closed, so callers that yield on it also wait for the user.
 	/// </summary>
 	public IEnumerator ExecWebApi<API, REQUEST, RESPONSE>(API _api, bool showLostConnection, System.Action<RESPONSE> afterProcess, bool showConnecting = true) where API : WebApi<REQUEST, RESPONSE> where REQUEST : WebApiRequest, new() where RESPONSE : WebApiResponse, new()
@@ -803,11 +803,21 @@ public class WebApiCallManager : MonoBehaviour
 			_result = __result;
 		};
 
+		if (showConnecting)
+		{
+			DialogManager.StartConnectting();
+		}
+
 		// APIからのResponseを受け取る
 		yield return base.StartCoroutine(_api.ExecWebApi(delegate(RESPONSE __response)
 		{
 			_response = __response;
 		}));
+
+		if (showConnecting)
+		{
+			DialogManager.CloseConnecting();
+		}
 
 		if (_response != null)
 		{
@@ -849,12 +859,13 @@ public class WebApiCallManager : MonoBehaviour
 			}
 		}
 
-		// no response でスロット読み込みをやっているので、リトライする場合は型を維持する為にnew()する
+		// リトライする場合は同じAPIをもう一度実行する
 		if (showLostConnection)
 		{
 			if (_result)
 			{
-				_response = new RESPONSE();
+				yield return this.StartCoroutine(this.ExecWebApi<API, REQUEST, RESPONSE>(_api, showLostConnection, afterProcess, showConnecting));
+				yield break;
 			}
 		}
 

@@ -276,6 +276,7 @@ public class TitleManager : MonoBehaviour {
 		(_response) => {
 			//なんでも成功扱い
 		}, true));
+		PlayerPrefs.DeleteKey(GameData.FINISH_HANDOFF);
 
 		Destroy(_finishApi.gameObject);
 		_finishApi = null;

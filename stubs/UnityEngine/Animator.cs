@@ -27,9 +27,11 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
+		// Every Animator made, and those playing (kept apart from the fields, which Instantiate copies).
 		static readonly List<Animator> s_All = new List<Animator>();
+		static readonly HashSet<Animator> s_Playing = new HashSet<Animator>();
 
-		static Animator() { World.OnReset += s_All.Clear; }
+		static Animator() { World.OnReset += () => { s_All.Clear(); s_Playing.Clear(); }; }
 
 		public Animator() { s_All.Add(this); }
 
@@ -39,7 +41,6 @@ namespace UnityEngine
 		readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 		List<string> m_Pending = new List<string>();
 		int m_PendingFrame;
-		bool m_Playing;
 
 		public bool isInitialized { get { return enabled && gameObject.activeInHierarchy; } }
 
@@ -77,23 +78,21 @@ namespace UnityEngine
 		// Starts playing (from the entry state, parameters cleared) when the Animator has become active.
 		void Sync()
 		{
-			bool active = isInitialized && gameObject.inWorld;
-			if (active && !m_Playing)
+			if (!isInitialized || !gameObject.inWorld) s_Playing.Remove(this);
+			else if (s_Playing.Add(this))
 			{
-				m_Playing = true;
 				m_State = "";
 				m_Bools.Clear();
 				m_Pending = new List<string>();
 				Enter("");
 			}
-			m_Playing = active;
 		}
 
 		// A transition replaces the events not yet called: they belonged to the state it leaves.
 		void Enter(string name)
 		{
 			AnimatorEntry e = entries.Find(x => (x.trigger ?? "") == name);
-			if (e == null || !m_Playing) return;
+			if (e == null || !s_Playing.Contains(this)) return;
 			m_State = e.state ?? "";
 			m_Pending = new List<string>(e.events);
 			m_PendingFrame = EngineHost.FrameCount;
@@ -103,11 +102,12 @@ namespace UnityEngine
 		internal static void StepAll()
 		{
 			s_All.RemoveAll(a => a == null);
+			s_Playing.RemoveWhere(a => a == null);
 			foreach (Animator a in s_All.ToArray())
 			{
 				if (a == null) continue;
 				a.Sync();
-				if (!a.m_Playing || a.m_Pending.Count == 0 || a.m_PendingFrame >= EngineHost.FrameCount) continue;
+				if (!s_Playing.Contains(a) || a.m_Pending.Count == 0 || a.m_PendingFrame >= EngineHost.FrameCount) continue;
 				List<string> events = a.m_Pending;
 				a.m_Pending = new List<string>();
 				foreach (string method in events) if (a != null) SendToObject(a.gameObject, method);
