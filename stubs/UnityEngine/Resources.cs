@@ -146,7 +146,7 @@ namespace UnityEngine
             if (t == null)
                 foreach (Assembly a in all)
                 {
-                    foreach (Type x in a.GetTypes()) if (x.Name == name) { t = x; break; }
+                    foreach (Type x in a.GetTypes()) if (x.Name == name && typeof(Object).IsAssignableFrom(x)) { t = x; break; }
                     if (t != null) break;
                 }
             if (t == null) throw new TypeLoadException("no type " + name);

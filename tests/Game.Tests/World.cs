@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Gives each test a fresh engine world with its own data folder.</summary>
+	/// <summary>Gives each test a fresh engine world with its own data folder, and the game server stand-in.</summary>
 	public static class World
 	{
 		public static string NewDataFolder()
@@ -15,7 +15,30 @@ namespace Game.Tests
 			string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 			EngineHost.Reset();
+			SNSManager.Reset();
 			return dir;
+		}
+
+		/// <summary>A fresh world and the server stand-in on a free loopback port, the web API pointed at it.</summary>
+		public static GameServer.Server StartServer(string contentDir = null)
+		{
+			NewDataFolder();
+			GameServer.Server server = GameServer.Server.Start(GameServer.Server.FreePort(), contentDir);
+			Environment.SetEnvironmentVariable("GAME_WEBAPI_URL", server.BaseUrl);
+			return server;
+		}
+
+		/// <summary>The text of the common dialog shown now, or null.</summary>
+		public static string DialogText()
+		{
+			DialogCommon dialog = UnityEngine.Object.FindObjectOfType<DialogCommon>();
+			return dialog == null ? null : dialog.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text;
+		}
+
+		/// <summary>Taps the button at a path under the named dialog.</summary>
+		public static void Tap(string path)
+		{
+			GameObject.Find(path).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		}
 	}
 }

@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Example
+{
+	/// <summary>
+	/// The root objects of the 00_Title scene.
+	/// </summary>
+	public static class TitleScene
+	{
+		public static void Build()
+		{
+			Scene.Object("EventSystem").AddComponent<EventSystem>();
+
+			GameObject sound = Scene.Object("SoundManager");
+			SoundManager soundManager = sound.AddComponent<SoundManager>();
+			Scene.Set(soundManager, "m_BgmSource", Scene.Object("BGM", sound.transform).AddComponent<AudioSource>());
+			Scene.Set(soundManager, "m_SeSource", Scene.Object("SE", sound.transform).AddComponent<AudioSource>());
+			Scene.Set(soundManager, "m_BgmList", Clips("Sound/BGM_Menu", "Sound/BGM_Craft"));
+			Scene.Set(soundManager, "m_SeList", Clips("Sound/SE_Button", "Sound/SE_Success"));
+
+			Scene.Object("WebApiCallManager").AddComponent<WebApiCallManager>();
+
+			GameObject canvas = Scene.Object("Canvas");
+			canvas.AddComponent<Canvas>();
+			GameObject dialogs = Scene.Object("DialogManager", canvas.transform);
+			DialogManager dialogManager = dialogs.AddComponent<DialogManager>();
+			Scene.Set(dialogManager, "m_ParantCanvas", dialogs.GetComponent<RectTransform>());
+			Scene.Set(dialogManager, "m_BackImage", Scene.Object("BackImage", dialogs.transform).AddComponent<Image>());
+			Scene.Set(dialogManager, "m_FpsText", Scene.Object("FpsText", dialogs.transform).AddComponent<Text>());
+
+			GameObject title = Scene.Object("TitleManager", canvas.transform);
+			title.AddComponent<Animator>();
+			Scene.Set(title.AddComponent<TitleManager>(), "m_AppVersionText", Scene.Object("AppVersion", title.transform).AddComponent<Text>());
+		}
+
+		static List<AudioClip> Clips(params string[] paths)
+		{
+			List<AudioClip> clips = new List<AudioClip>();
+			foreach (string path in paths)
+			{
+				clips.Add(Resources.Load<AudioClip>(path));
+			}
+			return clips;
+		}
+	}
+}
