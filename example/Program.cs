@@ -1,10 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using jp.co.lanvivia.physics.craft.webapi;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
 namespace Example
 {
+	/// <summary>
+	/// The start: does Unity's part for the first scene (00_Title) against the game server stand-in, and prints what
+	/// the title does. Standard input is the touch screen: `tap PATH`, `type PATH TEXT`, `toggle PATH`, a line each.
+	/// </summary>
 	public static class Program
 	{
+		const int FRAME_LIMIT = 20000;
+		const int QUIET_FRAMES = 600;
+
 		public static int Main(string[] args)
 		{
-			return 0;
+			string data = args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-standin");
+			Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
+			using (GameServer.Server server = GameServer.Server.Start(GameServer.Server.FreePort()))
+			{
+				Environment.SetEnvironmentVariable("GAME_WEBAPI_URL", server.BaseUrl);
+				Environment.SetEnvironmentVariable("GAME_CONTENT_URL", server.BaseUrl.TrimEnd('/'));
+				Console.WriteLine("data folder: " + data);
+				Console.WriteLine("game server stand-in: " + server.BaseUrl);
+				string stateFile = System.IO.Path.Combine(data, "server-state.json");
+				ServerState.Load(server.State, stateFile);
+
+				Watch watch = new Watch(data);
+				SceneManager.sceneLoaded += (scene, mode) =>
+				{
+					Console.WriteLine("scene loaded: " + scene.name);
+					if (scene.name == "00_Title")
+					{
+						TitleScene.Build();
+					}
+				};
+				TitleScene.Build();
+
+				string line;
+				while ((line = Console.In.ReadLine()) != null)
+				{
+					line = line.Trim();
+					if (line.Length == 0 || line.StartsWith("#"))
+					{
+						continue;
+					}
+					string[] words = line.Split(new[] { ' ' }, 3);
+					string path = words.Length > 1 ? words[1] : string.Empty;
+					GameObject target = null;
+					bool found = EngineHost.RunUntil(() =>
+					{
+						watch.Check();
+						target = GameObject.Find(path);
+						return target != null && target.activeInHierarchy || EngineHost.QuitRequested || EngineHost.Exceptions > 0;
+					}, FRAME_LIMIT);
+					if (EngineHost.Exceptions > 0 || EngineHost.QuitRequested)
+					{
+						break;
+					}
+					if (!found)
+					{
+						Console.WriteLine("never appeared: " + path);
+						return 2;
+					}
+					Console.WriteLine("> " + line);
+					switch (words[0])
+					{
+						case "tap":
+							target.GetComponent<Button>().onClick.Invoke();
+							break;
+						case "type":
+							InputField input = target.GetComponent<InputField>();
+							input.text = words.Length > 2 ? words[2] : string.Empty;
+							input.onEndEdit.Invoke(input.text);
+							break;
+						case "toggle":
+							Toggle toggle = target.GetComponent<Toggle>();
+							toggle.isOn = !toggle.isOn;
+							break;
+						default:
+							Console.WriteLine("unknown action: " + words[0]);
+							return 2;
+					}
+				}
+
+				// Then until nothing more happens.
+				int quiet = 0;
+				EngineHost.RunUntil(() =>
+				{
+					quiet = watch.Check() ? 0 : quiet + 1;
+					return quiet >= QUIET_FRAMES || EngineHost.QuitRequested || EngineHost.Exceptions > 0;
+				}, FRAME_LIMIT);
+				if (EngineHost.QuitRequested)
+				{
+					Console.WriteLine("the game quit");
+				}
+				ServerState.Save(server.State, stateFile);
+				return EngineHost.Exceptions > 0 ? 1 : 0;
+			}
+		}
+
+		/// <summary>The server stand-in keeps its state in memory: the example keeps it in the data folder between runs.</summary>
+		class ServerState
+		{
+			static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true };
+			public List<GameServer.Account> Accounts;
+			public List<GameServer.Craft> Crafts;
+			public Dictionary<string, long> HandoffCodes;
+			public long NextUserId;
+			public long NextCraftId;
+
+			public static void Load(GameServer.State state, string file)
+			{
+				if (!File.Exists(file))
+				{
+					return;
+				}
+				ServerState saved = JsonSerializer.Deserialize<ServerState>(File.ReadAllText(file), Options);
+				state.Accounts.AddRange(saved.Accounts);
+				state.Crafts.AddRange(saved.Crafts);
+				foreach (KeyValuePair<string, long> code in saved.HandoffCodes)
+				{
+					state.HandoffCodes.Add(code.Key, code.Value);
+				}
+				state.NextUserId = saved.NextUserId;
+				state.NextCraftId = saved.NextCraftId;
+			}
+
+			public static void Save(GameServer.State state, string file)
+			{
+				lock (state)
+				{
+					ServerState saved = new ServerState { Accounts = state.Accounts, Crafts = state.Crafts, HandoffCodes = state.HandoffCodes, NextUserId = state.NextUserId, NextCraftId = state.NextCraftId };
+					File.WriteAllText(file, JsonSerializer.Serialize(saved, Options));
+				}
+			}
+		}
+
+		/// <summary>Prints what the title has done since the last look.</summary>
+		class Watch
+		{
+			readonly string data;
+			readonly Dictionary<string, string> seen = new Dictionary<string, string>();
+			readonly HashSet<string> files = new HashSet<string>();
+
+			public Watch(string data)
+			{
+				this.data = data;
+				Directory.CreateDirectory(data);
+				files.UnionWith(Directory.GetFiles(data, "*", SearchOption.AllDirectories));
+			}
+
+			public bool Check()
+			{
+				bool changed = false;
+				DialogManager manager = UnityEngine.Object.FindObjectOfType<DialogManager>();
+				DialogBase dialog = manager == null ? null : manager.m_Dialog;
+				changed |= Show("dialog", dialog == null ? null : Path(dialog.transform) + Texts(dialog.transform));
+				changed |= Show("user id", QCraftWebApiPreference.UserId);
+				changed |= Show("uuid", QCraftWebApiPreference.UUID);
+				changed |= Show("display id", QCraftWebApiPreference.DisplayId);
+				List<string> tags = CategoryTagManager.GetTagListToUseble();
+				changed |= Show("craft tags", tags == null ? null : string.Join(", ", tags));
+				changed |= Show("user name", SceneStraideData.UserName);
+				GameObject tapToStart = GameObject.Find("Canvas/TitleManager/TapToStart");
+				changed |= Show("title", tapToStart != null && tapToStart.activeInHierarchy ? "ready: tap Canvas/TitleManager/TapToStart" : null);
+				if (EngineHost.FrameCount % 30 == 0)
+				{
+					foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories).Where(f => files.Add(f)).OrderBy(f => f))
+					{
+						Console.WriteLine("downloaded: " + System.IO.Path.GetRelativePath(data, file));
+						changed = true;
+					}
+				}
+				return changed;
+			}
+
+			bool Show(string what, string value)
+			{
+				string before;
+				seen.TryGetValue(what, out before);
+				if (before == value)
+				{
+					return false;
+				}
+				seen[what] = value;
+				if (!string.IsNullOrEmpty(value))
+				{
+					Console.WriteLine(what + ": " + value);
+				}
+				return true;
+			}
+
+			static string Path(Transform t)
+			{
+				return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+			}
+
+			static string Texts(Transform t)
+			{
+				string texts = string.Join(" | ", t.GetComponentsInChildren<Text>().Select(x => x.text.Replace("\n", " ")).Where(x => x.Length > 0));
+				string buttons = string.Join(", ", t.GetComponentsInChildren<Button>().Select(b => b.name));
+				return (texts.Length > 0 ? " [" + texts + "]" : string.Empty) + (buttons.Length > 0 ? " buttons: " + buttons : string.Empty);
+			}
 		}
 	}
 }

@@ -31,9 +31,15 @@ namespace Example
 			Scene.Set(dialogManager, "m_BackImage", Scene.Object("BackImage", dialogs.transform).AddComponent<Image>());
 			Scene.Set(dialogManager, "m_FpsText", Scene.Object("FpsText", dialogs.transform).AddComponent<Text>());
 
+			// The title's animation shows the tap-to-start screen once the title is ready.
 			GameObject title = Scene.Object("TitleManager", canvas.transform);
-			title.AddComponent<Animator>();
-			Scene.Set(title.AddComponent<TitleManager>(), "m_AppVersionText", Scene.Object("AppVersion", title.transform).AddComponent<Text>());
+			title.AddComponent<Animator>().entries.Add(new AnimatorEntry { trigger = "Start", state = "Base Layer.Title", events = { "OpenTitle" }, activate = { "TapToStart" } });
+			TitleManager titleManager = title.AddComponent<TitleManager>();
+			Scene.Set(titleManager, "m_AppVersionText", Scene.Object("AppVersion", title.transform).AddComponent<Text>());
+			GameObject tapToStart = Scene.Object("TapToStart", title.transform);
+			tapToStart.AddComponent<Image>();
+			tapToStart.AddComponent<Button>().onClick.AddListener(titleManager.GotoMainMenu);
+			tapToStart.SetActive(false);
 		}
 
 		static List<AudioClip> Clips(params string[] paths)

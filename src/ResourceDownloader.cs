@@ -35,7 +35,7 @@ public class ResourceDownloader : MonoBehaviour {
     private void Awake() {
         manager = AssetLoadManager.Instance;
         downloader = Downloader.Instance;
-        DownloadQueue.BaseUrl = "https://cdn.example/static/assetbundle/Android";
+        DownloadQueue.BaseUrl = Environment.GetEnvironmentVariable("GAME_CONTENT_URL") ?? "https://cdn.example/static/assetbundle/Android";
     }
 
     public void InitAssetInformation(AssetInformation aaiInfo, AssetInformation manifestInfo) {

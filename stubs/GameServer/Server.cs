@@ -81,7 +81,9 @@ namespace GameServer
 				byte[] body = null;
 				if (context.Request.HttpMethod == "GET" && ContentDir != null)
 				{
-					string file = Path.Combine(ContentDir, Uri.UnescapeDataString(path).TrimStart('/'));
+					string name = Uri.UnescapeDataString(path).TrimStart('/');
+					lock (State) State.Files.Add(name);
+					string file = Path.Combine(ContentDir, name);
 					if (File.Exists(file))
 					{
 						body = File.ReadAllBytes(file);

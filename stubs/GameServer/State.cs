@@ -70,17 +70,20 @@ namespace GameServer
 		/// <summary>Pending handoff codes: code -> user id.</summary>
 		public readonly Dictionary<string, long> HandoffCodes = new Dictionary<string, long>();
 		public readonly List<Craft> Crafts = new List<Craft>();
+		/// <summary>The usable tags' ids are their places in the client's tag dropdown (it sets value = tag id).</summary>
 		public readonly List<Tag> Tags = new List<Tag>
 		{
-			new Tag { TagId = 1, TagName = "ころがし", UsableForCreate = true },
-			new Tag { TagId = 2, TagName = "つみあげ", UsableForCreate = true },
-			new Tag { TagId = 3, TagName = "はこび", UsableForCreate = true },
-			new Tag { TagId = 4, TagName = "公式", UsableForCreate = false },
+			new Tag { TagId = 0, TagName = "ころがし", UsableForCreate = true },
+			new Tag { TagId = 1, TagName = "つみあげ", UsableForCreate = true },
+			new Tag { TagId = 2, TagName = "はこび", UsableForCreate = true },
+			new Tag { TagId = 3, TagName = "公式", UsableForCreate = false },
 		};
 		/// <summary>Text containing one of these (ignoring case) is refused with ERROR_NG_WORD.</summary>
 		public readonly List<string> NgWords = new List<string> { "ばか", "NGWORD" };
 		/// <summary>Every API call so far, in order.</summary>
 		public readonly List<Call> Calls = new List<Call>();
+		/// <summary>Every content file asked for so far (its path under the content folder), in order.</summary>
+		public readonly List<string> Files = new List<string>();
 		/// <summary>Pages of 20 save slots that the craft list offers.</summary>
 		public int CraftPageCount = 5;
 		/// <summary>An upload with more parts (parts_num) is refused with ERROR_QUESTION_DATA_SIZE.</summary>

@@ -10,6 +10,7 @@ namespace UnityEngine
 	/// events on the scripts of the Animator's GameObject, as Unity's animation events would. The entry whose trigger is
 	/// empty is the entry state: entered (with its events) whenever the Animator starts playing, on its first use or
 	/// frame while active, and again after its object was inactive (Unity resets an Animator so, parameters too).
+	/// A state may also show child objects (activate), as a clip animating their active flag would.
 	/// </summary>
 	[Serializable]
 	public class AnimatorEntry
@@ -17,6 +18,10 @@ namespace UnityEngine
 		public string trigger;
 		public string state;
 		public List<string> events = new List<string>();
+		/// <summary>Child paths the state's clip shows (sets active) on entering it.</summary>
+		public List<string> activate = new List<string>();
+		/// <summary>Seconds the state's clip plays before its events are called (0: the next frame).</summary>
+		public float length;
 	}
 
 	public struct AnimatorStateInfo
@@ -41,6 +46,7 @@ namespace UnityEngine
 		readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 		List<string> m_Pending = new List<string>();
 		int m_PendingFrame;
+		float m_PendingTime;
 
 		public bool isInitialized { get { return enabled && gameObject.activeInHierarchy; } }
 
@@ -94,8 +100,10 @@ namespace UnityEngine
 			AnimatorEntry e = entries.Find(x => (x.trigger ?? "") == name);
 			if (e == null || !s_Playing.Contains(this)) return;
 			m_State = e.state ?? "";
+			foreach (string path in e.activate) transform.Find(path).gameObject.SetActive(true);
 			m_Pending = new List<string>(e.events);
 			m_PendingFrame = EngineHost.FrameCount;
+			m_PendingTime = EngineHost.Time + e.length;
 		}
 
 		// Run once a frame: the events of a state entered in an earlier frame, on an active, enabled Animator.
@@ -107,7 +115,7 @@ namespace UnityEngine
 			{
 				if (a == null) continue;
 				a.Sync();
-				if (!s_Playing.Contains(a) || a.m_Pending.Count == 0 || a.m_PendingFrame >= EngineHost.FrameCount) continue;
+				if (!s_Playing.Contains(a) || a.m_Pending.Count == 0 || a.m_PendingFrame >= EngineHost.FrameCount || EngineHost.Time < a.m_PendingTime) continue;
 				List<string> events = a.m_Pending;
 				a.m_Pending = new List<string>();
 				foreach (string method in events) if (a != null) SendToObject(a.gameObject, method);

@@ -9,6 +9,9 @@
 //   {"type": "AssetBundleManifest", "fields": {"bundles": [{"name": "craftparts/ball.prefab", "dependencies": ["sprite/ball.spr"]}, ...]}}
 // where names are bundle paths as the game's asset informations give them (lower case); GetAllDependencies gives
 // the direct and indirect dependencies of a bundle.
+// A field may refer to an asset of another bundle: {"bundle": "sprite/ball.spr", "asset": "ball"}. As in Unity, it is
+// resolved when the asset is loaded, from the bundles loaded from files then (matched by the end of their path), and
+// is left missing (null) when that bundle is not loaded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +21,11 @@ namespace UnityEngine
 {
 	public class AssetBundle : Object
 	{
+		static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
+		static AssetBundle() { World.OnReset += s_Loaded.Clear; }
+
 		readonly Dictionary<string, string> m_Assets = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		string m_Path = "";
 
 		// A bundle from the file's bytes, or null when they are not a bundle of this form.
 		internal static AssetBundle FromBytes(byte[] data, string name)
@@ -46,7 +53,20 @@ namespace UnityEngine
 				Debug.LogError("Unable to open archive file: " + path);
 				return new AssetBundleCreateRequest(null);
 			}
-			return new AssetBundleCreateRequest(FromBytes(File.ReadAllBytes(path), Path.GetFileName(path)));
+			AssetBundle bundle = FromBytes(File.ReadAllBytes(path), Path.GetFileName(path));
+			if (bundle != null)
+			{
+				bundle.m_Path = Path.GetFullPath(path).Replace('\\', '/');
+				s_Loaded.Add(bundle);
+			}
+			return new AssetBundleCreateRequest(bundle);
+		}
+
+		// The asset that a {"bundle", "asset"} reference names, or null while that bundle is not loaded.
+		internal static Object Referenced(string bundle, string asset)
+		{
+			AssetBundle b = s_Loaded.Find(x => x.m_Path.EndsWith("/" + bundle, StringComparison.OrdinalIgnoreCase));
+			return b == null ? null : b.LoadAssetAsync(asset).asset;
 		}
 
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
@@ -85,7 +105,7 @@ namespace UnityEngine
 			return o;
 		}
 
-		public void Unload(bool unloadAllLoadedObjects) { }
+		public void Unload(bool unloadAllLoadedObjects) { s_Loaded.Remove(this); }
 	}
 
 	public class AssetBundleCreateRequest : AsyncOperation

@@ -12,7 +12,7 @@ namespace UnityEngine
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
+        internal static void LogException(Exception exception) { World.exceptions++; Console.Error.WriteLine("Exception: " + exception); }
     }
 
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
@@ -92,7 +92,9 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static Touch[] touches { get { return new Touch[0]; } }
+        // The fingers on the screen now: none, unless the host presses some (EngineHost.SetTouches).
+        internal static Touch[] s_Touches = new Touch[0];
+        public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
         public static bool GetMouseButton(int button) { return false; }
     }
 

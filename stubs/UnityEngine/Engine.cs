@@ -23,6 +23,10 @@ namespace UnityEngine
         public static List<string> OpenedUrls { get { return Application.openedUrls; } }
         public static bool QuitRequested { get { return Application.quitRequested; } }
         public static string DataPath { get { return Application.persistentDataPath; } }
+        /// <summary>Exceptions thrown inside messages, coroutines and events so far (each printed to stderr).</summary>
+        public static int Exceptions { get { return World.exceptions; } }
+        /// <summary>Puts fingers with these ids on the touch screen (Input.touches) until the next call or reset.</summary>
+        public static void SetTouches(params int[] fingerIds) { Input.s_Touches = Array.ConvertAll(fingerIds, id => new Touch { fingerId = id }); }
     }
 
     internal static class World
@@ -33,6 +37,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static string pendingScene;
         internal static int frame;
+        internal static int exceptions;
         internal static float Time { get { return frame * Step; } }
         internal static event Action OnReset;
 
@@ -149,6 +154,8 @@ namespace UnityEngine
             coroutines.Clear();
             pendingScene = null;
             frame = 0;
+            exceptions = 0;
+            Input.s_Touches = new Touch[0];
             Resources.cache.Clear();
             Application.openedUrls.Clear();
             Application.quitRequested = false;

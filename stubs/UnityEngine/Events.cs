@@ -44,7 +44,6 @@ namespace UnityEngine.Events
     {
         UnityAction calls;
         public void AddListener(UnityAction call) { calls += call; }
-        public void RemoveListener(UnityAction call) { calls -= call; }
         public void Invoke()
         {
             InvokePersistent(new object[0]);
@@ -57,7 +56,6 @@ namespace UnityEngine.Events
     {
         UnityAction<T0> calls;
         public void AddListener(UnityAction<T0> call) { calls += call; }
-        public void RemoveListener(UnityAction<T0> call) { calls -= call; }
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });

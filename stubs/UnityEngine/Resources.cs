@@ -15,6 +15,7 @@
 //   a reference inside this prefab: {"path":"Child/Sub","type":"Text"} (the GameObject at that path from the root,
 //     "" = the root, or its component of that type; without "type" the field's own type is looked up);
 //   another Resources path: {"resource":"Prefab/Other"};  an inline ScriptableObject: {"type":..,"fields":..};
+//   in a bundle, an asset of another bundle: {"bundle":"sprite/x.spr","asset":"x"} (see AssetBundle.cs);
 //   a UnityEvent (Button onClick, say): [{"target":"Path","method":"PushButtonClose"}] (persistent calls).
 // "type" names resolve against all loaded assemblies by full name, then by short name.
 using System;
@@ -182,6 +183,7 @@ namespace UnityEngine
             {
                 JsonElement x;
                 if (v.TryGetProperty("resource", out x)) return Resources.Load(x.GetString(), t);
+                if (v.TryGetProperty("bundle", out x)) return AssetBundle.Referenced(x.GetString(), v.GetProperty("asset").GetString());
                 if (!v.TryGetProperty("path", out _)) return Asset(v, root);
                 GameObject go = At(root, v.GetProperty("path").GetString());
                 Type ct = v.TryGetProperty("type", out x) ? FindType(x.GetString()) : t;

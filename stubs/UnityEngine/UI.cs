@@ -139,7 +139,7 @@ namespace UnityEngine.UI
 			RefreshShownValue();
 		}
 
-		public void RefreshShownValue()
+		void RefreshShownValue()
 		{
 			if (m_CaptionText != null) m_CaptionText.text = m_Value < m_Options.Count ? m_Options[m_Value].text : "";
 		}

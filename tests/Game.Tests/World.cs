@@ -25,6 +25,7 @@ namespace Game.Tests
 			NewDataFolder();
 			GameServer.Server server = GameServer.Server.Start(GameServer.Server.FreePort(), contentDir);
 			Environment.SetEnvironmentVariable("GAME_WEBAPI_URL", server.BaseUrl);
+			Environment.SetEnvironmentVariable("GAME_CONTENT_URL", server.BaseUrl.TrimEnd('/'));
 			return server;
 		}
 

@@ -266,9 +266,9 @@ namespace jp.co.lanvivia.FileArchiver
             try
             {
                 dest = new FileStream(exportPath, FileMode.Create);
-                // Each pass appends only the piece whose stored index equals its array position.
-                // If a piece is out of place or missing, the counter never reaches zero and this
-                // loop never ends.
+                // Each pass appends the pieces whose stored index is the next one to write, so the
+                // pieces may come in any order. If a piece is missing, the counter never reaches
+                // zero and this loop never ends.
                 while (remainingCounter > 0)
                 {
                     for (int i = 0; i < splitFiles.Length; i++)
@@ -278,9 +278,7 @@ namespace jp.co.lanvivia.FileArchiver
                         using (FileStream input = new FileStream(filePath, FileMode.Open))
                         {
                             int number = IOUtility.ReadInt(input);
-                            // The index is compared against i, not against the count of pieces
-                            // written so far, so pieces must be passed in index order.
-                            if (number != i)
+                            if (number != splitFiles.Length - remainingCounter)
                             {
                                 continue;
                             }

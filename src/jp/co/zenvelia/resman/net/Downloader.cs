@@ -30,13 +30,13 @@ namespace jp.co.zenvelia.resman.net
 		public int poolSize = 1;
 
 		private readonly List<DownloadQueue> waitingList = new List<DownloadQueue>();
-		private int runningCount;
+		private readonly List<DownloadQueue> runningList = new List<DownloadQueue>();
 
 		/// <summary>
 		/// True once nothing waits and nothing is being downloaded.
 		/// </summary>
 		public bool QueueEmpty {
-			get { return waitingList.Count == 0 && runningCount == 0; }
+			get { return waitingList.Count == 0 && runningList.Count == 0; }
 		}
 
 		public void Queue(DownloadQueue queue) {
@@ -44,17 +44,18 @@ namespace jp.co.zenvelia.resman.net
 		}
 
 		/// <summary>
-		/// Drops the waiting queues; downloads already running finish and report as usual.
+		/// Drops the waiting and the running queues; a dropped download is neither saved nor called back.
 		/// </summary>
 		public void ClearDownloadingQueue() {
 			waitingList.Clear();
+			runningList.Clear();
 		}
 
 		private void Update() {
-			while(runningCount < poolSize && waitingList.Count > 0) {
+			while(runningList.Count < poolSize && waitingList.Count > 0) {
 				DownloadQueue queue = waitingList[0];
 				waitingList.RemoveAt(0);
-				runningCount++;
+				runningList.Add(queue);
 				StartCoroutine(Download(queue));
 			}
 		}
@@ -62,6 +63,9 @@ namespace jp.co.zenvelia.resman.net
 		private IEnumerator Download(DownloadQueue queue) {
 			using(WWW www = new WWW(queue.Url)) {
 				yield return www;
+				if(!runningList.Remove(queue)) {
+					yield break;
+				}
 				byte[] data = null;
 				if(!string.IsNullOrEmpty(www.error)) {
 					Debug.LogWarning("Download failed: " + queue.Url + " : " + www.error);
@@ -79,7 +83,6 @@ namespace jp.co.zenvelia.resman.net
 					}
 				}
 
-				runningCount--;
 				if(queue.Result == DownloadQueue.ErrorCode.OK) {
 					if(queue.callback.OnDownloadSuccessful != null) {
 						queue.callback.OnDownloadSuccessful(queue, data);

@@ -203,9 +203,8 @@ namespace jp.co.zenvelia.resman.res {
                             continue;
                         }
 
-                        // assetType cannot equal both values at once, so the first two tests
-                        // together are always true and every remaining entry is added.
-                        if (i.assetType != AssetType.AllAssetInformations || i.assetType != AssetType.AssetBundleManifest || !AssetUtil.ExistDownloadedAsset (i)) {
+                        // The index and the manifest are added only when their file is missing.
+                        if (i.assetType != AssetType.AllAssetInformations && i.assetType != AssetType.AssetBundleManifest || !AssetUtil.ExistDownloadedAsset (i)) {
                             diff.Add (i);
                         }
                     }

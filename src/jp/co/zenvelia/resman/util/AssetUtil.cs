@@ -27,8 +27,9 @@ namespace jp.co.zenvelia.resman.util
 		/// <param name="info">対象Asset情報（nullの場合は保存先フォルダ）</param>
 		public static string GetDownloadedAssetPath(AssetInformation info = null) {
 			string dir = string.Empty;
-			// getExternalFilesDir(null) is queried through JNI on every call, so this only works
-			// on an Android device.
+			// On an Android device getExternalFilesDir(null) is queried through JNI on every call;
+			// elsewhere the data folder is used.
+#if !UNITY_EDITOR && UNITY_ANDROID
 			using(AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
 				using(AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity")) {
 					using(AndroidJavaObject filesDir = activity.Call<AndroidJavaObject>("getExternalFilesDir", new object[] { null })) {
@@ -36,6 +37,9 @@ namespace jp.co.zenvelia.resman.util
 					}
 				}
 			}
+#else
+			dir = Path.Combine(Application.persistentDataPath, "dl");
+#endif
 
 			// A null info returns the "dl" folder itself, which DeleteDownloadedAssetDir relies
 			// on.

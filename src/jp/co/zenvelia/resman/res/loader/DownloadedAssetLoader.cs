@@ -71,8 +71,6 @@ namespace jp.co.zenvelia.resman.res.loader
 			
 			// ローカルストレージのAssetBundleを指定するように切り替える。
 			abloader.GetAssetInformation().assetLocation = AssetLocation.Downloaded;
-			// AssetBundleFileの保存場所を変更
-			abloader.GetAssetInformation().assetPath = AssetUtil.GetDownloadedAssetPath(abloader.GetAssetInformation());
 			
 			// アクティブに関しては、このタイミングでアクティブにして良い
 			obj.SetActive(true);
@@ -102,6 +100,7 @@ namespace jp.co.zenvelia.resman.res.loader
 					// 処理終了
 					yield break;
 				}
+				asset.Asset = abloader.GetAsset().Asset;
 			}
 			finally {
 				// The finally block runs on success, failure and early exit, so Finished is always

@@ -1,0 +1,82 @@
+using System.IO;
+using System.Linq;
+using Example;
+using GameServer;
+using jp.co.lanvivia.physics.craft.webapi;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class StartTests
+	{
+		const string NAME_DIALOG = "Canvas/DialogManager/DialogUpDateUserNameToTitle(Clone)";
+
+		static Server SignedIn(bool consent)
+		{
+			Server server = World.StartServer();
+			server.State.Accounts.Add(new Account { Uuid = "uuid-s", UserId = 3, DisplayId = "000000003", Name = "さくら" });
+			QCraftWebApiPreference.UUID = "uuid-s";
+			QCraftWebApiPreference.UserIdAsInteger = 3;
+			if (consent)
+			{
+				PlayerPrefs.SetString("isRuleConsent", "True");
+			}
+			TitleScene.Build();
+			Assert.True(EngineHost.RunUntil(() => GameObject.Find("Canvas/TitleManager/TapToStart") != null, 6000));
+			return server;
+		}
+
+		[Fact]
+		public void TitleIsReadyAfterSignInTagsNameAndContent()
+		{
+			using (var server = SignedIn(true))
+			{
+				Assert.Equal("さくら", SceneStraideData.UserName);
+				Assert.Equal(3, CategoryTagManager.GetTagListToUseble().Count);
+				Assert.True(File.Exists(Path.Combine(EngineHost.DataPath, "dl", "craftpartsmaster", "craftpartsmaster.cp")));
+			}
+		}
+
+		[Fact]
+		public void FirstEntryAsksConsentAndNameThenLoadsTheMainMenu()
+		{
+			using (var server = SignedIn(false))
+			{
+				string loaded = null;
+				SceneManager.sceneLoaded += (scene, mode) => loaded = scene.name;
+				World.Tap("Canvas/TitleManager/TapToStart");
+				Assert.True(EngineHost.RunUntil(() => GameObject.Find(NAME_DIALOG) != null));
+
+				EnterName("ばかもの");
+				Assert.True(EngineHost.RunUntil(() => World.DialogText() == "通信エラーが発生しました。\nリトライしますか？？"));
+				World.Tap("Canvas/DialogManager/DialogCommon(Clone)/ButtonNo");
+				Assert.True(EngineHost.RunUntil(() => World.DialogText() == "その言葉は使えません！"));
+				Assert.Equal("False", PlayerPrefs.GetString("isRuleConsent", "False"));
+				World.Tap("Canvas/DialogManager/DialogCommon(Clone)/ButtonOk");
+				Assert.True(EngineHost.RunUntil(() => GameObject.Find(NAME_DIALOG) != null));
+
+				EnterName("はると");
+				Assert.True(EngineHost.RunUntil(() => loaded == "01_MainMenu"));
+				Assert.Equal("True", PlayerPrefs.GetString("isRuleConsent"));
+				Assert.Equal("はると", server.State.Accounts.Single().Name);
+				Assert.Equal("はると", SceneStraideData.UserName);
+				Assert.NotNull(Object.FindObjectOfType<SoundManager>());
+				Assert.NotNull(Object.FindObjectOfType<WebApiCallManager>());
+				Assert.Null(Object.FindObjectOfType<TitleManager>());
+			}
+		}
+
+		static void EnterName(string name)
+		{
+			Toggle toggle = GameObject.Find(NAME_DIALOG + "/Toggle").GetComponent<Toggle>();
+			toggle.isOn = true;
+			InputField input = GameObject.Find(NAME_DIALOG + "/EditName").GetComponent<InputField>();
+			input.text = name;
+			input.onEndEdit.Invoke(name);
+			World.Tap(NAME_DIALOG + "/ButtonStart");
+		}
+	}
+}
