@@ -72,10 +72,6 @@ namespace GameServer
 					JsonObject body = JsonNode.Parse(text).AsObject();
 					call.Header = c.Header = body["header"].AsObject();
 					call.Request = c.Request = body["request"].AsObject();
-					if (s.Maintenance)
-					{
-						throw new Refused(ErrorCode.ERROR_SERVER_MAINTENANCE);
-					}
 					if (!Open.Contains(path))
 					{
 						// A lost session (unknown, or not this user's) is a bad request.

@@ -88,8 +88,6 @@ namespace GameServer
 		public int CraftPageCount = 5;
 		/// <summary>An upload with more parts (parts_num) is refused with ERROR_QUESTION_DATA_SIZE.</summary>
 		public int MaxParts = 200;
-		/// <summary>While set, every API call answers ERROR_SERVER_MAINTENANCE.</summary>
-		public bool Maintenance;
 		public long NextUserId = 1;
 		public long NextCraftId = 1;
 	}
