@@ -164,8 +164,8 @@ public class MenuPageCraft : MenuPageBase {
 		m_PageIndex = (SceneStraideData.SelectSaveSlotID - 1) / PAGE_ICON_NUM;
 
 		// Gives the normalized scroll distance between pages; with 5 pages it is 0.25. A single
-		// page makes this a division by zero.
-		m_PageBrakePoint = 1.0f / (m_PageNum - 1);
+		// page counts as one step, so it sits at the top.
+		m_PageBrakePoint = 1.0f / Mathf.Max(1, m_PageNum - 1);
 
 		// Vertical position 1 is the top, so page 0 sits at 1.0 and page 4 of 5 at 0.0.
 		m_ScrollView.verticalNormalizedPosition = 1.0f - (m_PageIndex * m_PageBrakePoint);

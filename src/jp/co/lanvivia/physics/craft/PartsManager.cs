@@ -231,6 +231,11 @@ namespace jp.co.lanvivia.physics.craft {
 			if(m_IsLoadFail)
 				yield break;
 
+			// A slot's data can come back before the parts master has loaded.
+			while(m_PartsMasterData == null) {
+				yield return null;
+			}
+
 			CraftPartsInformation partsInfo = GetPartsInformation(_uuid);
 			if (partsInfo == null) {
 				Debug.LogWarning("Missing CraftPartsInformation UUID = " + _uuid);
