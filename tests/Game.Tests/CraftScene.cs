@@ -25,6 +25,11 @@ namespace Game.Tests
 			server.State.Accounts.Add(account);
 			QCraftWebApiPreference.UUID = account.Uuid;
 			QCraftWebApiPreference.UserIdAsInteger = account.UserId;
+			// A fresh process: the goal settings (statics) at their defaults.
+			Dictionary<string, object> goal = GoalManager.ToJSON();
+			foreach (string key in new List<string>(goal.Keys)) goal[key] = 0;
+			GoalManager.ParseFromJSON(goal);
+			GoalManager.IsCleared = false;
 			TitleScene.Build();
 			EngineHost.RunUntil(() => GameObject.Find("ResourceDownloader") != null);
 			EngineHost.RunUntil(() => GameObject.Find("ResourceDownloader") == null);
@@ -94,7 +99,19 @@ namespace Game.Tests
 
 			PhysicsModeUIManager physicsUi = Scene.Set(ModeUi("PhysicsModeUI", canvas, false).AddComponent<PhysicsModeUIManager>(), "m_Canvas", canvas);
 			ZoomModeUIManager zoom = Scene.Set(ModeUi("ZoomModeUI", canvas, false).AddComponent<ZoomModeUIManager>(), "m_Canvas", canvas);
+			Slider slider = Scene.Object("Slider", zoom.transform.Find("Left_UI")).AddComponent<Slider>();
+			slider.onValueChanged.AddListener(v => zoom.ChangeSliderValue());
+			Scene.Set(Scene.Set(zoom, "m_Slider", slider), "m_UICamera", ui);
+			UiButton(zoom.transform.Find("Right_UI"), "ButtonZoomReset", zoom.PushButtonZoomReset);
+			UiButton(zoom.transform.Find("Right_UI"), "ButtonZoomEnd", zoom.PushBottonZoomModeEnd);
 			HistoryModeUIManager historyUi = Scene.Set(ModeUi("HistoryModeUI", canvas, false).AddComponent<HistoryModeUIManager>(), "m_Canvas", canvas);
+			Transform historyRight = historyUi.transform.Find("Right_UI");
+			HistoryMoveButton prev = Scene.Object("ButtonPrev", historyRight).AddComponent<HistoryMoveButton>(), next = Scene.Object("ButtonNext", historyRight).AddComponent<HistoryMoveButton>();
+			prev.onClick.AddListener(historyUi.PushButtonPrev);
+			next.onClick.AddListener(historyUi.PushButtonNext);
+			Scene.Set(Scene.Set(historyUi, "m_ButtonPrev", prev), "m_ButtonNext", next);
+			Scene.Set(historyUi, "m_HistoryNum", Scene.Object("HistoryNum", historyRight).AddComponent<Text>());
+			UiButton(historyUi.transform.Find("Left_UI"), "ButtonHistoryExit", historyUi.PushBottonExit);
 			TempPhysicsModeUIManager temp = Scene.Set(ModeUi("TempPhysicsModeUI", canvas, false).AddComponent<TempPhysicsModeUIManager>(), "m_Canvas", canvas);
 			GameUIManager game = Scene.Object("GameUIManager").AddComponent<GameUIManager>();
 			Scene.Set(game, "m_EventSystem", events);
