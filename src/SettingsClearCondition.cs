@@ -43,7 +43,7 @@ public class SettingsClearCondition : MonoBehaviour {
 
 		// 設定内容を順番に反映させる
 		m_Instance.m_ClearTarget.value		= (int)GoalManager.ClearTargerType;
-		m_Instance.m_ClearRange.value		= GoalManager.GetClearType();
+		m_Instance.m_ClearRange.value		= (int)GoalManager.GetClearType();
 		m_Instance.m_ClearCondition.value	= (int)GoalManager.ClearCondition;
 		m_Instance.m_ClearNum.value			= GoalManager.ClearTargetNum;
 		m_Instance.m_ClearNumSign.value		= (int)GoalManager.CompareSign;
@@ -192,7 +192,7 @@ public class SettingsClearCondition : MonoBehaviour {
 		// 更新が入ったかチェック
 		if( (int)GoalManager.ClearTargerType != m_Instance.m_ClearTarget.value )
 			isUpdate = true;
-		if( GoalManager.GetClearType() != m_Instance.m_ClearRange.value )
+		if( (int)GoalManager.GetClearType() != m_Instance.m_ClearRange.value )
 			isUpdate = true;
 		if( (int)GoalManager.ClearCondition != m_Instance.m_ClearCondition.value )
 			isUpdate = true;

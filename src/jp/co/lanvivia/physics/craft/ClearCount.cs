@@ -46,9 +46,9 @@ namespace jp.co.lanvivia.physics.craft
 		public static void ViewClearCount(bool _flag){
 			if( m_Instance == null ){ return; }
 
-			// The count is shown only while the goal state is INI; any other state hides it even
+			// The count is shown only while the goal state is PLAYING; any other state hides it even
 			// when asked to show.
-			if(_flag && GoalManager.State == GoalManager.STATE.INI){
+			if(_flag && GoalManager.State == GoalManager.GOAL_STATE.PLAYING){
 				m_Instance.gameObject.SetActive(true);
 				m_Instance.m_Animator.ResetTrigger("isReset");
 			}

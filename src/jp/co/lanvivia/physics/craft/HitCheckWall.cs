@@ -22,5 +22,14 @@ namespace jp.co.lanvivia.physics.craft
 		public void SelectClear(bool _flag) {
 			m_IsClear = _flag;
 		}
+
+		// 範囲に触れた・離れた物体をGoalManagerに知らせる
+		private void OnTriggerEnter2D(Collider2D _collider) {
+			GoalManager.SetHit(_collider, true);
+		}
+
+		private void OnTriggerExit2D(Collider2D _collider) {
+			GoalManager.SetHit(_collider, false);
+		}
 	}
 }

@@ -196,7 +196,7 @@ namespace jp.co.lanvivia.physics.craft
 		}
 		/// <summary>
 		/// Joins the part at its hinge anchor to a new kinematic body placed beside it under the
-		/// same parent, and lets the part's own body turn about it (callers set it kinematic first);
+		/// same parent; the part's own body keeps the kinematic flag its caller set from the part.
 		/// TempPhysiscsReturnCraft destroys that body with the joint.
 		/// </summary>
 		public void AddHingeAxis()
@@ -214,7 +214,6 @@ namespace jp.co.lanvivia.physics.craft
 			HingeJoint2D joint = gameObject.AddComponent<HingeJoint2D>();
 			joint.anchor = m_HingeAnchor;
 			joint.connectedBody = axisBody;
-			m_Rigidbody.isKinematic = false;
 		}
 		/// <summary>
 		/// 物理グループの初期化（子のRigidbody2Dを外してグループで動かす）
