@@ -193,9 +193,6 @@ public class MainMenuManager : MonoBehaviour {
 		Application.targetFrameRate = 60;
 
 		FadeManager.StartFadeIn();
-
-		// 最初のページを開く
-		Init();
 	}
 	
 	// Update is called once per frame

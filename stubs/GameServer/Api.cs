@@ -65,7 +65,6 @@ namespace GameServer
 			lock (s)
 			{
 				Call call = new Call { Path = path };
-				s.Calls.Add(call);
 				Context c = new Context { S = s };
 				try
 				{
@@ -93,6 +92,7 @@ namespace GameServer
 					c.Reply = new JsonObject { ["status_code"] = e is Refused ? ((Refused)e).Code : ErrorCode.ERROR_BAD_REQUEST };
 				}
 				call.StatusCode = (int)c.Reply["status_code"];
+				s.Calls = s.Calls.Add(call);
 				return c.Reply.ToJsonString(Options);
 			}
 		}

@@ -82,7 +82,7 @@ namespace GameServer
 				if (context.Request.HttpMethod == "GET" && ContentDir != null)
 				{
 					string name = Uri.UnescapeDataString(path).TrimStart('/');
-					lock (State) State.Files.Add(name);
+					lock (State) State.Files = State.Files.Add(name);
 					string file = Path.Combine(ContentDir, name);
 					if (File.Exists(file))
 					{

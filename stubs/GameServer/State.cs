@@ -1,5 +1,6 @@
 // Stand-in for the game server's storage: accounts, sessions, handoff codes, crafts, tags and refused words, in memory.
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -81,9 +82,9 @@ namespace GameServer
 		/// <summary>Text containing one of these (ignoring case) is refused with ERROR_NG_WORD.</summary>
 		public readonly List<string> NgWords = new List<string> { "ばか", "NGWORD" };
 		/// <summary>Every API call so far, in order.</summary>
-		public readonly List<Call> Calls = new List<Call>();
+		public ImmutableList<Call> Calls = ImmutableList<Call>.Empty;
 		/// <summary>Every content file asked for so far (its path under the content folder), in order.</summary>
-		public readonly List<string> Files = new List<string>();
+		public ImmutableList<string> Files = ImmutableList<string>.Empty;
 		/// <summary>Pages of 20 save slots that the craft list offers.</summary>
 		public int CraftPageCount = 5;
 		/// <summary>An upload with more parts (parts_num) is refused with ERROR_QUESTION_DATA_SIZE.</summary>

@@ -103,7 +103,7 @@ namespace UnityEngine
 			foreach (string path in e.activate) transform.Find(path).gameObject.SetActive(true);
 			m_Pending = new List<string>(e.events);
 			m_PendingFrame = EngineHost.FrameCount;
-			m_PendingTime = EngineHost.Time + e.length;
+			m_PendingTime = World.Time + e.length;
 		}
 
 		// Run once a frame: the events of a state entered in an earlier frame, on an active, enabled Animator.
@@ -115,7 +115,7 @@ namespace UnityEngine
 			{
 				if (a == null) continue;
 				a.Sync();
-				if (!s_Playing.Contains(a) || a.m_Pending.Count == 0 || a.m_PendingFrame >= EngineHost.FrameCount || EngineHost.Time < a.m_PendingTime) continue;
+				if (!s_Playing.Contains(a) || a.m_Pending.Count == 0 || a.m_PendingFrame >= EngineHost.FrameCount || World.Time < a.m_PendingTime) continue;
 				List<string> events = a.m_Pending;
 				a.m_Pending = new List<string>();
 				foreach (string method in events) if (a != null) SendToObject(a.gameObject, method);

@@ -31,7 +31,6 @@ namespace UnityEngine
         }
         public static string persistentDataPath { get { return DataFolder; } }
         public static string dataPath { get { return DataFolder + "/Data"; } }
-        public static string streamingAssetsPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\') + "/StreamingAssets"; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static int targetFrameRate { get; set; }
         public static void OpenURL(string url) { openedUrls.Add(url); Console.WriteLine("OpenURL: " + url); }

@@ -19,10 +19,8 @@ namespace UnityEngine
             return done();
         }
         public static int FrameCount { get { return World.frame; } }
-        public static float Time { get { return World.Time; } }
         public static List<string> OpenedUrls { get { return Application.openedUrls; } }
         public static bool QuitRequested { get { return Application.quitRequested; } }
-        public static string DataPath { get { return Application.persistentDataPath; } }
         /// <summary>Exceptions thrown inside messages, coroutines and events so far (each printed to stderr).</summary>
         public static int Exceptions { get { return World.exceptions; } }
         /// <summary>Puts fingers with these ids on the touch screen (Input.touches) until the next call or reset.</summary>
@@ -214,7 +212,6 @@ namespace UnityEngine
             if (wait is WaitForSeconds) return World.Time + 1e-4f >= until;
             if (wait is Coroutine) return ((Coroutine)wait).done || !((Coroutine)wait).owner;
             if (wait is CustomYieldInstruction) return !((CustomYieldInstruction)wait).keepWaiting;
-            if (wait is AsyncOperation) return ((AsyncOperation)wait).isDone;
             return true;
         }
 
@@ -253,9 +250,8 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        internal bool done = true;
-        public bool isDone { get { return IsDone(); } }
-        internal virtual bool IsDone() { return done; }
+        // Loads complete at once here.
+        public bool isDone { get { return true; } }
     }
 
     public sealed class ResourceRequest : AsyncOperation

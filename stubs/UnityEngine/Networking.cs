@@ -17,7 +17,6 @@ namespace UnityEngine
 
 		public WWW(string url) : this(url, null, null) { }
 
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -61,8 +60,6 @@ namespace UnityEngine
 				m_Error = e.GetBaseException().Message;
 			}
 		}
-
-		public bool isDone { get { return m_Task.IsCompleted; } }
 
 		// A yielded WWW is done on the next frame: that frame waits for the request, so runs repeat exactly
 		// whatever the network's speed (frames are not paced in real time).

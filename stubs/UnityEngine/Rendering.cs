@@ -78,7 +78,7 @@ namespace UnityEngine
 
 		static RenderTexture() { World.OnReset += () => active = null; }
 
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+		internal RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
 		public static void ReleaseTemporary(RenderTexture temp) { }

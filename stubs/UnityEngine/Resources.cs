@@ -30,9 +30,6 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        internal byte[] m_Bytes = new byte[0];
-        public byte[] bytes { get { return m_Bytes; } }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(m_Bytes); } }
     }
 
     public static class Resources
@@ -51,8 +48,6 @@ namespace UnityEngine
             {
                 string file = Path.Combine(Root, path);
                 if (File.Exists(file + ".json")) o = PrefabLoader.FromJson(File.ReadAllText(file + ".json"));
-                else if (File.Exists(file + ".bytes")) o = new TextAsset { m_Bytes = File.ReadAllBytes(file + ".bytes") };
-                else if (File.Exists(file + ".txt")) o = new TextAsset { m_Bytes = File.ReadAllBytes(file + ".txt") };
                 if (o != null && string.IsNullOrEmpty(o.name)) o.name = Path.GetFileName(path);
                 cache[path] = o;
             }

@@ -39,12 +39,12 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value); } }
-        public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
+        internal Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
-        public void SetParent(Transform parent, bool worldPositionStays)
+        internal void SetParent(Transform parent, bool worldPositionStays)
         {
             Vector3 p = position, s = lossyScale;
             Quaternion r = rotation;

@@ -31,7 +31,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
+	public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 	{
 		[SerializeField] Graphic m_TargetGraphic;
 		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }

@@ -19,7 +19,7 @@ namespace Game.Tests
 		const string Index = "allassetinformations/allassetinformations.infos", Manifest = "assetbundlemanifest/assetbundlemanifest.abmanifest";
 		static readonly string Served = Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "content");
 
-		static string Dl(string path) { return Path.Combine(EngineHost.DataPath, "dl", path); }
+		static string Dl(string path) { return Path.Combine(Application.persistentDataPath, "dl", path); }
 
 		static string TempDir(string what) { return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests-" + what + "-" + Guid.NewGuid().ToString("N"))).FullName; }
 

@@ -125,13 +125,13 @@ namespace Game.Tests
 			cursor.AddComponent<Animator>().entries.AddRange(new[] { new AnimatorEntry { trigger = "", state = "Base Layer.SelectCursor_Open" },
 				new AnimatorEntry { trigger = "Close", state = "Base Layer.SelectCursor_Close", events = { "CloseCursor" } } });
 			Scene.Set(cursor.AddComponent<SelectCursor>(), "m_UICamera", ui);
-			Action(cursor, "Rotation", typeof(SelectActionRotation));
-			Action(cursor, "Rotation15", typeof(SelectActionRotation15));
-			Action(cursor, "Scale", typeof(SelectActionScale));
-			Action(cursor, "ScaleAll", typeof(SelectActionScaleAll));
-			Action(cursor, "Group", typeof(SelectActionGroup));
-			Action(cursor, "Option", typeof(SelectActionOption));
-			Scene.Set(Action(cursor, "TextInput", typeof(SelectActionTextInput)), "m_UIRectTransfrom", canvas);
+			Action(cursor, "Rotation").AddComponent<SelectActionRotation>();
+			Action(cursor, "Rotation15").AddComponent<SelectActionRotation15>();
+			Action(cursor, "Scale").AddComponent<SelectActionScale>();
+			Action(cursor, "ScaleAll").AddComponent<SelectActionScaleAll>();
+			Action(cursor, "Group").AddComponent<SelectActionGroup>();
+			Action(cursor, "Option").AddComponent<SelectActionOption>();
+			Scene.Set(Action(cursor, "TextInput").AddComponent<SelectActionTextInput>(), "m_UIRectTransfrom", canvas);
 			Scene.Set(Scene.Object("MultipleSelectManager").AddComponent<MultipleSelectManager>(), "m_CursorParant", Scene.Object("MultipleSelectCursor").transform);
 
 			new GameObject("PartsManager").AddComponent<PartsManager>();
@@ -180,11 +180,11 @@ namespace Game.Tests
 			return button;
 		}
 
-		static Component Action(GameObject cursor, string name, Type type)
+		static GameObject Action(GameObject cursor, string name)
 		{
 			GameObject go = Scene.Object(name, cursor.transform);
 			go.AddComponent<Image>();
-			return go.AddComponent(type);
+			return go;
 		}
 
 		/// <summary>Places a part as its parts-list icon does and runs until it stands selected.</summary>

@@ -109,6 +109,8 @@ namespace Game.Tests
 				animator.entries.Add(Entry(p[0], "Base Layer." + p[1], p[0] + "AnimaEnd"));
 			}
 			animator.entries.Add(Entry("Close", "Base Layer.Close"));
+			// The menu's opening animation starts the first page.
+			animator.entries.Add(Entry("", "Base Layer.Open", "Init"));
 			MainMenuManager manager = menu.AddComponent<MainMenuManager>();
 			Scene.Set(manager, "m_Canvase", canvas.GetComponent<Canvas>());
 			Scene.Set(manager, "m_PageCraft", craft);

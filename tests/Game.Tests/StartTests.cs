@@ -36,7 +36,7 @@ namespace Game.Tests
 			{
 				Assert.Equal("さくら", SceneStraideData.UserName);
 				Assert.Equal(3, CategoryTagManager.GetTagListToUseble().Count);
-				Assert.True(File.Exists(Path.Combine(EngineHost.DataPath, "dl", "craftpartsmaster", "craftpartsmaster.cp")));
+				Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "dl", "craftpartsmaster", "craftpartsmaster.cp")));
 			}
 		}
 

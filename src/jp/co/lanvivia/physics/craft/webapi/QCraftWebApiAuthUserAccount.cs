@@ -34,11 +34,6 @@ namespace jp.co.lanvivia.physics.craft.webapi
 		public override void ToJSON(Dictionary<string, object> target) {
 			target.Add("uu_id", UUID);
 		}
-
-		public override bool ParseFromJSON(Dictionary<string, object> json) {
-			UUID = (string)json["uu_id"];
-			return true;
-		}
 	}
 
 	public class QCraftWebApiAuthUserAccountResponse : WebApiResponse {
@@ -54,11 +49,6 @@ namespace jp.co.lanvivia.physics.craft.webapi
 			DisplayId = (string)json["display_id"];
 
 			return true;
-		}
-
-		public override void ToJSON(Dictionary<string, object> target) {
-			target.Add("user_id", UserId);
-			target.Add("display_id", DisplayId);
 		}
 	}
 }

@@ -34,11 +34,6 @@ namespace jp.co.lanvivia.physics.craft.webapi
 		public override void ToJSON(Dictionary<string, object> target) {
 			target.Add("check_text", CheckText);
 		}
-
-		public override bool ParseFromJSON(Dictionary<string, object> json) {
-			CheckText = (string)json["check_text"];
-			return true;
-		}
 	}
 
 	public class QCraftWebApiCheckNgwordResponse : WebApiResponse {

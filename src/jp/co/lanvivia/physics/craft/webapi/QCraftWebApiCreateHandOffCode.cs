@@ -43,9 +43,5 @@ namespace jp.co.lanvivia.physics.craft.webapi
 
 			return true;
 		}
-
-		public override void ToJSON(Dictionary<string, object> target) {
-			target.Add("handoff_code", HandOffCode);
-		}
 	}
 }

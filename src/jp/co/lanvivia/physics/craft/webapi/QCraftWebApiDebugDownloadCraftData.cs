@@ -34,35 +34,8 @@ namespace jp.co.lanvivia.physics.craft.webapi
 		public override void ToJSON(Dictionary<string, object> target) {
 			target.Add("craft_id", CraftID);
 		}
-
-		public override bool ParseFromJSON(Dictionary<string, object> json) {
-			CraftID = (long)json["craft_id"];
-			return true;
-		}
 	}
 
-	public class QCraftWebApiDebugDownloadCraftDataResponse : WebApiResponse {
-		public PartsStorageManager CraftData { get; set; }
-
-		public QCraftWebApiDebugDownloadCraftDataResponse() : base() {
-			CraftData = new PartsStorageManager();
-		}
-
-		public override bool ParseFromJSON(Dictionary<string, object> json) {
-			if (base.ParseFromJSON(json) == false) return false;
-
-			if (GetLastErrorCode() != QCraftWebApiErrorCode.OK) return true;
-
-			CraftData = new PartsStorageManager();
-			CraftData.ParseFromJSON((Dictionary<string, object>)json["craft_data"]);
-
-			return true;
-		}
-
-		public override void ToJSON(Dictionary<string, object> target) {
-			Dictionary<string, object> dic = new Dictionary<string, object>();
-			CraftData.ToJSON(dic);
-			target.Add("craft_data", dic);
-		}
+	public class QCraftWebApiDebugDownloadCraftDataResponse : QCraftWebApiDownloadOwnSlotResponse {
 	}
 }

@@ -34,19 +34,10 @@ namespace jp.co.lanvivia.physics.craft.webapi
 		public override void ToJSON(Dictionary<string, object> target) {
 			target.Add("slot_no", SlotNo);
 		}
-
-		public override bool ParseFromJSON(Dictionary<string, object> json) {
-			SlotNo = (int)(long)json["slot_no"];
-			return true;
-		}
 	}
 
 	public class QCraftWebApiDownloadOwnSlotResponse : WebApiResponse {
 		public PartsStorageManager CraftData { get; set; }
-
-		public QCraftWebApiDownloadOwnSlotResponse() : base() {
-			CraftData = new PartsStorageManager();
-		}
 
 		public override bool ParseFromJSON(Dictionary<string, object> json) {
 			if (base.ParseFromJSON(json) == false) return false;
@@ -57,12 +48,6 @@ namespace jp.co.lanvivia.physics.craft.webapi
 			CraftData.ParseFromJSON((Dictionary<string, object>)json["craft_data"]);
 
 			return true;
-		}
-
-		public override void ToJSON(Dictionary<string, object> target) {
-			Dictionary<string, object> dic = new Dictionary<string, object>();
-			CraftData.ToJSON(dic);
-			target.Add("craft_data", dic);
 		}
 	}
 }
