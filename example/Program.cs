@@ -21,8 +21,11 @@ namespace Example
 
 		public static int Main(string[] args)
 		{
-			string data = args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-standin");
-			Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
+			if (args.Length > 0)
+			{
+				Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.GetFullPath(args[0]));
+			}
+			string data = Application.persistentDataPath;
 			using (GameServer.Server server = GameServer.Server.Start(GameServer.Server.FreePort()))
 			{
 				Environment.SetEnvironmentVariable("GAME_WEBAPI_URL", server.BaseUrl);

@@ -25,11 +25,7 @@ namespace Example
 
 			GameObject canvas = Scene.Object("Canvas");
 			canvas.AddComponent<Canvas>();
-			GameObject dialogs = Scene.Object("DialogManager", canvas.transform);
-			DialogManager dialogManager = dialogs.AddComponent<DialogManager>();
-			Scene.Set(dialogManager, "m_ParantCanvas", dialogs.GetComponent<RectTransform>());
-			Scene.Set(dialogManager, "m_BackImage", Scene.Object("BackImage", dialogs.transform).AddComponent<Image>());
-			Scene.Set(dialogManager, "m_FpsText", Scene.Object("FpsText", dialogs.transform).AddComponent<Text>());
+			Scene.DialogManager(canvas.transform);
 
 			// The title's animation shows the tap-to-start screen once the title is ready.
 			GameObject title = Scene.Object("TitleManager", canvas.transform);

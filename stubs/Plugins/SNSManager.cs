@@ -35,17 +35,17 @@ public static class SNSManager
 
 	public static void PostTweet(string message, string suffix)
 	{
-		Posts.Add(new Post { Service = "twitter", Message = message, Suffix = suffix });
+		Posts.Add(new Post { Service = "sns", Message = message, Suffix = suffix });
 	}
 
 	public static void PostTweet(string message, byte[] image, string suffix)
 	{
-		Posts.Add(new Post { Service = "twitter", Message = message, Image = image, Suffix = suffix });
+		Posts.Add(new Post { Service = "sns", Message = message, Image = image, Suffix = suffix });
 	}
 
 	public static void PostLine(string message)
 	{
-		Posts.Add(new Post { Service = "line", Message = message });
+		Posts.Add(new Post { Service = "chat", Message = message });
 	}
 
 	public static void SendFeedback(string subject, string address, string body)

@@ -11,16 +11,6 @@ namespace Game.Tests
 {
 	public class AccountTests
 	{
-		/// <summary>An account the server already has, and this device signed in to it before.</summary>
-		static Account SignedInBefore(Server server, string name)
-		{
-			var account = new Account { Uuid = "uuid-" + name, UserId = 77, DisplayId = "000000077", Name = name };
-			server.State.Accounts.Add(account);
-			QCraftWebApiPreference.UUID = account.Uuid;
-			QCraftWebApiPreference.UserIdAsInteger = account.UserId;
-			return account;
-		}
-
 		[Fact]
 		public void FirstLaunchRegistersAfterTheHandoffPromptIsClosed()
 		{
@@ -45,7 +35,7 @@ namespace Game.Tests
 		{
 			using (var server = World.StartServer())
 			{
-				var account = SignedInBefore(server, "たろう");
+				var account = World.SignedIn(server, "たろう", 77);
 				SceneStraideData.UserName = null;
 				TitleScene.Build();
 				Assert.True(EngineHost.RunUntil(() => SceneStraideData.UserName == "たろう"));
@@ -63,7 +53,7 @@ namespace Game.Tests
 		{
 			using (var server = World.StartServer())
 			{
-				SignedInBefore(server, "はなこ");
+				World.SignedIn(server, "はなこ", 77);
 				QCraftWebApiPreference.SerializeWebApi(new QCraftWebApiFinishHandOffRequest(), GameData.FINISH_HANDOFF);
 				TitleScene.Build();
 				Assert.True(EngineHost.RunUntil(() => server.State.Calls.Any(c => c.Path == "/tag/list")));
@@ -78,7 +68,7 @@ namespace Game.Tests
 		{
 			using (var server = World.StartServer())
 			{
-				SignedInBefore(server, "じろう");
+				World.SignedIn(server, "じろう", 77);
 				TitleScene.Build();
 				Assert.True(EngineHost.RunUntil(() => SceneStraideData.UserName == "じろう"));
 				DialogManager.ForcedCloseConnecting();

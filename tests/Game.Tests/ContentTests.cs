@@ -46,9 +46,8 @@ namespace Game.Tests
 
 		static void SignIn(Server server)
 		{
-			if (server.State.Accounts.Count == 0) server.State.Accounts.Add(new Account { Uuid = "uuid-c", UserId = 9, DisplayId = "000000009", Name = "c" });
-			QCraftWebApiPreference.UUID = "uuid-c";
-			QCraftWebApiPreference.UserIdAsInteger = 9;
+			if (server.State.Accounts.Count == 0) World.SignedIn(server, "c", 9);
+			else { QCraftWebApiPreference.UUID = "uuid-c"; QCraftWebApiPreference.UserIdAsInteger = 9; }
 			TitleScene.Build();
 		}
 

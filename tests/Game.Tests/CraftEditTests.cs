@@ -14,12 +14,6 @@ namespace Game.Tests
 		/// <summary>Where the cursor stands, on the UI camera.</summary>
 		static Vector3 Cursor { get { return SelectCursor.GetTransform().position; } }
 
-		static CraftHistory Last() { return HistoryManager.GetHistory(HistoryManager.HistorySize - 1); }
-
-		static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-
-		static void Tap(string name) { World.Tap(name); EngineHost.RunFrames(3); }
-
 		/// <summary>Presses and releases a cursor action button.</summary>
 		static void Push(SelectActionBase action)
 		{
@@ -44,11 +38,11 @@ namespace Game.Tests
 				Assert.Empty(CraftScene.Parts());
 				Assert.Null(PhysicsPersonalManager.EditData);
 
-				Tap("ButtonPartsList");
-				EngineHost.RunUntil(() => Find<FolderIcon>() != null);
-				PartsListUIManager list = Find<PartsListUIManager>();
+				CraftScene.Tap("ButtonPartsList");
+				EngineHost.RunUntil(() => CraftScene.Find<FolderIcon>() != null);
+				PartsListUIManager list = CraftScene.Find<PartsListUIManager>();
 				list.GetComponentsInChildren<FolderIcon>().First(f => f.transform.Find("Text").GetComponent<Text>().text == "きほん").PushButton();
-				EngineHost.RunUntil(() => Find<PartsIcon>() != null);
+				EngineHost.RunUntil(() => CraftScene.Find<PartsIcon>() != null);
 				list.GetComponentsInChildren<PartsIcon>().First(p => p.transform.Find("Text").GetComponent<Text>().text == "いた").PushButton();
 				EngineHost.RunUntil(() => SelectCursor.IsSelect() && DialogManager.IsClose());
 
@@ -57,8 +51,8 @@ namespace Game.Tests
 				Assert.Equal("2", plank.Uuid);
 				Assert.Equal(Vector3.zero, plank.transform.localPosition);
 				Assert.Equal(new Vector3(3f, 0.5f, 1f), plank.transform.localScale);
-				Assert.Equal(ACTION_TYPE.ADD, Last().ActionType);
-				Assert.Equal("2", Last().NextData.PartsList.Single().Uuid);
+				Assert.Equal(ACTION_TYPE.ADD, CraftScene.Last().ActionType);
+				Assert.Equal("2", CraftScene.Last().NextData.PartsList.Single().Uuid);
 				Assert.Equal(0, EngineHost.Exceptions);
 			}
 		}
@@ -104,7 +98,7 @@ namespace Game.Tests
 				Assert.Same(box, SelectCursor.GetSelectParts());
 				Assert.True(SelectCursor.GetTransform().gameObject.activeSelf);
 
-				MultipleSelectManager background = Find<MultipleSelectManager>();
+				MultipleSelectManager background = CraftScene.Find<MultipleSelectManager>();
 				EngineHost.SetTouches(0);
 				background.OnPointerDown(CraftScene.At(new Vector3(3f, 3f, 0f)));
 				background.OnPointerUp(CraftScene.At(new Vector3(3f, 3f, 0f)));
@@ -125,7 +119,7 @@ namespace Game.Tests
 				CraftScene.Drag(CraftScene.Touch(plank), Vector3.zero, new Vector3(3f, 2f, 0f));
 
 				EngineHost.SetTouches(0);
-				CraftScene.Drag(Find<MultipleSelectManager>(), new Vector3(-1f, -1f, 0f), new Vector3(1f, 1f, 0f));
+				CraftScene.Drag(CraftScene.Find<MultipleSelectManager>(), new Vector3(-1f, -1f, 0f), new Vector3(1f, 1f, 0f));
 				CraftParts group = SelectCursor.GetSelectParts();
 				Assert.Equal("Q_Craft_GroupTemp", group.tag);
 				Assert.Equal(new[] { box.gameObject, wheel.gameObject }, group.GroupList);
@@ -147,9 +141,9 @@ namespace Game.Tests
 
 				Assert.Equal(new Vector2(2f, 1f), (Vector2)box.transform.localPosition);
 				Assert.Same(box, SelectCursor.GetSelectParts());
-				Assert.Equal(ACTION_TYPE.UPDATE, Last().ActionType);
-				Assert.Equal(Vector2.zero, (Vector2)Last().PrevData.PartsList.Single().Position);
-				Assert.Equal(new Vector2(2f, 1f), (Vector2)Last().NextData.PartsList.Single().Position);
+				Assert.Equal(ACTION_TYPE.UPDATE, CraftScene.Last().ActionType);
+				Assert.Equal(Vector2.zero, (Vector2)CraftScene.Last().PrevData.PartsList.Single().Position);
+				Assert.Equal(new Vector2(2f, 1f), (Vector2)CraftScene.Last().NextData.PartsList.Single().Position);
 			}
 		}
 
@@ -160,7 +154,7 @@ namespace Game.Tests
 			{
 				CraftScene.Open(server);
 				CraftParts plank = CraftScene.Place("2");
-				Tap("ButtonDuplicate");
+				CraftScene.Tap("ButtonDuplicate");
 
 				CraftParts copy = SelectCursor.GetSelectParts();
 				Assert.Equal(2, CraftScene.Parts().Count);
@@ -169,8 +163,8 @@ namespace Game.Tests
 				Assert.Equal(new Vector2(0.5f, 0.5f), (Vector2)copy.transform.localPosition);
 				Assert.Equal(plank.transform.localScale, copy.transform.localScale);
 				Assert.Same(copy, CraftScene.Touch(copy).m_CraftParts);
-				Assert.Equal(ACTION_TYPE.ADD, Last().ActionType);
-				Assert.Equal(copy.name, Last().NextData.PartsList.Single().ObjectName);
+				Assert.Equal(ACTION_TYPE.ADD, CraftScene.Last().ActionType);
+				Assert.Equal(copy.name, CraftScene.Last().NextData.PartsList.Single().ObjectName);
 				Assert.Equal(0, EngineHost.Exceptions);
 			}
 		}
@@ -182,19 +176,19 @@ namespace Game.Tests
 			{
 				CraftScene.Open(server);
 				CraftParts box = CraftScene.Place("1"), plank = CraftScene.Place("2");
-				Tap("ButtonDelete");
+				CraftScene.Tap("ButtonDelete");
 				Assert.Equal(new[] { box }, CraftScene.Parts());
-				Assert.Equal(ACTION_TYPE.DELETE, Last().ActionType);
-				Assert.Equal(plank.Uuid, Last().PrevData.PartsList.Single().Uuid);
+				Assert.Equal(ACTION_TYPE.DELETE, CraftScene.Last().ActionType);
+				Assert.Equal(plank.Uuid, CraftScene.Last().PrevData.PartsList.Single().Uuid);
 
-				Tap("ButtonGoal");
-				Find<SettingsUIManager>().PushButtonAllDelete();
-				EngineHost.RunUntil(() => Find<DialogCheckAllDelete>() != null);
-				Find<DialogCheckAllDelete>().PushDelete();
-				EngineHost.RunUntil(() => Find<SettingsUIManager>() != null);
+				CraftScene.Tap("ButtonGoal");
+				CraftScene.Find<SettingsUIManager>().PushButtonAllDelete();
+				EngineHost.RunUntil(() => CraftScene.Find<DialogCheckAllDelete>() != null);
+				CraftScene.Find<DialogCheckAllDelete>().PushDelete();
+				EngineHost.RunUntil(() => CraftScene.Find<SettingsUIManager>() != null);
 				Assert.Empty(CraftScene.Parts());
-				Assert.Equal(ACTION_TYPE.ALL_DELETE, Last().ActionType);
-				Assert.Equal("1", Last().PrevData.PartsList.Single().Uuid);
+				Assert.Equal(ACTION_TYPE.ALL_DELETE, CraftScene.Last().ActionType);
+				Assert.Equal("1", CraftScene.Last().PrevData.PartsList.Single().Uuid);
 				Assert.Equal(0, EngineHost.Exceptions);
 			}
 		}
@@ -210,8 +204,8 @@ namespace Game.Tests
 				CraftScene.Drag(CraftScene.Cursor<SelectActionRotation>(), Cursor + new Vector3(1f, 1f), Cursor + new Vector3(0.8f, 1f), CraftScene.UICamera);
 
 				Assert.Equal(10f, plank.transform.localRotation.eulerAngles.z, 3);
-				Assert.Equal(ACTION_TYPE.UPDATE, Last().ActionType);
-				Assert.Equal(10f, Last().NextData.PartsList.Single().Rotation.z, 3);
+				Assert.Equal(ACTION_TYPE.UPDATE, CraftScene.Last().ActionType);
+				Assert.Equal(10f, CraftScene.Last().NextData.PartsList.Single().Rotation.z, 3);
 			}
 		}
 
@@ -250,8 +244,8 @@ namespace Game.Tests
 				CraftScene.Drag(CraftScene.Cursor<SelectActionScaleAll>(), Cursor + new Vector3(1f, 1f), Cursor + new Vector3(1.2f, 1.1f), CraftScene.UICamera);
 				Assert.Equal(1.21f, box.transform.localScale.x, 3);
 				Assert.Equal(1.155f, box.transform.localScale.y, 3);
-				Assert.Equal(ACTION_TYPE.UPDATE, Last().ActionType);
-				Assert.Equal(1.21f, Last().NextData.PartsList.Single().Scale.x, 3);
+				Assert.Equal(ACTION_TYPE.UPDATE, CraftScene.Last().ActionType);
+				Assert.Equal(1.21f, CraftScene.Last().NextData.PartsList.Single().Scale.x, 3);
 			}
 		}
 
@@ -269,15 +263,15 @@ namespace Game.Tests
 				CraftParts group = SelectCursor.GetSelectParts();
 				Assert.Equal("Q_Craft_Group", group.tag);
 				Assert.Null(box.PartsRigidbody);
-				Assert.Equal(ACTION_TYPE.GROUP, Last().ActionType);
-				Assert.Equal(2, Last().NextData.PartsList.Single().GroupList.Count);
+				Assert.Equal(ACTION_TYPE.GROUP, CraftScene.Last().ActionType);
+				Assert.Equal(2, CraftScene.Last().NextData.PartsList.Single().GroupList.Count);
 
 				Push(CraftScene.Cursor<SelectActionGroup>());
 				Assert.Equal(new[] { box, wheel }, CraftScene.Parts().OrderBy(p => p.name));
 				Assert.NotNull(box.PartsRigidbody);
 				Assert.False(SelectCursor.IsSelect());
-				Assert.Equal(ACTION_TYPE.GROUP, Last().ActionType);
-				Assert.Equal(new[] { box.name, wheel.name }, Last().NextData.PartsList.Select(d => d.ObjectName));
+				Assert.Equal(ACTION_TYPE.GROUP, CraftScene.Last().ActionType);
+				Assert.Equal(new[] { box.name, wheel.name }, CraftScene.Last().NextData.PartsList.Select(d => d.ObjectName));
 				Assert.Equal(0, EngineHost.Exceptions);
 			}
 		}
@@ -292,15 +286,15 @@ namespace Game.Tests
 				Assert.Equal("テキストを入力", text.TextMessage);
 				Push(CraftScene.Cursor<SelectActionTextInput>());
 				EngineHost.RunUntil(() => DialogTextInput.Instance != null);
-				Assert.Equal("テキストを入力", Find<DialogTextInput>().GetComponentInChildren<InputField>().text);
+				Assert.Equal("テキストを入力", CraftScene.Find<DialogTextInput>().GetComponentInChildren<InputField>().text);
 
-				Find<DialogTextInput>().GetComponentInChildren<InputField>().text = "ゴールはここ";
-				Find<DialogTextInput>().PushButtonOK();
-				EngineHost.RunUntil(() => Find<DialogTextInput>() == null);
+				CraftScene.Find<DialogTextInput>().GetComponentInChildren<InputField>().text = "ゴールはここ";
+				CraftScene.Find<DialogTextInput>().PushButtonOK();
+				EngineHost.RunUntil(() => CraftScene.Find<DialogTextInput>() == null);
 				Assert.Equal("ゴールはここ", text.TextMessage);
 				Assert.Equal("ゴールはここ", text.GetComponentInChildren<TextMesh>().text);
-				Assert.Equal(ACTION_TYPE.UPDATE, Last().ActionType);
-				Assert.Equal("ゴールはここ", Last().NextData.PartsList.Single().TextMessage);
+				Assert.Equal(ACTION_TYPE.UPDATE, CraftScene.Last().ActionType);
+				Assert.Equal("ゴールはここ", CraftScene.Last().NextData.PartsList.Single().TextMessage);
 				Assert.Equal(0, EngineHost.Exceptions);
 			}
 		}
@@ -313,7 +307,7 @@ namespace Game.Tests
 				CraftScene.Open(server);
 				CraftParts box = CraftScene.Place("1");
 				Push(CraftScene.Cursor<SelectActionOption>());
-				PartsParamUIManager panel = Find<PartsParamUIManager>();
+				PartsParamUIManager panel = CraftScene.Find<PartsParamUIManager>();
 				Assert.True(panel.transform.Find("Move/Kinematic").GetComponent<Toggle>().isOn);
 
 				panel.transform.Find("Axis/Toggle90").GetComponent<Toggle>().isOn = true;
@@ -332,8 +326,8 @@ namespace Game.Tests
 				Assert.Equal(0.45f, box.GravityScale);
 				Assert.True(box.IsReversalX);
 				Assert.Equal("Q_Craft_ClearTarget", box.tag);
-				DeployParts next = Last().NextData.PartsList.Single();
-				Assert.Equal(ACTION_TYPE.UPDATE, Last().ActionType);
+				DeployParts next = CraftScene.Last().NextData.PartsList.Single();
+				Assert.Equal(ACTION_TYPE.UPDATE, CraftScene.Last().ActionType);
 				Assert.True(next.IsHinge && next.IsReversalX && next.PartsTag == "Q_Craft_ClearTarget");
 				Assert.Equal(0, EngineHost.Exceptions);
 			}

@@ -18,13 +18,18 @@ namespace Game.Tests
 	/// </summary>
 	public static class CraftScene
 	{
+		public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+		/// <summary>Taps a button by name and lets what it starts run a few frames.</summary>
+		public static void Tap(string name) { World.Tap(name); EngineHost.RunFrames(3); }
+
+		/// <summary>The newest history entry.</summary>
+		public static CraftHistory Last() { return HistoryManager.GetHistory(HistoryManager.HistorySize - 1); }
+
 		/// <summary>Runs the title over a guest account of the server's until the content is downloaded.</summary>
 		public static Account Title(Server server)
 		{
-			Account account = new Account { Uuid = "uuid-craft", UserId = 7, DisplayId = "000000007", Name = "つくる" };
-			server.State.Accounts.Add(account);
-			QCraftWebApiPreference.UUID = account.Uuid;
-			QCraftWebApiPreference.UserIdAsInteger = account.UserId;
+			Account account = World.SignedIn(server, "つくる", 7);
 			// A fresh process: the goal settings (statics) at their defaults.
 			Dictionary<string, object> goal = GoalManager.ToJSON();
 			foreach (string key in new List<string>(goal.Keys)) goal[key] = 0;
@@ -70,11 +75,7 @@ namespace Game.Tests
 			RectTransform canvas = (RectTransform)canvasObject.transform;
 			canvas.sizeDelta = new Vector2(Screen.width, Screen.height);
 
-			GameObject dialogs = Scene.Object("DialogManager", canvas);
-			DialogManager dialogManager = dialogs.AddComponent<DialogManager>();
-			Scene.Set(dialogManager, "m_ParantCanvas", dialogs.GetComponent<RectTransform>());
-			Scene.Set(dialogManager, "m_BackImage", Scene.Object("BackImage", dialogs.transform).AddComponent<Image>());
-			Scene.Set(dialogManager, "m_FpsText", Scene.Object("FpsText", dialogs.transform).AddComponent<Text>());
+			Scene.DialogManager(canvas);
 
 			GameObject craftUi = ModeUi("CraftModeUI", canvas, true);
 			CraftModeUIManager craft = craftUi.AddComponent<CraftModeUIManager>();

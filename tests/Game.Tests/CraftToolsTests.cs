@@ -14,16 +14,10 @@ namespace Game.Tests
 {
 	public class CraftToolsTests
 	{
-		static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
-		static void Tap(string name) { World.Tap(name); EngineHost.RunFrames(3); }
-
-		static CraftHistory Last() { return HistoryManager.GetHistory(HistoryManager.HistorySize - 1); }
-
 		/// <summary>Taps a history button and runs until the parts it brings back are built.</summary>
 		static void Step(string button)
 		{
-			Tap(button);
+			CraftScene.Tap(button);
 			EngineHost.RunUntil(() => DialogManager.IsClose());
 			EngineHost.RunFrames(2);
 		}
@@ -32,7 +26,7 @@ namespace Game.Tests
 
 		static SettingsUIManager Settings()
 		{
-			Tap("ButtonGoal");
+			CraftScene.Tap("ButtonGoal");
 			return MenuScene.Open<SettingsUIManager>();
 		}
 
@@ -52,8 +46,8 @@ namespace Game.Tests
 				CraftParts box = CraftScene.Place("1");
 				CraftScene.Drag(CraftScene.Touch(box), Vector3.zero, new Vector3(2f, 1f, 0f));
 				CraftScene.Place("2");
-				Tap("ButtonDelete");
-				Tap("ButtonHistory");
+				CraftScene.Tap("ButtonDelete");
+				CraftScene.Tap("ButtonHistory");
 				Assert.Equal("5/5", Counter);
 
 				Step("ButtonPrev");
@@ -69,7 +63,7 @@ namespace Game.Tests
 				Assert.Equal(new Vector2(2f, 1f), (Vector2)box.transform.localPosition);
 				// As after a save: leaving with the history moved marks the craft edited again.
 				HistoryManager.IsEdited = false;
-				Tap("ButtonHistoryExit");
+				CraftScene.Tap("ButtonHistoryExit");
 				Assert.Equal(CraftStateManager.PLAY_MODE.CRAFT, CraftStateManager.PlayMode);
 				Assert.True(HistoryManager.IsEdited);
 				Assert.Equal(0, EngineHost.Exceptions);
@@ -91,7 +85,7 @@ namespace Game.Tests
 				MenuScene.Open<SettingsUIManager>().PushButtonClose();
 				EngineHost.RunUntil(() => DialogManager.IsClose());
 				Assert.Empty(CraftScene.Parts());
-				Tap("ButtonHistory");
+				CraftScene.Tap("ButtonHistory");
 
 				Step("ButtonPrev");
 				Assert.Equal(2, Assert.Single(CraftScene.Parts(), p => p.CompareTag("Q_Craft_Group")).GroupList.Count);
@@ -110,25 +104,25 @@ namespace Game.Tests
 			using (Server server = World.StartServer())
 			{
 				CraftScene.Open(server);
-				Tap("ButtonZoom");
+				CraftScene.Tap("ButtonZoom");
 				Slider slider = GameObject.Find("ZoomModeUI/Left_UI/Slider").GetComponent<Slider>();
 				Assert.Equal(5f, slider.value);
-				ZoomGuideFrame frame = Find<ZoomGuideFrame>();
+				ZoomGuideFrame frame = CraftScene.Find<ZoomGuideFrame>();
 				Assert.Same(Camera.main.transform, frame.transform.parent);
 
 				slider.value = 3f;
 				Vector3 ui = CraftScene.UICamera.transform.position;
-				CraftScene.Drag(Find<ZoomModeUIManager>(), ui, ui - new Vector3(3f, 3f, 0f), CraftScene.UICamera);
+				CraftScene.Drag(CraftScene.Find<ZoomModeUIManager>(), ui, ui - new Vector3(3f, 3f, 0f), CraftScene.UICamera);
 				Assert.Equal(3f, Camera.main.orthographicSize);
 				Assert.Equal(new Vector3(2.55f, 2f, -5f), Camera.main.transform.localPosition);
 				Assert.Equal(new Vector3(-2.55f, -2f, 5f), GameObject.Find("GridManager/Grid").transform.localPosition);
 				Assert.Equal(3f, GameObject.Find("GridManager").GetComponent<Camera>().orthographicSize);
 				Assert.Equal(0.6f, frame.transform.localScale.x, 3);
 
-				Tap("ButtonZoomReset");
+				CraftScene.Tap("ButtonZoomReset");
 				Assert.Equal(5f, Camera.main.orthographicSize);
 				Assert.Equal(new Vector3(0f, 0f, -5f), Camera.main.transform.localPosition);
-				Tap("ButtonZoomEnd");
+				CraftScene.Tap("ButtonZoomEnd");
 				Assert.Equal(CraftStateManager.PLAY_MODE.CRAFT, CraftStateManager.PlayMode);
 				Assert.False(frame.gameObject.activeSelf);
 				Assert.Equal(0, EngineHost.Exceptions);
@@ -146,15 +140,15 @@ namespace Game.Tests
 				Choose("ClearCondition/Range", 1);
 				Check("Floor/Top", true);
 				Check("Floor/Left", false);
-				Tap("SettingsUI(Clone)/ButtonOk");
+				CraftScene.Tap("SettingsUI(Clone)/ButtonOk");
 
 				Assert.Equal(CONDITION.LEAVE, GoalManager.ClearCondition);
 				Assert.Equal(1, (int)GoalManager.GetClearType());
 				Assert.NotNull(GameObject.Find("FloorManager/BlockTop"));
 				Assert.Null(GameObject.Find("FloorManager/BlockLeft"));
-				Assert.Equal(ACTION_TYPE.SETTING, Last().ActionType);
-				Assert.Equal(0L, Last().PrevData.GoalCondition["clear_condition"]);
-				Assert.Equal(true, Last().NextData.FloorContidion["is_floor_top"]);
+				Assert.Equal(ACTION_TYPE.SETTING, CraftScene.Last().ActionType);
+				Assert.Equal(0L, CraftScene.Last().PrevData.GoalCondition["clear_condition"]);
+				Assert.Equal(true, CraftScene.Last().NextData.FloorContidion["is_floor_top"]);
 				Assert.Equal(0, EngineHost.Exceptions);
 			}
 		}
@@ -168,9 +162,9 @@ namespace Game.Tests
 				Settings();
 				Choose("ClearCondition/Target", (int)TARGET_TYPE.DRAW_OBJECT);
 				Check("Floor/Bottom", false);
-				Tap("SettingsUI(Clone)/ButtonOk");
+				CraftScene.Tap("SettingsUI(Clone)/ButtonOk");
 				EngineHost.RunUntil(() => DialogManager.IsClose());
-				Tap("ButtonHistory");
+				CraftScene.Tap("ButtonHistory");
 
 				Step("ButtonPrev");
 				Assert.Equal(TARGET_TYPE.CLEAR_TARGET, GoalManager.ClearTargerType);
@@ -203,13 +197,13 @@ namespace Game.Tests
 				Assert.Equal(1, (int)data["goal_condition"]["clear_type"]);
 				Assert.True((bool)data["floor_condition"]["is_floor_top"]);
 				Assert.Equal(new[] { "/craft/checkngword", "/craft/upload" }, server.State.Calls.Select(c => c.Path).Where(p => p.StartsWith("/craft/")));
-				Tap("DialogCommon(Clone)/ButtonOk");
+				CraftScene.Tap("DialogCommon(Clone)/ButtonOk");
 				Assert.False(HistoryManager.IsEdited);
 
 				// Saved, the return goes straight to the menu, whose craft list shows it.
 				SceneManager.sceneLoaded += (scene, mode) => MenuScene.Roots();
-				Tap("ButtonSave");
-				EngineHost.RunUntil(() => Find<SaveSlotCheck>() != null);
+				CraftScene.Tap("ButtonSave");
+				EngineHost.RunUntil(() => CraftScene.Find<SaveSlotCheck>() != null);
 				MenuScene.Settle();
 				Assert.Equal(Slot(server, 3).CraftId, MenuScene.Slot(3).SlotData.CraftID);
 			}
@@ -226,9 +220,9 @@ namespace Game.Tests
 				MenuScene.Open<DialogCheckSave>().PushSave();
 				// The call's own error dialog first, then the craft's message.
 				Assert.True(EngineHost.RunUntil(() => World.DialogText() == "通信エラーが発生しました。(1001)"));
-				Tap("DialogCommon(Clone)/ButtonOk");
+				CraftScene.Tap("DialogCommon(Clone)/ButtonOk");
 				Assert.True(EngineHost.RunUntil(() => World.DialogText() == "その言葉は使えません！"));
-				Tap("DialogCommon(Clone)/ButtonOk");
+				CraftScene.Tap("DialogCommon(Clone)/ButtonOk");
 				Assert.True(EngineHost.RunUntil(() => DialogManager.IsClose()));
 				Assert.Null(Slot(server, 3));
 				Assert.True(HistoryManager.IsEdited);
@@ -272,7 +266,7 @@ namespace Game.Tests
 				CraftScene.Place("3");
 				string loaded = null;
 				SceneManager.sceneLoaded += (scene, mode) => loaded = scene.name;
-				Tap("ButtonSave");
+				CraftScene.Tap("ButtonSave");
 				DialogCheckReturn dialog = MenuScene.Open<DialogCheckReturn>();
 				if (save) dialog.PushSaveReturn();
 				else dialog.PushNotSaveReturn();
@@ -290,7 +284,7 @@ namespace Game.Tests
 			using (Server server = World.StartServer())
 			{
 				CraftScene.Open(server);
-				Tap("ButtonHelp");
+				CraftScene.Tap("ButtonHelp");
 				Assert.Equal("http://wiki.example/qcraft", EngineHost.OpenedUrls.Last());
 			}
 		}

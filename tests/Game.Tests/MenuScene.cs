@@ -125,11 +125,7 @@ namespace Game.Tests
 				buttons[i].onClick.AddListener(pushes[i]);
 			}
 
-			GameObject dialogs = Scene.Object("DialogManager", canvas);
-			DialogManager dialogManager = dialogs.AddComponent<DialogManager>();
-			Scene.Set(dialogManager, "m_ParantCanvas", dialogs.GetComponent<RectTransform>());
-			Scene.Set(dialogManager, "m_BackImage", Scene.Object("BackImage", dialogs.transform).AddComponent<Image>());
-			Scene.Set(dialogManager, "m_FpsText", Scene.Object("FpsText", dialogs.transform).AddComponent<Text>());
+			Scene.DialogManager(canvas);
 			return manager;
 		}
 

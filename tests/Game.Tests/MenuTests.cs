@@ -11,7 +11,6 @@ namespace Game.Tests
 	public class MenuTests
 	{
 		static Transform Find(string path) { return GameObject.Find(path).transform; }
-		static string Text(string path) { return MenuScene.Text(path); }
 
 		[Fact]
 		public void PageButtonsShowTheirPageHideTheOthersAndMarkTheHeader()
@@ -147,7 +146,7 @@ namespace Game.Tests
 				MenuScene.Open<DialogConf>();
 				World.Tap("DialogConf(Clone)/ButtonCraft");
 				MenuScene.Open<DialogNotEdit>();
-				Assert.StartsWith("「公開停止中」のため編集できません。", Text("DialogNotEdit(Clone)/Message"));
+				Assert.StartsWith("「公開停止中」のため編集できません。", MenuScene.Text("DialogNotEdit(Clone)/Message"));
 			}
 		}
 
@@ -164,7 +163,7 @@ namespace Game.Tests
 
 				MenuScene.Slot(2).PushButtonGotoMain();
 				MenuScene.Open<DialogConf>();
-				Assert.Equal("002", Text("DialogConf(Clone)/No"));
+				Assert.Equal("002", MenuScene.Text("DialogConf(Clone)/No"));
 				World.Tap("DialogConf(Clone)/ButtonCraft");
 
 				Assert.True(EngineHost.RunUntil(() => loaded == "02_Craft"));
@@ -185,12 +184,12 @@ namespace Game.Tests
 				MenuScene.Open<DialogConf>();
 				World.Tap("DialogConf(Clone)/ButtonInfo");
 				MenuScene.Open<DialogInfo>();
-				Assert.Equal("ころころ", Text("DialogInfo(Clone)/Title"));
-				Assert.Equal("つみあげ", Text("DialogInfo(Clone)/Tag"));
+				Assert.Equal("ころころ", MenuScene.Text("DialogInfo(Clone)/Title"));
+				Assert.Equal("つみあげ", MenuScene.Text("DialogInfo(Clone)/Tag"));
 
 				World.Tap("DialogInfo(Clone)/ButtonEdit");
 				MenuScene.Open<DialogInfoEdit>();
-				Assert.Equal("つみあげ", Text("DialogInfoEdit(Clone)/Tag/Label"));
+				Assert.Equal("つみあげ", MenuScene.Text("DialogInfoEdit(Clone)/Tag/Label"));
 				Find("DialogInfoEdit(Clone)/TitleEdit").GetComponent<InputField>().text = "ごろごろ";
 				Find("DialogInfoEdit(Clone)/Tag").GetComponent<Dropdown>().value = 2;
 				World.Tap("DialogInfoEdit(Clone)/ButtonOk");
@@ -219,8 +218,8 @@ namespace Game.Tests
 				MenuScene.Open<DialogStepUpload>();
 				Find("DialogStepUpload(Clone)/Step1/EditTitle").GetComponent<InputField>().text = "ころころ改";
 				World.Tap("DialogStepUpload(Clone)/ButtonNext");
-				Assert.Equal("001", Text("DialogStepUpload(Clone)/Step2/ConfView/Content/SlotID"));
-				Assert.Equal("ころころ改", Text("DialogStepUpload(Clone)/Step2/ConfView/Content/Title"));
+				Assert.Equal("001", MenuScene.Text("DialogStepUpload(Clone)/Step2/ConfView/Content/SlotID"));
+				Assert.Equal("ころころ改", MenuScene.Text("DialogStepUpload(Clone)/Step2/ConfView/Content/Title"));
 				World.Tap("DialogStepUpload(Clone)/ButtonUpload");
 				MenuScene.Open<DialogUpDatedInformation>();
 
@@ -266,8 +265,8 @@ namespace Game.Tests
 				Assert.Equal(6, rows.childCount);
 				Assert.Equal("公開問題数", rows.GetChild(1).Find("Title").GetComponent<Text>().text);
 				Assert.Equal("1", rows.GetChild(1).Find("Content").GetComponent<Text>().text);
-				Assert.Equal("たろう", Text("RankingPage(Clone)/UserData/Name"));
-				Assert.Equal(account.UserId.ToString(), Text("RankingPage(Clone)/UserData/UserID"));
+				Assert.Equal("たろう", MenuScene.Text("RankingPage(Clone)/UserData/Name"));
+				Assert.Equal(account.UserId.ToString(), MenuScene.Text("RankingPage(Clone)/UserData/UserID"));
 			}
 		}
 
@@ -291,9 +290,9 @@ namespace Game.Tests
 
 				item.OnPressDetail();
 				MenuScene.Open<DialogCraftDetailData>();
-				Assert.Equal("【公開中】ころころ", Text("DialogCraftDetailData(Clone)/Title"));
-				Assert.Equal("たろう", Text("DialogCraftDetailData(Clone)/Information/Creator"));
-				Assert.Equal("つみあげシリーズ", Text("DialogCraftDetailData(Clone)/Information/Tag"));
+				Assert.Equal("【公開中】ころころ", MenuScene.Text("DialogCraftDetailData(Clone)/Title"));
+				Assert.Equal("たろう", MenuScene.Text("DialogCraftDetailData(Clone)/Information/Creator"));
+				Assert.Equal("つみあげシリーズ", MenuScene.Text("DialogCraftDetailData(Clone)/Information/Tag"));
 			}
 		}
 
@@ -321,7 +320,7 @@ namespace Game.Tests
 				MenuScene.Settle();
 
 				Assert.Equal("じろう", account.Name);
-				Assert.Equal("じろう", Text("RankingPage(Clone)/UserData/Name"));
+				Assert.Equal("じろう", MenuScene.Text("RankingPage(Clone)/UserData/Name"));
 			}
 		}
 
@@ -346,7 +345,7 @@ namespace Game.Tests
 				Assert.Contains("by たろう", tweet.Message);
 				Assert.EndsWith("#qcraft", tweet.Message);
 				Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, tweet.Image.Take(4));
-				Assert.Equal("line", line.Service);
+				Assert.Equal("chat", line.Service);
 				Assert.DoesNotContain("#qcraft", line.Message);
 			}
 		}

@@ -38,11 +38,7 @@ namespace Game.Tests
 			canvasObject.AddComponent<Canvas>();
 			RectTransform canvas = (RectTransform)canvasObject.transform;
 			canvas.sizeDelta = new Vector2(Screen.width, Screen.height);
-			GameObject dialogs = Scene.Object("DialogManager", canvas);
-			DialogManager dialogManager = dialogs.AddComponent<DialogManager>();
-			Scene.Set(dialogManager, "m_ParantCanvas", dialogs.GetComponent<RectTransform>());
-			Scene.Set(dialogManager, "m_BackImage", Scene.Object("BackImage", dialogs.transform).AddComponent<Image>());
-			Scene.Set(dialogManager, "m_FpsText", Scene.Object("FpsText", dialogs.transform).AddComponent<Text>());
+			Scene.DialogManager(canvas);
 
 			PhysicsPlayManager play = Scene.Object("PhysicsPlayManager", canvas).AddComponent<PhysicsPlayManager>();
 			GameObject retry = Scene.Object("ButtonRetry", canvas), exit = Scene.Object("ButtonExit", canvas);

@@ -13,8 +13,6 @@ namespace Game.Tests
 {
 	public class PhysicsTests
 	{
-		static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
 		/// <summary>The bodies built for play (not the craft's parts), by uuid.</summary>
 		static Dictionary<string, PhysicsParts> Bodies()
 		{
@@ -48,18 +46,18 @@ namespace Game.Tests
 				Assert.True(bodies["1"].GetComponent<HingeJoint2D>().connectedBody.isKinematic);
 				Assert.NotNull(bodies["2"].GetComponent<HingeJoint2D>());
 
-				Find<PhysicsModeUIManager>().PushButtonRetry();
+				CraftScene.Find<PhysicsModeUIManager>().PushButtonRetry();
 				Assert.Equal(GoalManager.GOAL_STATE.INI, GoalManager.State);
 				Assert.True(EngineHost.RunUntil(() => GoalManager.State == GoalManager.GOAL_STATE.PLAYING));
 				Assert.NotSame(bodies["1"], Bodies()["1"]);
 				Assert.Equal(2f, Bodies()["1"].PartsRigidbody.mass);
 
-				Find<PhysicsModeUIManager>().PushButtonCraftMode();
+				CraftScene.Find<PhysicsModeUIManager>().PushButtonCraftMode();
 				Assert.True(EngineHost.RunUntil(() => CraftStateManager.PlayMode == CraftStateManager.PLAY_MODE.CRAFT));
 				EngineHost.RunFrames(3);
 				Assert.Equal(new[] { "1", "2" }, CraftScene.Parts().Select(c => c.Uuid).OrderBy(u => u));
 				Assert.Empty(Bodies());
-				Assert.Null(Find<DialogCheckUpload>());
+				Assert.Null(CraftScene.Find<DialogCheckUpload>());
 				Assert.Equal(0, EngineHost.Exceptions);
 			}
 		}
@@ -126,7 +124,7 @@ namespace Game.Tests
 				PhysicsScene.Dress();
 				CraftScene.Place("1");
 				Play();
-				PhysicsDrawManager draw = Find<PhysicsDrawManager>();
+				PhysicsDrawManager draw = CraftScene.Find<PhysicsDrawManager>();
 
 				CraftScene.Drag(draw, new Vector3(-3f, -2f, 0f), new Vector3(-1f, -2f, 0f));
 				Transform root = Assert.Single(GameObject.FindGameObjectsWithTag(Tag.TAG_DRAW_ROOT)).transform;
@@ -157,7 +155,7 @@ namespace Game.Tests
 				Assert.Equal(CraftStateManager.PLAY_MODE.TEMP_PHYSICS, CraftStateManager.PlayMode);
 				Assert.Equal((false, 3f), (box.PartsRigidbody.isKinematic, box.PartsRigidbody.mass));
 				Assert.NotNull(box.GetComponent<HingeJoint2D>());
-				Find<TempPhysicsModeUIManager>().PushButtonExit();
+				CraftScene.Find<TempPhysicsModeUIManager>().PushButtonExit();
 				EngineHost.RunFrames(2);
 
 				Assert.Equal(CraftStateManager.PLAY_MODE.CRAFT, CraftStateManager.PlayMode);

@@ -17,9 +17,7 @@ namespace Game.Tests
 		static Server SignedIn(bool consent)
 		{
 			Server server = World.StartServer();
-			server.State.Accounts.Add(new Account { Uuid = "uuid-s", UserId = 3, DisplayId = "000000003", Name = "さくら" });
-			QCraftWebApiPreference.UUID = "uuid-s";
-			QCraftWebApiPreference.UserIdAsInteger = 3;
+			World.SignedIn(server, "さくら", 3);
 			if (consent)
 			{
 				PlayerPrefs.SetString("isRuleConsent", "True");

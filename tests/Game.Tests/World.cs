@@ -29,6 +29,16 @@ namespace Game.Tests
 			return server;
 		}
 
+		/// <summary>An account the server already has, and this device signed in to it before.</summary>
+		public static GameServer.Account SignedIn(GameServer.Server server, string name, long userId)
+		{
+			var account = new GameServer.Account { Uuid = "uuid-" + name, UserId = userId, DisplayId = userId.ToString("D9"), Name = name };
+			server.State.Accounts.Add(account);
+			jp.co.lanvivia.physics.craft.webapi.QCraftWebApiPreference.UUID = account.Uuid;
+			jp.co.lanvivia.physics.craft.webapi.QCraftWebApiPreference.UserIdAsInteger = userId;
+			return account;
+		}
+
 		/// <summary>The text of the common dialog shown now, or null.</summary>
 		public static string DialogText()
 		{

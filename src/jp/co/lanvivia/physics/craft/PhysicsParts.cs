@@ -274,21 +274,11 @@ namespace jp.co.lanvivia.physics.craft
 		/// </summary>
 		public List<DeployParts> GetDeployDataList()
 		{
-			List<DeployParts> list = new List<DeployParts>();
-			if( ! CompareTag("Q_Craft_GroupTemp") )
+			if( CompareTag("Q_Craft_GroupTemp") )
 			{
-				list.Add( GetDeployData() );
-				return list;
+				return GetDeployData().GroupList;
 			}
-			foreach( GameObject obj in m_GroupList )
-			{
-				PhysicsParts parts = obj.GetComponent<PhysicsParts>();
-				if( parts != null )
-				{
-					list.Add( parts.GetDeployData() );
-				}
-			}
-			return list;
+			return new List<DeployParts> { GetDeployData() };
 		}
 		/// <summary>
 		/// クリアレンジの表示切り替え（CraftPartsが枠を切り替える。本体側は何もしない）
