@@ -135,6 +135,20 @@ namespace Game.Tests
 			Scene.Set(Action(cursor, "TextInput").AddComponent<SelectActionTextInput>(), "m_UIRectTransfrom", canvas);
 			Scene.Set(Scene.Object("MultipleSelectManager").AddComponent<MultipleSelectManager>(), "m_CursorParant", Scene.Object("MultipleSelectCursor").transform);
 
+			Field(canvas);
+			GameObject grid = new GameObject("GridManager");
+			new GameObject("Grid").transform.SetParent(grid.transform);
+			grid.AddComponent<Camera>();
+			grid.AddComponent<GridManager>();
+			new GameObject("CaptureManager").AddComponent<Camera>().gameObject.AddComponent<CaptureManager>();
+
+			EngineHost.RunUntil(() => PartsManager.PartsMasterData != null && DialogManager.IsClose() && CraftStateManager.PlayMode == CraftStateManager.PLAY_MODE.CRAFT);
+			EngineHost.RunFrames(3);
+		}
+
+		/// <summary>The managers of the play field that the craft and physics scenes share, and the clear's count and image.</summary>
+		public static void Field(Transform canvas)
+		{
 			new GameObject("PartsManager").AddComponent<PartsManager>();
 			new GameObject("PhysicsPersonalManager").AddComponent<PhysicsPersonalManager>();
 			new GameObject("PhysicsDrawManager").AddComponent<PhysicsDrawManager>();
@@ -151,14 +165,6 @@ namespace Game.Tests
 			GameObject clear = Scene.Object("ClearImage", canvas);
 			clear.AddComponent<Animator>();
 			Scene.Set(clear.AddComponent<ClearImage>(), "m_Image", clear.AddComponent<Image>());
-			GameObject grid = new GameObject("GridManager");
-			new GameObject("Grid").transform.SetParent(grid.transform);
-			grid.AddComponent<Camera>();
-			grid.AddComponent<GridManager>();
-			new GameObject("CaptureManager").AddComponent<Camera>().gameObject.AddComponent<CaptureManager>();
-
-			EngineHost.RunUntil(() => PartsManager.PartsMasterData != null && DialogManager.IsClose() && CraftStateManager.PlayMode == CraftStateManager.PLAY_MODE.CRAFT);
-			EngineHost.RunFrames(3);
 		}
 
 		/// <summary>A mode's UI under the canvas: an Animator whose close calls CloseUI, and the Left_UI and Right_UI groups.</summary>

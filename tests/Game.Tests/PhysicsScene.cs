@@ -46,23 +46,8 @@ namespace Game.Tests
 			exit.AddComponent<Button>().onClick.AddListener(play.PushExit);
 			Scene.Set(Scene.Set(Scene.Set(play, "m_Canvas", canvas), "m_ButtomRetryRT", retry.transform), "m_ButtomExitRT", exit.transform);
 
-			new GameObject("PartsManager").AddComponent<PartsManager>();
-			new GameObject("PhysicsPersonalManager").AddComponent<PhysicsPersonalManager>();
-			new GameObject("PhysicsDrawManager").AddComponent<PhysicsDrawManager>();
-			GameObject floor = new GameObject("FloorManager");
-			foreach (string side in new[] { "BlockTop", "BlockBottom", "BlockLeft", "BlockRight" })
-			{
-				new GameObject(side).transform.SetParent(floor.transform);
-			}
-			floor.AddComponent<FloorManager>();
-			new GameObject("GoalManager").AddComponent<GoalManager>();
-			GameObject count = Scene.Object("ClearCount", canvas);
-			count.AddComponent<Animator>();
-			count.AddComponent<ClearCount>();
-			GameObject clear = Scene.Object("ClearImage", canvas);
-			clear.AddComponent<Animator>();
-			Scene.Set(clear.AddComponent<ClearImage>(), "m_Image", clear.AddComponent<Image>());
-			Animate(count, clear);
+			CraftScene.Field(canvas);
+			Animate(canvas.Find("ClearCount").gameObject, canvas.Find("ClearImage").gameObject);
 			DrawArea();
 		}
 
