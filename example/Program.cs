@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using jp.co.lanvivia.physics.craft;
 using jp.co.lanvivia.physics.craft.webapi;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,13 +12,15 @@ using UnityEngine.UI;
 namespace Example
 {
 	/// <summary>
-	/// The start: does Unity's part for the first scene (00_Title) against the game server stand-in, and prints what
-	/// the title does. Standard input is the touch screen: `tap PATH`, `type PATH TEXT`, `toggle PATH`, a line each.
+	/// The start: does Unity's part for each scene the game loads, from 00_Title on, against the game server stand-in,
+	/// and prints what the game does. Standard input is the touch screen, a line each: `tap PATH`, `type PATH TEXT`,
+	/// `toggle PATH`, `touch PATH [X Y]`, `drag PATH X1 Y1 X2 Y2`, `show PATH` (see Touches).
 	/// </summary>
 	public static class Program
 	{
 		const int FRAME_LIMIT = 20000;
 		const int QUIET_FRAMES = 600;
+		const int SETTLE_FRAMES = 30;
 
 		public static int Main(string[] args)
 		{
@@ -39,12 +42,9 @@ namespace Example
 				SceneManager.sceneLoaded += (scene, mode) =>
 				{
 					Console.WriteLine("scene loaded: " + scene.name);
-					if (scene.name == "00_Title")
-					{
-						TitleScene.Build();
-					}
+					Scene.Build(scene.name);
 				};
-				TitleScene.Build();
+				Scene.Build("00_Title");
 
 				string line;
 				while ((line = Console.In.ReadLine()) != null)
@@ -57,11 +57,14 @@ namespace Example
 					string[] words = line.Split(new[] { ' ' }, 3);
 					string path = words.Length > 1 ? words[1] : string.Empty;
 					GameObject target = null;
+					int settled = 0;
 					bool found = EngineHost.RunUntil(() =>
 					{
-						watch.Check();
-						target = GameObject.Find(path);
-						return target != null && target.activeInHierarchy || EngineHost.QuitRequested || EngineHost.Exceptions > 0;
+						settled = watch.Check() ? 0 : settled + 1;
+						target = Touches.Find(path);
+						// A finger waits for the game to settle, as a player does: no scene fade covering the screen and
+						// nothing new for a moment.
+						return target != null && target.activeInHierarchy && FadeManager.Instance == null && settled >= SETTLE_FRAMES || EngineHost.QuitRequested || EngineHost.Exceptions > 0;
 					}, FRAME_LIMIT);
 					if (EngineHost.Exceptions > 0 || EngineHost.QuitRequested)
 					{
@@ -86,6 +89,15 @@ namespace Example
 						case "toggle":
 							Toggle toggle = target.GetComponent<Toggle>();
 							toggle.isOn = !toggle.isOn;
+							break;
+						case "touch":
+						case "drag":
+						case "show":
+							if (!Touches.Run(words[0], target, words.Length > 2 ? words[2] : string.Empty))
+							{
+								Console.WriteLine("bad points: " + line);
+								return 2;
+							}
 							break;
 						default:
 							Console.WriteLine("unknown action: " + words[0]);
@@ -146,12 +158,13 @@ namespace Example
 			}
 		}
 
-		/// <summary>Prints what the title has done since the last look.</summary>
+		/// <summary>Prints what the game has done since the last look.</summary>
 		class Watch
 		{
 			readonly string data;
 			readonly Dictionary<string, string> seen = new Dictionary<string, string>();
 			readonly HashSet<string> files = new HashSet<string>();
+			readonly Dictionary<string, int> counts = new Dictionary<string, int>();
 
 			public Watch(string data)
 			{
@@ -174,6 +187,18 @@ namespace Example
 				changed |= Show("user name", SceneStraideData.UserName);
 				GameObject tapToStart = GameObject.Find("Canvas/TitleManager/TapToStart");
 				changed |= Show("title", tapToStart != null && tapToStart.activeInHierarchy ? "ready: tap Canvas/TitleManager/TapToStart" : null);
+				changed |= Show("play mode", CraftStateManager.PlayMode.ToString());
+				CraftParts part = SelectCursor.GetSelectParts();
+				changed |= Show("part selected", part != null ? Touches.PathOf(part.transform) : seen.ContainsKey("part selected") ? "none" : null);
+				changed |= Show("history length", HistoryManager.HistorySize > 0 ? HistoryManager.HistorySize.ToString() : null);
+				changed |= Show("clear", GoalManager.IsCleared ? "cleared" : null);
+				changed |= Each("URL opened", EngineHost.OpenedUrls, url => url);
+				WebViewObject view = UnityEngine.Object.FindObjectOfType<WebViewObject>();
+				changed |= Show("web page", view != null && view.GetVisibility() ? view.Url : null);
+				changed |= Each("post", SNSManager.Posts, p => p.Service + (p.Image != null ? " with a picture: " : ": ") + p.Message.Replace("\n", " "));
+				changed |= Each("mail", SNSManager.Mails, m => m[0] + " to " + m[1]);
+				changed |= Each("alert", SNSManager.Alerts, a => a[0] + ": " + a[1]);
+				changed |= Show("clipboard", UtilityPlugin.ClipBoard);
 				if (EngineHost.FrameCount % 30 == 0)
 				{
 					foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories).Where(f => files.Add(f)).OrderBy(f => f))
@@ -183,6 +208,19 @@ namespace Example
 					}
 				}
 				return changed;
+			}
+
+			/// <summary>Prints the items a list has gained since the last look.</summary>
+			bool Each<T>(string what, List<T> list, Func<T, string> describe)
+			{
+				int before;
+				counts.TryGetValue(what, out before);
+				counts[what] = list.Count;
+				foreach (T item in list.Skip(before))
+				{
+					Console.WriteLine(what + ": " + describe(item));
+				}
+				return list.Count > before;
 			}
 
 			bool Show(string what, string value)

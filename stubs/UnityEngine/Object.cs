@@ -42,6 +42,13 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            List<T> list = new List<T>();
+            foreach (GameObject go in World.Objects)
+                if (go.activeInHierarchy) { T c = go.GetComponent<T>(); if (c) list.Add(c); }
+            return list.ToArray();
+        }
     }
 
     public class Component : Object

@@ -201,7 +201,6 @@ namespace Game.Tests
 				Assert.False(HistoryManager.IsEdited);
 
 				// Saved, the return goes straight to the menu, whose craft list shows it.
-				SceneManager.sceneLoaded += (scene, mode) => MenuScene.Roots();
 				CraftScene.Tap("ButtonSave");
 				EngineHost.RunUntil(() => CraftScene.Find<SaveSlotCheck>() != null);
 				MenuScene.Settle();
@@ -307,12 +306,7 @@ namespace Game.Tests
 		public void FloorSettingsGoToJsonAndBack()
 		{
 			World.NewDataFolder();
-			GameObject floor = new GameObject("FloorManager");
-			foreach (string side in new[] { "BlockTop", "BlockBottom", "BlockLeft", "BlockRight" })
-			{
-				new GameObject(side).transform.SetParent(floor.transform);
-			}
-			floor.AddComponent<FloorManager>();
+			Example.CraftScene.Field(Example.Scene.Object("Canvas").transform);
 			FloorManager.SetFlag(true, false, true, false);
 			string json = MiniJSON.Json.Serialize(FloorManager.ToJSON());
 			Assert.Equal("{\"is_floor_top\":true,\"is_floor_bottom\":false,\"is_floor_left\":true,\"is_floor_right\":false}", json);
@@ -321,7 +315,7 @@ namespace Game.Tests
 			FloorManager.ParseFromJSON(null);
 			FloorManager.ParseFromJSON((Dictionary<string, object>)MiniJSON.Json.Deserialize(json));
 			Assert.Equal(json, MiniJSON.Json.Serialize(FloorManager.ToJSON()));
-			Assert.False(floor.transform.Find("BlockBottom").gameObject.activeSelf);
+			Assert.False(GameObject.Find("FloorManager").transform.Find("BlockBottom").gameObject.activeSelf);
 		}
 
 		[Fact]

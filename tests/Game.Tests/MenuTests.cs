@@ -102,7 +102,13 @@ namespace Game.Tests
 				var account = MenuScene.Account(server);
 				server.State.CraftPageCount = 2;
 				MenuScene.Craft(server, account, 21, "にぺーじめ");
-				MenuScene.Build(selectedSlot: 25);
+				MenuScene.Build();
+				// Back from crafting on slot 25, the menu opens on that slot's page.
+				MenuScene.Slot(25).PushButtonGotoMain();
+				CraftScene.Loaded();
+				World.Tap("ButtonSave");
+				EngineHost.RunUntil(() => CraftScene.Find<SaveSlotCheck>() != null);
+				MenuScene.Settle();
 
 				Transform secondPage = Find("PageCraft/SelectPage/ScrollView/Content").GetChild(1);
 				Assert.Equal(21, secondPage.Find("Slot_1").GetComponent<SaveSlotCheck>().SlotID);

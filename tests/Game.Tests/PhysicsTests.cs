@@ -66,7 +66,6 @@ namespace Game.Tests
 		static void ClearInCraft(Server server)
 		{
 			CraftScene.Open(server);
-			PhysicsScene.Dress();
 			CraftScene.Place("239");
 			CraftScene.Place("1").tag = Tag.TAG_CLEAR_TARGET;
 			CraftScene.Place("241").TextMessage = "ゴールはここ";
@@ -121,7 +120,6 @@ namespace Game.Tests
 			using (Server server = World.StartServer())
 			{
 				CraftScene.Open(server);
-				PhysicsScene.Dress();
 				CraftScene.Place("1");
 				Play();
 				PhysicsDrawManager draw = CraftScene.Find<PhysicsDrawManager>();
@@ -172,14 +170,12 @@ namespace Game.Tests
 		{
 			using (Server server = World.StartServer())
 			{
-				Account account = CraftScene.Title(server);
+				Account account = MenuScene.Account(server);
 				Craft craft = MenuScene.Craft(server, account, 1, "ゴール");
 				craft.CraftData = PhysicsScene.Data(PhysicsScene.Part("239", Tag.TAG_CLEAR_RANGE, 1f, 0f), PhysicsScene.Part("1", Tag.TAG_CLEAR_TARGET, 1.5f, 0.5f));
-				SceneManager.LoadScene("01_MainMenu");
-				EngineHost.RunFrame();
 				MenuScene.Build();
 				string loaded = null;
-				SceneManager.sceneLoaded += (scene, mode) => { if ((loaded = scene.name) == "03_Physics") PhysicsScene.Build(); };
+				SceneManager.sceneLoaded += (scene, mode) => loaded = scene.name;
 				MenuScene.Slot(1).PushButtonGotoMain();
 				MenuScene.Open<DialogConf>();
 				World.Tap("DialogConf(Clone)/ButtonPhysics");
@@ -202,10 +198,7 @@ namespace Game.Tests
 		{
 			World.NewDataFolder();
 			GoalManager.ParseFromJSON(new Dictionary<string, object> { ["clear_condition"] = (long)condition, ["clear_target_type"] = (long)type, ["clear_target_num"] = (long)num, ["compare_sign"] = (long)sign, ["clear_type"] = (long)range });
-			new GameObject("GoalManager").AddComponent<GoalManager>();
-			GameObject count = new GameObject("ClearCount");
-			count.AddComponent<Animator>().entries.Add(new AnimatorEntry { trigger = "", state = "Count", events = { "Clear" }, length = PhysicsScene.CountSeconds });
-			count.AddComponent<ClearCount>();
+			Example.CraftScene.Field(Example.Scene.Object("Canvas").transform);
 			Body(Tag.TAG_CLEAR_RANGE, 0f, 2f).AddComponent<HitCheckWall>().SelectClearInRange(range == 0);
 			foreach (float x in xs) Body(type == TARGET_TYPE.DRAW_OBJECT ? Tag.TAG_DRAW_ROOT : Tag.TAG_CLEAR_TARGET, x, 0.5f);
 			GoalManager.ResetHitList();
@@ -238,7 +231,7 @@ namespace Game.Tests
 		[Fact]
 		public void EachConditionClearsWhenMetAtOnceOrAfterTheCountAndNotOtherwise()
 		{
-			int count = (int)(PhysicsScene.CountSeconds * 60);
+			int count = (int)(Example.CraftScene.CountSeconds * 60);
 			Assert.Equal(1, ClearFrame(CONDITION.MY_IN_WHITEAREA, 0.5f));
 			Assert.Equal(-1, ClearFrame(CONDITION.MY_IN_WHITEAREA, 3f));
 			Assert.InRange(ClearFrame(CONDITION.MY_IN_WHITEAREA_CONTINUE, 0.5f), count, count + 3);

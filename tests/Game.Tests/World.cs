@@ -16,6 +16,8 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 			EngineHost.Reset();
 			SNSManager.Reset();
+			// Unity's part: each scene the game loads comes with its roots.
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Example.Scene.Build(scene.name);
 			return dir;
 		}
 
