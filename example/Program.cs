@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Threading;
 using jp.co.lanvivia.physics.craft;
 using jp.co.lanvivia.physics.craft.webapi;
 using UnityEngine;
@@ -21,6 +23,7 @@ namespace Example
 		const int FRAME_LIMIT = 20000;
 		const int QUIET_FRAMES = 600;
 		const int SETTLE_FRAMES = 30;
+		const int FRAME_MILLISECONDS = 16;
 
 		public static int Main(string[] args)
 		{
@@ -46,15 +49,33 @@ namespace Example
 				};
 				Scene.Build("00_Title");
 
-				string line;
-				while ((line = Console.In.ReadLine()) != null)
+				// The game runs on, a frame at a time, while the player is yet to touch.
+				BlockingCollection<string> lines = new BlockingCollection<string>();
+				new Thread(() =>
 				{
+					for (string read; (read = Console.In.ReadLine()) != null; )
+					{
+						lines.Add(read);
+					}
+					lines.CompleteAdding();
+				}) { IsBackground = true }.Start();
+				string line;
+				while (!lines.IsCompleted && !EngineHost.QuitRequested && EngineHost.Exceptions == 0)
+				{
+					if (!lines.TryTake(out line, FRAME_MILLISECONDS))
+					{
+						EngineHost.RunFrame();
+						watch.Check();
+						continue;
+					}
 					line = line.Trim();
 					if (line.Length == 0 || line.StartsWith("#"))
 					{
 						continue;
 					}
-					string[] words = line.Split(new[] { ' ' }, 3);
+					// The path runs to the end of the line where nothing follows it.
+					string verb = line.Split(' ')[0];
+					string[] words = line.Split(new[] { ' ' }, verb == "tap" || verb == "toggle" || verb == "show" ? 2 : 3);
 					string path = words.Length > 1 ? words[1] : string.Empty;
 					GameObject target = null;
 					int settled = 0;
@@ -82,9 +103,23 @@ namespace Example
 							target.GetComponent<Button>().onClick.Invoke();
 							break;
 						case "type":
+							// Into an InputField, ending the edit; a Slider is set to the number, a Dropdown to the option.
+							string text = words.Length > 2 ? words[2] : string.Empty;
 							InputField input = target.GetComponent<InputField>();
-							input.text = words.Length > 2 ? words[2] : string.Empty;
-							input.onEndEdit.Invoke(input.text);
+							Dropdown dropdown = target.GetComponent<Dropdown>();
+							if (input != null)
+							{
+								input.text = text;
+								input.onEndEdit.Invoke(input.text);
+							}
+							else if (dropdown != null)
+							{
+								dropdown.value = dropdown.options.FindIndex(o => o.text == text);
+							}
+							else
+							{
+								target.GetComponent<Slider>().value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+							}
 							break;
 						case "toggle":
 							Toggle toggle = target.GetComponent<Toggle>();
@@ -192,7 +227,6 @@ namespace Example
 				changed |= Show("part selected", part != null ? Touches.PathOf(part.transform) : seen.ContainsKey("part selected") ? "none" : null);
 				changed |= Show("history length", HistoryManager.HistorySize > 0 ? HistoryManager.HistorySize.ToString() : null);
 				changed |= Show("clear", GoalManager.IsCleared ? "cleared" : null);
-				changed |= Each("URL opened", EngineHost.OpenedUrls, url => url);
 				WebViewObject view = UnityEngine.Object.FindObjectOfType<WebViewObject>();
 				changed |= Show("web page", view != null && view.GetVisibility() ? view.Url : null);
 				changed |= Each("post", SNSManager.Posts, p => p.Service + (p.Image != null ? " with a picture: " : ": ") + p.Message.Replace("\n", " "));

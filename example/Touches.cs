@@ -11,7 +11,8 @@ namespace Example
 	/// <summary>
 	/// The touch screen's part for the field's jobs: a press, a drag and a release as Unity's EventSystem delivers them to
 	/// the object at a path (its IPointerDownHandler, IDragHandler, IPointerUpHandler, or its nearest parent's), with one
-	/// finger on the screen while it is pressed; and `show`, what stands at and under a path. A path segment NAME[N] is
+	/// finger on the screen while it is pressed; and `show`, what stands at and under a path (texts, toggles, slider
+	/// values, dropdown options, sprites; off the canvas the transform, tag and body). A path segment NAME[N] is
 	/// the N-th active object of that name there (from 1).
 	/// </summary>
 	public static class Touches
@@ -160,12 +161,14 @@ namespace Example
 			InputField input = go.GetComponent<InputField>();
 			Toggle toggle = go.GetComponent<Toggle>();
 			Slider slider = go.GetComponent<Slider>();
+			Dropdown dropdown = go.GetComponent<Dropdown>();
 			Image image = go.GetComponent<Image>();
 			Rigidbody2D body = go.GetComponent<Rigidbody2D>();
 			if (text != null && text.text.Length > 0) what.Add("\"" + text.text.Replace("\n", " ") + "\"");
 			if (input != null) what.Add("input \"" + input.text + "\"");
 			if (toggle != null) what.Add(toggle.isOn ? "on" : "off");
 			if (slider != null) what.Add("value " + F(slider.value));
+			if (dropdown != null) what.Add("options " + string.Join(" | ", dropdown.options.Select(o => o.text)) + (dropdown.options.Count > 0 ? ": " + dropdown.options[dropdown.value].text : string.Empty));
 			if (image != null && image.sprite != null) what.Add(("sprite " + image.sprite.name).Trim());
 			bool onCanvas = false;
 			for (Transform p = t; p != null && !onCanvas; p = p.parent)
