@@ -238,7 +238,7 @@ public class CraftDataConnectLoader : MonoBehaviour
 	// NGワードチェック
 	//==================================================
     private IEnumerator CheckNgwordList( System.Action _AfterProcess ) {
-        // The connecting indicator opens once for the whole batch instead of once per word.
+        // The connecting indicator opens before the first word; each word's call shows it while it runs and closes it after.
         DialogManager.StartConnectting();
         foreach( string str in m_NgwordCheckList)
         {

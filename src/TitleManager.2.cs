@@ -424,9 +424,27 @@ public class SoundManager : MonoBehaviour
 
 	private static SoundManager m_Instance;
 
-	public static class SEDATA { public const int SE_BUTTON = 0, SE_ARRIVAL = 1; }
-	public static class SE_ID { public const int BUTTON = 0; }
-	public static class BGMDATA { public const int BGM_BUILD = 1; }
+	/// <summary>
+	/// 効果音の番号 : m_SeList の添字
+	/// </summary>
+	public static class SEDATA
+	{
+		public const int SE_BUTTON = 0;
+		public const int SE_ARRIVAL = 1;
+	}
+
+	public static class SE_ID
+	{
+		public const int BUTTON = 0;
+	}
+
+	/// <summary>
+	/// BGMの番号 : m_BgmList の添字
+	/// </summary>
+	public static class BGMDATA
+	{
+		public const int BGM_BUILD = 1;
+	}
 
 	/// <summary>
 	/// Only the first SoundManager survives scene loads. Any later copy destroys itself, so its

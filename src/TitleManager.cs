@@ -276,7 +276,7 @@ public class TitleManager : MonoBehaviour {
 		(_response) => {
 			//なんでも成功扱い
 		}, true));
-		PlayerPrefs.DeleteKey(GameData.FINISH_HANDOFF);
+		QCraftWebApiPreference.SerializeWebApi(null, "jp.co.lanvivia.physics.craft.prefs.finish_handoff");
 
 		Destroy(_finishApi.gameObject);
 		_finishApi = null;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace GameServer
@@ -120,19 +119,6 @@ namespace GameServer
 		public void Dispose()
 		{
 			m_Listener.Close();
-		}
-	}
-
-	public static class Program
-	{
-		/// <summary>dotnet run --project stubs/GameServer -- PORT [CONTENT_DIR]</summary>
-		public static void Main(string[] args)
-		{
-			using (Server server = Server.Start(int.Parse(args[0]), args.Length > 1 ? args[1] : null))
-			{
-				Console.WriteLine("GameServer: " + server.BaseUrl + " content: " + (server.ContentDir ?? "(none)"));
-				Thread.Sleep(Timeout.Infinite);
-			}
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Example;
 using GameServer;
@@ -45,6 +46,9 @@ namespace Game.Tests
 				Assert.Equal(77, server.State.Sessions[QCraftWebApiPreference.SessionId]);
 				Assert.Equal(new[] { "ころがし", "つみあげ", "はこび" }, CategoryTagManager.GetTagListToUseble());
 				Assert.DoesNotContain(server.State.Calls, c => c.Path == "/user/create");
+				// Then the content, and the title is ready.
+				Assert.True(EngineHost.RunUntil(() => GameObject.Find("Canvas/TitleManager/TapToStart") != null));
+				Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "dl", "craftpartsmaster", "craftpartsmaster.cp")));
 			}
 		}
 
@@ -55,11 +59,14 @@ namespace Game.Tests
 			{
 				World.SignedIn(server, "はなこ", 77);
 				QCraftWebApiPreference.SerializeWebApi(new QCraftWebApiFinishHandOffRequest(), GameData.FINISH_HANDOFF);
-				TitleScene.Build();
-				Assert.True(EngineHost.RunUntil(() => server.State.Calls.Any(c => c.Path == "/tag/list")));
+				// Two launches on one data folder: the title comes up twice.
+				for (int launch = 1; launch <= 2; launch++)
+				{
+					SceneManager.LoadScene("00_Title");
+					Assert.True(EngineHost.RunUntil(() => server.State.Calls.Count(c => c.Path == "/tag/list") == launch));
+				}
 
 				Assert.Single(server.State.Calls, c => c.Path == "/user/finishhandoff");
-				Assert.False(PlayerPrefs.HasKey(GameData.FINISH_HANDOFF));
 			}
 		}
 

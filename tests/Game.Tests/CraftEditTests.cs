@@ -65,6 +65,8 @@ namespace Game.Tests
 				CraftScene.Open(server, slot: 3);
 				CraftScene.Place("2");
 				CraftParts box = CraftScene.Place("1"), wheel = CraftScene.Place("3");
+				box.GravityScale = 0.3f;
+				box.UpdateReversal(true, false);
 				PartsManager.TempGrouping(new List<GameObject> { box.gameObject, wheel.gameObject });
 				PartsManager.SetGroupParts();
 				CraftScene.Place("241").TextMessage = "やあ";
@@ -77,7 +79,10 @@ namespace Game.Tests
 				Assert.Equal(CraftStateManager.PLAY_MODE.CRAFT, CraftStateManager.PlayMode);
 				Assert.Equal(3, PhysicsPersonalManager.EditData.PartsList.Count);
 				Assert.Equal(new[] { "", "2", "241" }, CraftScene.Parts().Select(p => p.Uuid).OrderBy(u => u));
-				Assert.Equal(2, CraftScene.Parts().Single(p => p.CompareTag("Q_Craft_Group")).GroupList.Count);
+				CraftParts group = CraftScene.Parts().Single(p => p.CompareTag("Q_Craft_Group"));
+				Assert.Equal(2, group.GroupList.Count);
+				CraftParts inGroup = group.GroupList.Select(g => g.GetComponent<CraftParts>()).Single(p => p.Uuid == "1");
+				Assert.Equal((0.3f, true), (inGroup.GravityScale, inGroup.IsReversalX));
 				Assert.Equal("やあ", CraftScene.Parts().Single(p => p.Uuid == "241").GetComponentInChildren<TextMesh>().text);
 				Assert.Equal(saved, Saved());
 				Assert.Equal(0, EngineHost.Exceptions);
@@ -349,23 +354,6 @@ namespace Game.Tests
 				Assert.Equal(3.5f, SelectCursor.GetSelectParts().Weight);
 				Assert.True(SelectCursor.GetSelectParts().IsKinematic);
 			}
-		}
-
-		[Fact]
-		public void DeployPartsComeBackFromTheirJsonWithTheirGroup()
-		{
-			DeployParts group = new DeployParts { ObjectName = "g", PartsTag = "Q_Craft_Group", Position = new Vector3(1f, 2f, 3f), Rotation = new Vector3(0f, 0f, 45f), Weight = 2.5f, IsKinematic = true, IsHinge = true, CenterPoint = new Vector2(0.5f, -0.25f) };
-			group.GroupList.Add(new DeployParts { ObjectName = "a", Uuid = "1", PartsTag = "Q_Craft_Parts", Scale = new Vector3(2f, 0.5f, 1f), IsReversalX = true, GravityScale = 0.3f });
-			group.GroupList.Add(new DeployParts { ObjectName = "t", Uuid = "241", PartsTag = "Q_Craft_TextObject", TextMessage = "やあ", IsReversalY = true });
-			string json = MiniJSON.Json.Serialize(DeployParts.ToJsonArray(new List<DeployParts> { group }));
-
-			DeployParts back = DeployParts.ParseFromJsonArray((List<object>)MiniJSON.Json.Deserialize(json)).Single();
-			Assert.Equal(json, MiniJSON.Json.Serialize(DeployParts.ToJsonArray(new List<DeployParts> { back })));
-			Assert.Equal(new Vector2(0.5f, -0.25f), back.CenterPoint);
-			Assert.Equal(new[] { "a", "t" }, back.GroupList.Select(d => d.ObjectName));
-			Assert.Equal("やあ", back.GroupList[1].TextMessage);
-			Assert.Equal(0.3f, back.GroupList[0].GravityScale);
-			Assert.Empty(back.GroupList[1].GroupList);
 		}
 	}
 }

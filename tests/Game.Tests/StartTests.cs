@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Example;
 using GameServer;
@@ -14,34 +13,19 @@ namespace Game.Tests
 	{
 		const string NAME_DIALOG = "Canvas/DialogManager/DialogUpDateUserNameToTitle(Clone)";
 
-		static Server SignedIn(bool consent)
+		static Server SignedIn()
 		{
 			Server server = World.StartServer();
 			World.SignedIn(server, "さくら", 3);
-			if (consent)
-			{
-				PlayerPrefs.SetString("isRuleConsent", "True");
-			}
 			TitleScene.Build();
 			Assert.True(EngineHost.RunUntil(() => GameObject.Find("Canvas/TitleManager/TapToStart") != null, 6000));
 			return server;
 		}
 
 		[Fact]
-		public void TitleIsReadyAfterSignInTagsNameAndContent()
-		{
-			using (var server = SignedIn(true))
-			{
-				Assert.Equal("さくら", SceneStraideData.UserName);
-				Assert.Equal(3, CategoryTagManager.GetTagListToUseble().Count);
-				Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "dl", "craftpartsmaster", "craftpartsmaster.cp")));
-			}
-		}
-
-		[Fact]
 		public void FirstEntryAsksConsentAndNameThenLoadsTheMainMenu()
 		{
-			using (var server = SignedIn(false))
+			using (var server = SignedIn())
 			{
 				string loaded = null;
 				SceneManager.sceneLoaded += (scene, mode) => loaded = scene.name;

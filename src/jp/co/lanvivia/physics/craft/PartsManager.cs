@@ -254,7 +254,7 @@ namespace jp.co.lanvivia.physics.craft {
 			while (!gameAsset.Finished) {
 				yield return null;
 			}
-			// Any result other than Success stops the load and sets m_IsLoadFail. Callers check
+			// Any result other than NONE stops the load and sets m_IsLoadFail. Callers check
 			// this flag after every part they place and abort.
 			if(gameAsset.Result != AssetErrorCode.NONE) {
 				Debug.LogWarning("Missing Asset UUID = " + partsInfo.uuid);
