@@ -112,9 +112,14 @@ namespace Example
 								input.text = text;
 								input.onEndEdit.Invoke(input.text);
 							}
-							else if (dropdown != null)
+							else if (dropdown != null && dropdown.options.Exists(o => o.text == text))
 							{
 								dropdown.value = dropdown.options.FindIndex(o => o.text == text);
+							}
+							else if (dropdown != null)
+							{
+								Console.WriteLine("no such option: " + line);
+								return 2;
 							}
 							else
 							{

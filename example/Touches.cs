@@ -164,7 +164,9 @@ namespace Example
 			Dropdown dropdown = go.GetComponent<Dropdown>();
 			Image image = go.GetComponent<Image>();
 			Rigidbody2D body = go.GetComponent<Rigidbody2D>();
+			TextMesh mesh = go.GetComponent<TextMesh>();
 			if (text != null && text.text.Length > 0) what.Add("\"" + text.text.Replace("\n", " ") + "\"");
+			if (mesh != null) what.Add("\"" + mesh.text + "\"");
 			if (input != null) what.Add("input \"" + input.text + "\"");
 			if (toggle != null) what.Add(toggle.isOn ? "on" : "off");
 			if (slider != null) what.Add("value " + F(slider.value));
