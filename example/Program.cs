@@ -107,19 +107,20 @@ namespace Example
 							string text = words.Length > 2 ? words[2] : string.Empty;
 							InputField input = target.GetComponent<InputField>();
 							Dropdown dropdown = target.GetComponent<Dropdown>();
+							int option = dropdown == null ? -1 : dropdown.options.FindIndex(o => o.text == text);
 							if (input != null)
 							{
 								input.text = text;
 								input.onEndEdit.Invoke(input.text);
 							}
-							else if (dropdown != null && dropdown.options.Exists(o => o.text == text))
-							{
-								dropdown.value = dropdown.options.FindIndex(o => o.text == text);
-							}
-							else if (dropdown != null)
+							else if (dropdown != null && option < 0)
 							{
 								Console.WriteLine("no such option: " + line);
 								return 2;
+							}
+							else if (dropdown != null)
+							{
+								dropdown.value = option;
 							}
 							else
 							{

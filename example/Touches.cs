@@ -59,23 +59,13 @@ namespace Example
 				return true;
 			}
 			float[] p = points.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
-			Camera camera = CameraOf(target.transform.position);
-			if (action == "touch" && p.Length == 0)
-			{
-				Press(target, camera, target.transform.position, target.transform.position);
-			}
-			else if (action == "touch" && p.Length == 2)
-			{
-				Press(target, camera, new Vector3(p[0], p[1]), new Vector3(p[0], p[1]));
-			}
-			else if (action == "drag" && p.Length == 4)
-			{
-				Press(target, camera, new Vector3(p[0], p[1]), new Vector3(p[2], p[3]));
-			}
-			else
+			if (action == "drag" ? p.Length != 4 : p.Length != 0 && p.Length != 2)
 			{
 				return false;
 			}
+			Vector3 from = p.Length > 0 ? new Vector3(p[0], p[1]) : target.transform.position;
+			Vector3 to = p.Length == 4 ? new Vector3(p[2], p[3]) : from;
+			Press(target, CameraOf(target.transform.position), from, to);
 			return true;
 		}
 
@@ -126,10 +116,10 @@ namespace Example
 		/// <summary>The camera that shows a world point: the main camera, or another whose view holds it.</summary>
 		static Camera CameraOf(Vector3 point)
 		{
-			foreach (Camera camera in new[] { Camera.main }.Concat(UnityEngine.Object.FindObjectsOfType<Camera>()))
+			foreach (Camera camera in new[] { Camera.main }.Concat(UnityEngine.Object.FindObjectsOfType<Camera>()).Where(c => c != null && c.targetTexture == null))
 			{
-				Vector3 s = camera == null ? Vector3.zero : camera.WorldToScreenPoint(point);
-				if (camera != null && camera.targetTexture == null && s.x >= 0f && s.x <= UnityEngine.Screen.width && s.y >= 0f && s.y <= UnityEngine.Screen.height)
+				Vector3 s = camera.WorldToScreenPoint(point);
+				if (s.x >= 0f && s.x <= UnityEngine.Screen.width && s.y >= 0f && s.y <= UnityEngine.Screen.height)
 				{
 					return camera;
 				}
