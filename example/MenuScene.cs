@@ -28,12 +28,13 @@ namespace Example
 			Scene.Set(header.AddComponent<MainMenuHeader>(), "m_ButtonList", buttons.ToArray());
 
 			GameObject pageCraft = Scene.Object("PageCraft", canvas);
-			GameObject content = Scene.Object("Content", Scene.Object("ScrollView", Scene.Object("SelectPage", pageCraft.transform).transform).transform);
+			Transform selectPage = Scene.Object("SelectPage", pageCraft.transform).transform;
+			GameObject content = Scene.Object("Content", Scene.Object("ScrollView", selectPage).transform);
 			content.AddComponent<VerticalLayoutGroup>();
 			ScrollRect scroll = content.transform.parent.gameObject.AddComponent<ScrollRect>();
 			scroll.content = (RectTransform)content.transform;
 			MenuPageCraft craft = Scene.Set(pageCraft.AddComponent<MenuPageCraft>(), "m_ScrollView", scroll);
-			Scene.Object("PageIndexMarker", canvas).AddComponent<PageIndexMarker>();
+			Scene.Object("PageIndexMarker", selectPage).AddComponent<PageIndexMarker>();
 
 			GameObject menu = Scene.Object("MainMenuManager", canvas);
 			Animator animator = menu.AddComponent<Animator>();

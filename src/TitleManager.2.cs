@@ -824,6 +824,12 @@ public class WebApiCallManager : MonoBehaviour
 		if (showConnecting)
 		{
 			DialogManager.StartConnectting();
+
+			// An open dialog closes first and the indicator opens after it; the call waits for it
+			while (!DialogManager.IsClose() && FindObjectOfType<UIConnecting>() == null)
+			{
+				yield return null;
+			}
 		}
 
 		// APIからのResponseを受け取る

@@ -345,6 +345,10 @@ namespace Game.Tests
 				World.Tap("DialogShare(Clone)/ButtonLine");
 				World.Tap("DialogShare(Clone)/ButtonTwitter");
 				Assert.True(EngineHost.RunUntil(() => SNSManager.Posts.Count == 2));
+				MenuScene.Open<DialogShare>();
+				World.Tap("DialogShare(Clone)/ButtonClose");
+				MenuScene.Open<DialogConf>();
+				Assert.Null(Object.FindObjectOfType<UIConnecting>());
 
 				SNSManager.Post line = SNSManager.Posts[0], tweet = SNSManager.Posts[1];
 				Assert.Contains("No." + craft.CraftId + "：ころころ", tweet.Message);
