@@ -232,7 +232,7 @@ namespace Example
 				CraftParts part = SelectCursor.GetSelectParts();
 				changed |= Show("part selected", part != null ? Touches.PathOf(part.transform) : seen.ContainsKey("part selected") ? "none" : null);
 				changed |= Show("history length", HistoryManager.HistorySize > 0 ? HistoryManager.HistorySize.ToString() : null);
-				changed |= Show("clear", GoalManager.IsCleared ? "cleared" : null);
+				changed |= Show("clear", GoalManager.State == GoalManager.GOAL_STATE.CLEAR ? "cleared" : null);
 				WebViewObject view = UnityEngine.Object.FindObjectOfType<WebViewObject>();
 				changed |= Show("web page", view != null && view.GetVisibility() ? view.Url : null);
 				changed |= Each("post", SNSManager.Posts, p => p.Service + (p.Image != null ? " with a picture: " : ": ") + p.Message.Replace("\n", " "));

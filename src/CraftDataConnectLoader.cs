@@ -85,6 +85,7 @@ public class CraftDataConnectLoader : MonoBehaviour
 					// The downloaded data becomes the edit data before the UI checks and the parts
 					// list reload run against it.
 					PhysicsPersonalManager.UpDateEditData( _response.CraftData );
+					GoalManager.IsCleared = PhysicsPersonalManager.EditData != null && PhysicsPersonalManager.EditData.IsCleared;
 					CraftModeUIManager.CheckUseSelectUI();
                     CraftModeUIManager.CheckGotoPysics();
 					PartsManager.LoadCraftPartsList();

@@ -190,6 +190,37 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void APlayLeftByExitLeavesTheCraftOpenedNextWithItsOwnSettingsAndClearFlagAndNoCheckRunning()
+		{
+			using (Server server = World.StartServer())
+			{
+				Account account = MenuScene.Account(server);
+				GoalManager.ClearCondition = CONDITION.LEAVE;
+				Craft craft = MenuScene.Craft(server, account, 1, "ゴール", cleared: true);
+				craft.CraftData = PhysicsScene.Data(PhysicsScene.Part("239", Tag.TAG_CLEAR_RANGE, 1f, 0f), PhysicsScene.Part("1", Tag.TAG_CLEAR_TARGET, 1.5f, 0.5f));
+				craft.CraftData["cleared_flag"] = true;
+				MenuScene.Build();
+				MenuScene.Slot(1).PushButtonGotoMain();
+				MenuScene.Open<DialogConf>();
+				World.Tap("DialogConf(Clone)/ButtonPhysics");
+				Assert.True(EngineHost.RunUntil(() => CraftStateManager.PlayMode == CraftStateManager.PLAY_MODE.PHYSICS && GoalManager.State == GoalManager.GOAL_STATE.PLAYING));
+				CraftScene.Find<PhysicsPlayManager>().PushExit();
+				Assert.True(EngineHost.RunUntil(() => CraftScene.Find<SaveSlotCheck>() != null));
+				MenuScene.Settle();
+				MenuScene.Slot(1).PushButtonGotoMain();
+				MenuScene.Open<DialogConf>();
+				World.Tap("DialogConf(Clone)/ButtonCraft");
+				CraftScene.Loaded();
+				EngineHost.RunFrames(30);
+
+				Assert.Equal(GoalManager.GOAL_STATE.INI, GoalManager.State);
+				Assert.Equal(CONDITION.LEAVE, GoalManager.ClearCondition);
+				Assert.True(GoalManager.IsCleared);
+				Assert.NotNull(GameObject.Find("CraftModeUI/Left_UI/ButtonGoal"));
+			}
+		}
+
 		/// <summary>
 		/// A clear range (2 x 2 at the origin, its wall on the body as the parts manager adds it) and targets at these x
 		/// (clear target parts, or drawn objects), the goal set and the check run: the frame it cleared in, or -1.
@@ -197,8 +228,8 @@ namespace Game.Tests
 		static int ClearFrame(CONDITION condition, int range, int num, COMPARE_SIGN sign, TARGET_TYPE type, params float[] xs)
 		{
 			World.NewDataFolder();
-			GoalManager.ParseFromJSON(new Dictionary<string, object> { ["clear_condition"] = (long)condition, ["clear_target_type"] = (long)type, ["clear_target_num"] = (long)num, ["compare_sign"] = (long)sign, ["clear_type"] = (long)range });
 			Example.CraftScene.Field(Example.Scene.Object("Canvas").transform);
+			GoalManager.ParseFromJSON(new Dictionary<string, object> { ["clear_condition"] = (long)condition, ["clear_target_type"] = (long)type, ["clear_target_num"] = (long)num, ["compare_sign"] = (long)sign, ["clear_type"] = (long)range });
 			Body(Tag.TAG_CLEAR_RANGE, 0f, 2f).AddComponent<HitCheckWall>().SelectClearInRange(range == 0);
 			foreach (float x in xs) Body(type == TARGET_TYPE.DRAW_OBJECT ? Tag.TAG_DRAW_ROOT : Tag.TAG_CLEAR_TARGET, x, 0.5f);
 			GoalManager.ResetHitList();

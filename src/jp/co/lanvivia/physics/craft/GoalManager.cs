@@ -40,6 +40,21 @@ namespace jp.co.lanvivia.physics.craft
 
 
 		/// <summary>
+		/// Each scene's check starts clean: not running, no target in range, not cleared, the settings at their defaults.
+		/// </summary>
+		private void Awake() {
+			State = GOAL_STATE.INI;
+			m_HitList.Clear();
+			IsCleared = false;
+			ClearCondition = CONDITION.MY_IN_WHITEAREA;
+			ClearTargerType = TARGET_TYPE.CLEAR_TARGET;
+			ClearTargetNum = 0;
+			CompareSign = COMPARE_SIGN.OR_MORE;
+			m_ClearType = CONDITION.MY_IN_WHITEAREA;
+		}
+
+
+		/// <summary>
 		/// JSON用に変換
 		/// </summary>
 		public static Dictionary<string, System.Object> ToJSON() {
