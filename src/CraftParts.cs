@@ -345,6 +345,7 @@ public class CraftParts : PhysicsParts
 			// object is destroyed.
 			parts.transform.SetParent( PartsManager.GetTransform() );
 			parts.AddRigidbody();
+			parts.PartsRigidbody.isKinematic = true;
 		}
 		GroupList.Clear();
 		Destroy( gameObject );

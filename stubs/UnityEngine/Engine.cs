@@ -68,6 +68,7 @@ namespace UnityEngine
         internal static void RunFrame()
         {
             frame++;
+            DestroyPending();
             Physics2D.StepTriggers();
             for (bool any = true; any; )
             {
@@ -84,7 +85,8 @@ namespace UnityEngine
             EndOfFrame();
         }
 
-        static void EndOfFrame()
+        // What was destroyed between frames (a tap, a test's call) is gone before the next frame runs, as in Unity.
+        static void DestroyPending()
         {
             while (toDestroy.Count > 0)
             {
@@ -92,6 +94,11 @@ namespace UnityEngine
                 toDestroy.RemoveAt(0);
                 DestroyNow(o, true);
             }
+        }
+
+        static void EndOfFrame()
+        {
+            DestroyPending();
             if (pendingScene == null) return;
             string scene = pendingScene;
             pendingScene = null;

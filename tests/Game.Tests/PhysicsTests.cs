@@ -41,10 +41,11 @@ namespace Game.Tests
 				Dictionary<string, PhysicsParts> bodies = Bodies();
 				Rigidbody2D b = bodies["1"].PartsRigidbody, p = bodies["2"].PartsRigidbody;
 				Assert.Equal((false, 2f, 0.5f), (b.isKinematic, b.mass, b.gravityScale));
-				Assert.Equal((true, 1f, 1f), (p.isKinematic, p.mass, p.gravityScale));
-				// A hinge pins the part to a fixed body; the part keeps its own kinematic flag.
+				// A hinge pins the part, dynamic even if set fixed, to a fixed body: one for each hinged part.
+				Assert.Equal((false, 1f, 1f), (p.isKinematic, p.mass, p.gravityScale));
 				Assert.True(bodies["1"].GetComponent<HingeJoint2D>().connectedBody.isKinematic);
 				Assert.NotNull(bodies["2"].GetComponent<HingeJoint2D>());
+				Assert.Equal(2, PartsManager.GetTransform().Cast<Transform>().Count(t => t.name == "HingeAxis"));
 
 				CraftScene.Find<PhysicsModeUIManager>().PushButtonRetry();
 				Assert.Equal(GoalManager.GOAL_STATE.INI, GoalManager.State);
@@ -59,6 +60,32 @@ namespace Game.Tests
 				Assert.Empty(Bodies());
 				Assert.Null(CraftScene.Find<DialogCheckUpload>());
 				Assert.Equal(0, EngineHost.Exceptions);
+			}
+		}
+
+		[Fact]
+		public void AGroupPlaysOnItsBodyAloneAndACopiedSelectionStaysFixedWhileEdited()
+		{
+			using (Server server = World.StartServer())
+			{
+				CraftScene.Open(server);
+				CraftScene.Place("1");
+				CraftScene.Place("3");
+				EngineHost.SetTouches(0);
+				CraftScene.Drag(CraftScene.Find<MultipleSelectManager>(), new Vector3(-1f, -1f, 0f), new Vector3(1f, 1f, 0f));
+				CraftScene.Tap("ButtonDuplicate");
+				CraftScene.Find<MultipleSelectManager>().OnPointerDown(CraftScene.At(new Vector3(3f, 3f, 0f)));
+				CraftScene.Find<MultipleSelectManager>().OnPointerUp(CraftScene.At(new Vector3(3f, 3f, 0f)));
+				EngineHost.RunFrames(3);
+				Assert.Equal(4, CraftScene.Parts().Count(p => p.PartsRigidbody.isKinematic));
+
+				CraftScene.Drag(CraftScene.Find<MultipleSelectManager>(), new Vector3(-1f, -1f, 0f), new Vector3(2f, 2f, 0f));
+				PartsManager.SetGroupParts();
+				Play();
+				Assert.Equal("Q_Craft_Group", Assert.Single(PartsManager.GetTransform().GetComponentsInChildren<Rigidbody2D>()).tag);
+				CraftScene.Find<PhysicsModeUIManager>().PushButtonRetry();
+				Assert.True(EngineHost.RunUntil(() => GoalManager.State == GoalManager.GOAL_STATE.PLAYING));
+				Assert.Equal("Q_Craft_Group", Assert.Single(PartsManager.GetTransform().GetComponentsInChildren<Rigidbody2D>()).tag);
 			}
 		}
 

@@ -113,10 +113,16 @@ namespace jp.co.lanvivia.physics.craft
 			}
 		}
 		/// <summary>
-		/// A part always starts with a rigidbody; group members lose theirs later.
+		/// A part starts with a rigidbody. A group member moves with its group's body, so a copy of one (a group copied
+		/// for play or duplicated) keeps none of its own.
 		/// </summary>
 		void Awake()
 		{
+			if( transform.parent != null && transform.parent.CompareTag("Q_Craft_Group") )
+			{
+				Destroy( GetComponent<Rigidbody2D>() );
+				return ;
+			}
 			AddRigidbody();
 		}
 		/// <summary>
@@ -196,7 +202,7 @@ namespace jp.co.lanvivia.physics.craft
 		}
 		/// <summary>
 		/// Joins the part at its hinge anchor to a new kinematic body placed beside it under the
-		/// same parent; the part's own body keeps the kinematic flag its caller set from the part.
+		/// same parent; the part's own body is dynamic, so it turns about that anchor.
 		/// TempPhysiscsReturnCraft destroys that body with the joint.
 		/// </summary>
 		public void AddHingeAxis()
@@ -211,6 +217,7 @@ namespace jp.co.lanvivia.physics.craft
 			axis.transform.SetParent( transform.parent );
 			Rigidbody2D axisBody = axis.AddComponent<Rigidbody2D>();
 			axisBody.isKinematic = true;
+			m_Rigidbody.isKinematic = false;
 			HingeJoint2D joint = gameObject.AddComponent<HingeJoint2D>();
 			joint.anchor = m_HingeAnchor;
 			joint.connectedBody = axisBody;
