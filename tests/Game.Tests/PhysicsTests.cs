@@ -71,15 +71,16 @@ namespace Game.Tests
 				CraftScene.Open(server);
 				CraftScene.Place("1");
 				CraftScene.Place("3");
+				MultipleSelectManager background = CraftScene.Find<MultipleSelectManager>();
 				EngineHost.SetTouches(0);
-				CraftScene.Drag(CraftScene.Find<MultipleSelectManager>(), new Vector3(-1f, -1f, 0f), new Vector3(1f, 1f, 0f));
+				CraftScene.Drag(background, new Vector3(-1f, -1f, 0f), new Vector3(1f, 1f, 0f));
 				CraftScene.Tap("ButtonDuplicate");
-				CraftScene.Find<MultipleSelectManager>().OnPointerDown(CraftScene.At(new Vector3(3f, 3f, 0f)));
-				CraftScene.Find<MultipleSelectManager>().OnPointerUp(CraftScene.At(new Vector3(3f, 3f, 0f)));
+				background.OnPointerDown(CraftScene.At(new Vector3(3f, 3f, 0f)));
+				background.OnPointerUp(CraftScene.At(new Vector3(3f, 3f, 0f)));
 				EngineHost.RunFrames(3);
 				Assert.Equal(4, CraftScene.Parts().Count(p => p.PartsRigidbody.isKinematic));
 
-				CraftScene.Drag(CraftScene.Find<MultipleSelectManager>(), new Vector3(-1f, -1f, 0f), new Vector3(2f, 2f, 0f));
+				CraftScene.Drag(background, new Vector3(-1f, -1f, 0f), new Vector3(2f, 2f, 0f));
 				PartsManager.SetGroupParts();
 				Play();
 				Assert.Equal("Q_Craft_Group", Assert.Single(PartsManager.GetTransform().GetComponentsInChildren<Rigidbody2D>()).tag);
