@@ -333,11 +333,10 @@ public class CraftParts : PhysicsParts
 		foreach( GameObject item in GroupList )
 		{
 			CraftParts parts = item.GetComponent<CraftParts>();
-			// A member without CraftParts stops the loop, so the members after it are not
-			// returned.
+			// A member without CraftParts is skipped, and the members after it are still returned.
 			if( parts == null )
 			{
-				return ;
+				continue ;
 			}
 			parts.UseSelectCollider( true, false );
 			parts.m_LineFrame.ChangeLineColor( false );

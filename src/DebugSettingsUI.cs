@@ -116,9 +116,9 @@ public class DebugSettingsUI : MonoBehaviour {
 
 	public void PushDebugCraftDataDownLoad() {
 
-		// An empty ID does nothing. DebugDownload parses the text with int.Parse, so other
-		// non-numeric text throws there.
-		if(string.IsNullOrEmpty(m_CraftIDInput.text))
+		// An empty or non-numeric ID does nothing, so DebugDownload's int.Parse always succeeds.
+		int craftId;
+		if(!int.TryParse(m_CraftIDInput.text, out craftId))
 			return;
 
 		System.Action yes = () =>

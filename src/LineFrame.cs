@@ -88,12 +88,11 @@ public class LineFrame : MonoBehaviour
         }
         else
         {
-            // Slot names differ from the edge they hold here, while the update branch writes by
-            // start corner; code that reads single slots must allow for this mismatch.
-            m_FrameLineList[FRAME_LT] = CreateLine(m_FramePos[FRAME_LB], m_FramePos[FRAME_LT], Vector3.zero);
-            m_FrameLineList[FRAME_LB] = CreateLine(m_FramePos[FRAME_LT], m_FramePos[FRAME_RT], new Vector3(-ls, 0.0f));
-            m_FrameLineList[FRAME_RB] = CreateLine(m_FramePos[FRAME_RT], m_FramePos[FRAME_RB], Vector3.zero);
-            m_FrameLineList[FRAME_RT] = CreateLine(m_FramePos[FRAME_RB], m_FramePos[FRAME_LB], new Vector3(ls, 0.0f));
+            // Each slot holds the edge that starts at its corner, as the update branch writes them.
+            m_FrameLineList[FRAME_LB] = CreateLine(m_FramePos[FRAME_LB], m_FramePos[FRAME_LT], Vector3.zero);
+            m_FrameLineList[FRAME_LT] = CreateLine(m_FramePos[FRAME_LT], m_FramePos[FRAME_RT], new Vector3(-ls, 0.0f));
+            m_FrameLineList[FRAME_RT] = CreateLine(m_FramePos[FRAME_RT], m_FramePos[FRAME_RB], Vector3.zero);
+            m_FrameLineList[FRAME_RB] = CreateLine(m_FramePos[FRAME_RB], m_FramePos[FRAME_LB], new Vector3(ls, 0.0f));
             m_IsFrameCreated = true;
             // Put on a layer once, when the lines are first built, so only the child objects made
             // then are included.

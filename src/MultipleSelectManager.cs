@@ -52,9 +52,8 @@ public class MultipleSelectManager : MonoBehaviour, IDragHandler, IPointerDownHa
     public void OnPointerDown(PointerEventData _eventData)
     {
         if (CraftStateManager.PlayMode != CraftStateManager.PLAY_MODE.CRAFT) { return; }
-        // Only the first touch starts a selection; Input.touches is empty when no touch is active,
-        // so this indexing needs a touch to be present.
-        if (_eventData.pointerId != Input.touches[0].fingerId) { return; }
+        // Only the first touch starts a selection; with no touch active (mouse input) any press does.
+        if (Input.touchCount > 0 && _eventData.pointerId != Input.touches[0].fingerId) { return; }
         m_IsDrag = true;
         if (SelectCursor.IsSelect()) 
         { 

@@ -89,6 +89,11 @@ public class PartsIcon : IconBase
     private jp.co.lanvivia.qcraft.CraftPartsInformation m_PartInfo;
 
     /// <summary>
+    /// サムネイルを読み込み中か（読み込み数に数えられている間）
+    /// </summary>
+    private bool m_IsLoading;
+
+    /// <summary>
     /// パーツの情報をセットする
     /// </summary>
     public void SetInfo(jp.co.lanvivia.qcraft.CraftPartsInformation _info)
@@ -121,6 +126,7 @@ public class PartsIcon : IconBase
             yield return null;
         }
         PartsListUIManager.AddLoadCount();
+        m_IsLoading = true;
 
         jp.co.zenvelia.resman.res.GameAsset _ga = jp.co.zenvelia.resman.res.AssetLoadManager.Instance.GetAsset(m_PartInfo.thumbnail);
 
@@ -143,9 +149,21 @@ public class PartsIcon : IconBase
             Debug.Log(m_PartInfo.uuid + " Error= " + _ga.Result);
         }
 
-        // The decrement is skipped if the icon is destroyed mid-load, which leaves the count
-        // raised and can stall CreateList's wait loop.
+        // An icon destroyed mid-load takes its count back in OnDestroy instead.
+        m_IsLoading = false;
         PartsListUIManager.SubLoadCount();
+    }
+
+    /// <summary>
+    /// 読み込み中に破棄された場合は読み込み数を戻す
+    /// </summary>
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (m_IsLoading)
+        {
+            PartsListUIManager.SubLoadCount();
+        }
     }
 
     /// <summary>

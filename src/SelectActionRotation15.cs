@@ -21,6 +21,10 @@ public class SelectActionRotation15 : SelectActionBase
 	protected override void PointerDrag( PointerEventData _eventData )
 	{
 		base.PointerDrag( _eventData );
+		if( ! SelectCursor.IsSelect() )
+		{
+			return ;
+		}
 		m_IsDrag = true;
 
 		Vector3 pos = m_UICamera.ScreenToWorldPoint( _eventData.position );

@@ -94,6 +94,7 @@ namespace UnityEngine
         // The fingers on the screen now: none, unless the host presses some (EngineHost.SetTouches).
         internal static Touch[] s_Touches = new Touch[0];
         public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
+        public static int touchCount { get { return s_Touches.Length; } }
         public static bool GetMouseButton(int button) { return false; }
     }
 

@@ -39,6 +39,7 @@ namespace UnityEngine.UI
 		public virtual void OnPointerDown(PointerEventData eventData) { }
 		public virtual void OnPointerUp(PointerEventData eventData) { }
 		public virtual void OnPointerExit(PointerEventData eventData) { }
+		protected virtual void OnDestroy() { }
 	}
 
 	public class Button : Selectable

@@ -22,6 +22,12 @@ namespace Game.Tests
 			EngineHost.RunFrames(3);
 		}
 
+		/// <summary>The corner of the part (L/R, B/T) at which each frame slot's line starts, in slot order.</summary>
+		static string Corners(CraftParts parts)
+		{
+			return string.Join(",", parts.GetComponentInChildren<LineFrame>().GetFrameWorldPos().Select(c => (c.x < parts.transform.position.x ? "L" : "R") + (c.y < parts.transform.position.y ? "B" : "T")));
+		}
+
 		/// <summary>The parts' deploy data as saved: what PartsStorageManager writes for them.</summary>
 		static string Saved()
 		{
@@ -41,8 +47,14 @@ namespace Game.Tests
 				CraftScene.Tap("ButtonPartsList");
 				EngineHost.RunUntil(() => CraftScene.Find<FolderIcon>() != null);
 				PartsListUIManager list = CraftScene.Find<PartsListUIManager>();
-				list.GetComponentsInChildren<FolderIcon>().First(f => f.transform.Find("Text").GetComponent<Text>().text == "きほん").PushButton();
+				System.Action basic = () => list.GetComponentsInChildren<FolderIcon>().First(f => f.transform.Find("Text").GetComponent<Text>().text == "きほん").PushButton();
+				basic();
 				EngineHost.RunUntil(() => CraftScene.Find<PartsIcon>() != null);
+				// Back while the thumbnails load, and the folder again: its list still finishes loading.
+				list.GetComponentInChildren<BackIcon>().PushButton();
+				EngineHost.RunFrame();
+				basic();
+				Assert.True(EngineHost.RunUntil(() => PartsListUIManager.LoadIconCount == 0 && !list.transform.Find("ListLoading").gameObject.activeSelf));
 				list.GetComponentsInChildren<PartsIcon>().First(p => p.transform.Find("Text").GetComponent<Text>().text == "いた").PushButton();
 				EngineHost.RunUntil(() => SelectCursor.IsSelect() && DialogManager.IsClose());
 
@@ -231,6 +243,11 @@ namespace Game.Tests
 
 				// 10 + 15 snaps to 15; then 30; back to 15; a 10-degree drag is short of a step.
 				Assert.Equal(new[] { 15f, 30f, 15f, 15f }, after);
+
+				// Dragged as the cursor closes on a deselect, it turns nothing.
+				PartsManager.DeselectParts();
+				CraftScene.Drag(step, Cursor + new Vector3(1f, 1f), Cursor + new Vector3(0.2f, 1f), CraftScene.UICamera);
+				Assert.Equal(15f, plank.transform.localRotation.eulerAngles.z, 2);
 			}
 		}
 
@@ -289,6 +306,7 @@ namespace Game.Tests
 				CraftScene.Open(server);
 				CraftParts text = CraftScene.Place("241");
 				Assert.Equal("テキストを入力", text.TextMessage);
+				Assert.Equal("LT,LB,RB,RT", Corners(text));
 				Push(CraftScene.Cursor<SelectActionTextInput>());
 				EngineHost.RunUntil(() => DialogTextInput.Instance != null);
 				Assert.Equal("テキストを入力", CraftScene.Find<DialogTextInput>().GetComponentInChildren<InputField>().text);
@@ -298,6 +316,7 @@ namespace Game.Tests
 				EngineHost.RunUntil(() => CraftScene.Find<DialogTextInput>() == null);
 				Assert.Equal("ゴールはここ", text.TextMessage);
 				Assert.Equal("ゴールはここ", text.GetComponentInChildren<TextMesh>().text);
+				Assert.Equal("LT,LB,RB,RT", Corners(text));
 				Assert.Equal(ACTION_TYPE.UPDATE, CraftScene.Last().ActionType);
 				Assert.Equal("ゴールはここ", CraftScene.Last().NextData.PartsList.Single().TextMessage);
 				Assert.Equal(0, EngineHost.Exceptions);

@@ -155,6 +155,7 @@ namespace Game.Tests
 				CraftScene.Drag(draw, new Vector3(-3f, -2f, 0f), new Vector3(-1f, -2f, 0f));
 				Transform root = Assert.Single(GameObject.FindGameObjectsWithTag(Tag.TAG_DRAW_ROOT)).transform;
 				Assert.True(root.childCount > 5);
+				Assert.Equal(root.childCount, root.Cast<Transform>().Select(b => b.position).Distinct().Count());
 				Assert.Equal(root.childCount, root.GetComponent<Rigidbody2D>().mass);
 				Assert.Equal(1, PhysicsDrawManager.DrawCount);
 				// A stroke on the box draws nothing; one dragged off the draw area keeps only its first ball.

@@ -172,10 +172,12 @@ namespace jp.co.lanvivia.physics.craft {
 				}
 				else {
 					SpriteRenderer sr = body.GetComponent<SpriteRenderer>();
-					// Returns null while the root object stays in the scene parented under
-					// _parant. Callers stop on null instead of adding the part.
-					if(sr == null)
+					// Returns null and removes the root object. Callers stop on null instead of
+					// adding the part.
+					if(sr == null) {
+						Destroy(root);
 						return null;
+					}
 
 					partsComponent.CraftDataInit(sr.sprite, body.transform.localScale);
 				}
@@ -211,8 +213,10 @@ namespace jp.co.lanvivia.physics.craft {
 					if(m_IsLoadFail)
 						return null;
 					
-					// No null check on cp here, unlike the physics version. A null child that has
-					// not set m_IsLoadFail would throw.
+					// A child that could not be created is skipped, as in the physics version.
+					if(cp == null)
+						continue;
+
 					partsComponent.GroupList.Add(cp.gameObject);
 				}
 

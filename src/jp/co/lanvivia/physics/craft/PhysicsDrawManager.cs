@@ -255,7 +255,8 @@ namespace jp.co.lanvivia.physics.craft
 			vec.Normalize();
 
 			// イレギュラーな処理が起きた時に無限ループに落とさない為のカウンタ
-			int count = 0;
+			// 1から始めて、最初の補完オブジェクトが前のオブジェクトに重ならないようにする
+			int count = 1;
 			Vector3 temp = vec * ( count * 0.16f );
 			Vector3 pos = temp + a;
 			while( true )
@@ -270,7 +271,9 @@ namespace jp.co.lanvivia.physics.craft
 				if( obj != null )
 				{
 					// Hitting a puzzle object completes the stroke as it stands rather than
-					// drawing through the object.
+					// drawing through the object. The ball made for _b is released by the caller,
+					// so it is not counted.
+					m_TempCount--;
 					ForceSuspensionDraw();
 					break;
 				}

@@ -71,6 +71,7 @@ public class ThumbnailData
     {
         if (!LoadCaptureImage(out _texture2d))
         {
+            UnityEngine.Object.Destroy(_texture2d);
             _texture2d = null;
             return false;
         }
