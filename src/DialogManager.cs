@@ -481,15 +481,15 @@ public class DialogManager : MonoBehaviour
 		// The queued action is dropped first so nothing reopens once the indicator goes away.
 		m_Instance.m_Action = null;
 		m_Instance.m_BackImage.gameObject.SetActive(false);
-		// This disables the EventSystem while CloseDialog re-enables it; input stays off until a
-		// later CloseDialog call reaches its final branch.
-		EventSystemMonitor.SetActive(false);
+		// Taps come back on here, as in CloseDialog's final branch, since the indicator goes
+		// without a close that would reach it.
+		EventSystemMonitor.SetActive(true);
 		
 		if(m_Instance.m_Dialog != null)
 		{
-			// A connecting indicator is left as m_Dialog and not destroyed here; any other dialog
-			// is destroyed at once without its close sequence.
-			if(m_Instance.m_Dialog.GetComponent<UIConnecting>() != null)
+			// Only a connecting indicator is destroyed here, at once and without its close
+			// sequence; any other dialog is left to its own close.
+			if(m_Instance.m_Dialog.GetComponent<UIConnecting>() == null)
 			{
 				return;
 			}

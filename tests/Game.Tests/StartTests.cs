@@ -23,6 +23,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AfterTheContentDownloadTheTitleIsReadyWithNoDialogLeftAndTapsOn()
+		{
+			using (var server = SignedIn())
+			{
+				Assert.True(DialogManager.IsClose());
+				Assert.True(EventSystemMonitor.IsActive());
+			}
+		}
+
+		[Fact]
 		public void FirstEntryAsksConsentAndNameThenLoadsTheMainMenu()
 		{
 			using (var server = SignedIn())
