@@ -134,7 +134,7 @@ public class HandoffCodeConnector : MonoBehaviour
 	/// <summary>
 	/// Two steps in strict order. The hand-off call stores the new identity, and only if it
 	/// succeeds is the finish call made. A failed first step shows a dialog that reopens code entry
-	/// and stops here.
+	/// and stops here; one that got no response, its retry declined, stops here too.
 	/// </summary>
 	private IEnumerator Handoff(string _handoffCode)
 	{
@@ -181,7 +181,7 @@ public class HandoffCodeConnector : MonoBehaviour
 		
 		Destroy(_handOffApi.gameObject);
 
-		if (_failed)
+		if (_failed || _handOffApi.Response == null)
 		{
 			yield break;
 		}

@@ -55,6 +55,26 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The retry asked after a call that got no response, declined.</summary>
+		static void DeclineRetry()
+		{
+			Assert.True(EngineHost.RunUntil(() => World.DialogText() == "通信エラーが発生しました。\nリトライしますか？？"));
+			World.Tap("DialogCommon(Clone)/ButtonNo");
+		}
+
+		[Fact]
+		public void AHandoffWithNoResponseAndRetryDeclinedIsNotFinished()
+		{
+			World.NewDataFolder();
+			Environment.SetEnvironmentVariable("GAME_WEBAPI_URL", "http://127.0.0.1:" + GameServer.Server.FreePort() + "/");
+			Managers();
+			HandoffCodeConnector.StartHandoff("GOODCODE22");
+			DeclineRetry();
+
+			// No finish call follows: no connecting indicator comes up again.
+			Assert.False(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIConnecting>() != null, 300));
+		}
+
 		[Fact]
 		public void LostSessionIsRefusedAndTheErrorReachesTheCaller()
 		{
