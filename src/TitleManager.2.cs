@@ -336,9 +336,14 @@ public class ShareSnsConnector : MonoBehaviour
 			yield break;
 		}
 
-		// Leaves m_Thumbnail set: either the large image from the server or the small fallback
-		// thumbnail.
+		// Sets m_Thumbnail to the large image from the server or the small fallback thumbnail; with
+		// no response and its retry declined it stays null, and nothing is posted.
 		yield return GetThumbnailLarge(_craftID);
+
+		if (this.m_Thumbnail == null)
+		{
+			yield break;
+		}
 
 		this.m_Thumbnail.LoadCaptureImage(out this.m_Texture);
 
@@ -366,7 +371,7 @@ public class ShareSnsConnector : MonoBehaviour
 				this.m_Thumbnail = _response.Thumbnail;
 			}
 
-			// Fallback whenever the server gave no thumbnail. In the menu it reads the slot chosen
+			// Fallback whenever the reply held no thumbnail. In the menu it reads the slot chosen
 			// in SceneStraideData.SlotData, and during crafting it reads the small thumbnail of
 			// the slot being edited.
 			if (this.m_Thumbnail == null)

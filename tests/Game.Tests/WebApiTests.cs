@@ -76,6 +76,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASharedPictureWithNoResponseAndRetryDeclinedIsNotPosted()
+		{
+			using (var server = World.StartServer())
+			{
+				MenuScene.Craft(server, MenuScene.Account(server), 1, "ころころ", cleared: true, releaseState: 10000000);
+				MenuScene.Build();
+				server.Dispose();
+				MenuScene.Slot(1).PushButtonGotoMain();
+				MenuScene.Open<DialogConf>();
+				World.Tap("DialogConf(Clone)/ButtonShare");
+				MenuScene.Open<DialogShare>();
+				World.Tap("DialogShare(Clone)/ButtonTwitter");
+				DeclineRetry();
+
+				Assert.False(EngineHost.RunUntil(() => EngineHost.Exceptions > 0, 300));
+				Assert.Empty(SNSManager.Posts);
+				Assert.NotNull(GameObject.Find("DialogShare(Clone)"));
+			}
+		}
+
+		[Fact]
 		public void LostSessionIsRefusedAndTheErrorReachesTheCaller()
 		{
 			using (var server = World.StartServer())
