@@ -124,6 +124,11 @@ public class TitleManager : MonoBehaviour {
 			yield return StartCoroutine("ExecAuthUserAccount");
 		}
 
+		// A failed register or sign-in has its quit dialog showing; nothing more may start.
+		if(this.m_IsWebapiFailed) {
+			yield break;
+		}
+
 		// ハンドオフIDが消え忘れ
 		yield return StartCoroutine("ExecFinishHandOff");
 		// タグのリスト取得
