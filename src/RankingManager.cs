@@ -50,6 +50,9 @@ public class RankingManager : MonoBehaviour {
 
 	private UserData m_CurrentUserData = null;
 
+	/// <summary>A craft fetch is under way; switching back to the craft tab starts no second one.</summary>
+	private bool m_IsCraftDataLoading = false;
+
 	void Awake()
 	{
 		m_Instance = this;
@@ -166,7 +169,7 @@ public class RankingManager : MonoBehaviour {
 		m_Instance.m_State = RANKING_STATE.CRAFT;
 		m_Instance.m_UserData.gameObject.SetActive(false);
 
-		if( !m_Instance.m_CraftData.IsInitialized )
+		if( !m_Instance.m_CraftData.IsInitialized && !m_Instance.m_IsCraftDataLoading )
 			m_Instance.StartCoroutine( m_Instance.GetCraftData() );
 		else
 			m_Instance.m_CraftData.gameObject.SetActive(true);
@@ -178,6 +181,8 @@ public class RankingManager : MonoBehaviour {
 	/// </summary>
 	private IEnumerator GetCraftData()
 	{
+		m_IsCraftDataLoading = true;
+
 		// 1. Webサーバからクラフト一覧リストを取得
 		List<CraftSlotData> craftSlotDataList = null;
 
@@ -208,6 +213,7 @@ public class RankingManager : MonoBehaviour {
 		if (craftSlotDataList == null ||
 			craftSlotDataList.Count == 0)
 		{
+			m_IsCraftDataLoading = false;
 			yield break;
 		}
 
@@ -223,6 +229,7 @@ public class RankingManager : MonoBehaviour {
 
 		if (idList == null ||idList.Count <= 0)
 		{
+			m_IsCraftDataLoading = false;
 			yield break;
 		}
 
@@ -254,6 +261,7 @@ public class RankingManager : MonoBehaviour {
 
 		Destroy(webApiGetCraftDetailData.gameObject);
 		webApiGetCraftDetailData = null;
+		m_IsCraftDataLoading = false;
 	}
 	/// <summary>
 	/// ユーザボタン押したとき

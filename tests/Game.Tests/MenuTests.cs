@@ -303,6 +303,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CraftTabLeftAndReopenedWhileItsDetailsLoadListsEachCraftOnce()
+		{
+			using (var server = World.StartServer())
+			{
+				var account = MenuScene.Account(server);
+				MenuScene.Craft(server, account, 1, "ころころ", cleared: true, releaseState: 10000000);
+				MenuScene.Build().PushRanking();
+				MenuScene.Settle();
+				World.Tap("RankingPage(Clone)/ButtonCraft");
+				// The list's indicator closes while the details are asked for; the tabs are live until they come.
+				EngineHost.RunUntil(() => Object.FindObjectOfType<UIConnecting>().IsClose);
+				World.Tap("RankingPage(Clone)/ButtonUser");
+				World.Tap("RankingPage(Clone)/ButtonCraft");
+				MenuScene.Settle();
+
+				Assert.Single(Find("RankingPage(Clone)/CraftData/List/Content").GetComponentsInChildren<CraftDataItem>());
+				Assert.Single(server.State.Calls, c => c.Path == "/craft/detail");
+			}
+		}
+
+		[Fact]
 		public void RenameRefusesAnNgWordThenShowsTheNewName()
 		{
 			using (var server = World.StartServer())
