@@ -54,10 +54,9 @@ public class GameData {
 	}
 
 	public static void AddThumbnailCacheData( ThumbnailCacheData _cacheData ) {
-		// Adding before the first read starts an empty list, and saving then overwrites the stored
-		// cache with only the entries added.
+		// Adding before the first read loads the stored cache first, so saving keeps its entries.
 		if( m_ThumbnailCacheList == null ) {
-			m_ThumbnailCacheList = new ThumbnailCacheList();
+			m_ThumbnailCacheList = ThumbnailCacheInfo;
 		}
 
 		m_ThumbnailCacheList.Add( _cacheData );
