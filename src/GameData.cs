@@ -37,7 +37,7 @@ public class GameData {
 	private static ThumbnailCacheList m_ThumbnailCacheList = null;
 	public static ThumbnailCacheList ThumbnailCacheInfo {
 		get {
-			// Loads lazily, once; later reads use the cached list.
+			// Loads lazily; later reads use the cached list until it is deleted.
 			if( m_ThumbnailCacheList == null ) {
 				m_ThumbnailCacheList = new ThumbnailCacheList();
 				string cache = GetPlayerPrefs( GAME_KEY + THUMBNAIL_CACHE );
@@ -69,8 +69,9 @@ public class GameData {
 	}
 
 	public static void DeleteThumbnailCacheInfo() {
-		// Only the stored copy is removed; the list already in memory is kept.
+		// The list in memory goes with the stored copy, so the next read loads it afresh.
 		DeletePlayerPrefs( GAME_KEY + THUMBNAIL_CACHE );
+		m_ThumbnailCacheList = null;
 	}
 
 	//------------------------------------
