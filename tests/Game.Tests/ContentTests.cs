@@ -175,6 +175,15 @@ namespace Game.Tests
 				Assert.NotNull(((GameObject)box.Asset).GetComponent<SpriteRenderer>().sprite);
 				Assert.NotNull(((GameObject)text.Asset).GetComponent<TextMesh>());
 
+				// More loads asked at once than a frame starts, the first one done as it starts.
+				var connecting = ScriptableObject.CreateInstance<AssetInformation>();
+				connecting.assetPath = "Prefab/Dialog/Connectting"; connecting.assetType = AssetType.UI;
+				GameAsset[] many = new[] { connecting }.Concat(manager.AssetBundleFileList.Where(i => i.assetType == AssetType.Sprite))
+					.Append(categories[0].partsInformations[1].parts).Select(manager.GetAsset).ToArray();
+				Assert.Equal(8, many.Length);
+				Assert.True(EngineHost.RunUntil(() => many.All(a => a.Available)));
+				Assert.Equal(0, EngineHost.Exceptions);
+
 				Assert.Same(box, manager.GetAsset(categories[0].partsInformations[0].parts));
 				manager.ReleaseAssetRef(box);
 				Assert.Null(manager.ReleaseAssetRef(box));

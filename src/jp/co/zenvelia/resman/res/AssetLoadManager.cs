@@ -487,7 +487,7 @@ namespace jp.co.zenvelia.resman.res {
             n = Math.Max (n, 1);
             // i only moves forward past unfinished loaders; a removal shifts the next loader into
             // the same index.
-            for (int i = 0; i < n && this.QueueCount > 0; ) {
+            for (int i = 0; i < n && i < this.QueueCount; ) {
                 // Reading the Finished flag here covers loaders whose coroutines end without any
                 // completion callback.
                 if (queue [i].IsFinished ()) {
