@@ -123,11 +123,17 @@ namespace Game.Tests
 				File.WriteAllText(Dl(info.assetPath), "");
 			}
 			var now = new List<AssetInformation> { Info("a", 1, 1), Info("b", 2, 1), Info("c", 1, 2), Info("d", 1, 1), Info("e", 1, 1), Info("f", 1, 1, Info("p", 2, 1)) };
+			now.Add(Info("g", 1, 1, now[5].parent));
 			var manager = AssetLoadManager.Instance;
 			for (var run = manager.SetAllDownloadedAssetInformationList(before); run.MoveNext(); ) { }
 			for (var run = manager.SetAllDownloadedAssetInformationList(now); run.MoveNext(); ) { }
 
 			Assert.Equal(new[] { "b", "c", "d", "e", "p" }, manager.DiffAssetInformationList.Select(i => i.assetPath));
+
+			// Downloaded (the pack extracted), the same list again holds no difference.
+			foreach (var info in now) File.WriteAllText(Dl(info.assetPath), "");
+			for (var run = manager.SetAllDownloadedAssetInformationList(now); run.MoveNext(); ) { }
+			Assert.Empty(manager.DiffAssetInformationList);
 		}
 
 		[Fact]

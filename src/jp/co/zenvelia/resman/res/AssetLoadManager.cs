@@ -156,15 +156,17 @@ namespace jp.co.zenvelia.resman.res {
                         }
                     }
 
-                    // A bundle shared by many children is added only once. The stored table entry
-                    // is replaced by the diff target, which may be the parent rather than inf.
+                    // A bundle shared by many children is added only once.
                     if (diffAsset != null && !diff.Contains (diffAsset)) {
                         Debug.Log ("Detected diff file: " + diffAsset.assetName);
-
-                        // The table is updated only for entries found to differ, so unchanged
-                        // entries keep their previous information.
-                        downloadedAssetInformationTable [key] = diffAsset;
                         diff.Add (diffAsset);
+                    }
+
+                    // The table is updated only for entries found to differ, so unchanged
+                    // entries keep their previous information. Each entry is stored as itself,
+                    // also a child whose parent bundle is what is downloaded.
+                    if (diffAsset != null) {
+                        downloadedAssetInformationTable [key] = inf;
                     }
                 }
             }
