@@ -218,6 +218,13 @@ namespace Game.Tests
 			string[] files = FileArchiver.ExtractToFile(pieces, Path.Combine(dir, "x"));
 			Assert.Equal(data, File.ReadAllBytes(files[0]));
 			Assert.Equal("hello", File.ReadAllText(files[1]));
+
+			// A bare file name is archived in the working folder.
+			string cwd = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(dir);
+			try { FileArchiver.CreateArchive("bare.arc", new[] { small }); }
+			finally { Directory.SetCurrentDirectory(cwd); }
+			Assert.Equal(new[] { "ちいさい.txt" }, FileArchiver.ExtractToFile(Path.Combine(dir, "bare.arc"), Path.Combine(dir, "y")).Select(Path.GetFileName));
 		}
 
 		[Fact]

@@ -44,7 +44,7 @@ namespace jp.co.lanvivia.FileArchiver
             FileStream src = null;
             try
             {
-                var dirPath = Path.GetDirectoryName(exportPath);
+                var dirPath = Path.GetDirectoryName(Path.GetFullPath(exportPath));
                 if (!Directory.Exists(dirPath)) {
                     Directory.CreateDirectory(dirPath);
                 }
