@@ -36,8 +36,7 @@ namespace jp.co.lanvivia.FileArchiver
         {
             get
             {
-                // Only Read sets this string; the setter and ImportFileInfo fill the byte data
-                // only, so on a header built for writing this returns empty.
+                // Read, the setter and ImportFileInfo each set this string with the byte data.
                 return fileNameString;
             }
 
@@ -46,6 +45,7 @@ namespace jp.co.lanvivia.FileArchiver
                 // A null value throws ArgumentNullException.
                 fileNameData    = System.Text.Encoding.UTF8.GetBytes(value);
                 fileNameSize    = fileNameData.Length;
+                fileNameString  = value;
             }
         }
 
@@ -53,6 +53,7 @@ namespace jp.co.lanvivia.FileArchiver
         {
             fileNameData = System.Text.Encoding.UTF8.GetBytes(info.Name);
             fileNameSize = fileNameData.Length;
+            fileNameString = info.Name;
             // Files of 2 GiB or more overflow this cast; CreateArchive rejects them before this is
             // reached.
             fileSize     = (int)info.Length;

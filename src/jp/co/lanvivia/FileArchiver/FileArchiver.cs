@@ -243,14 +243,18 @@ namespace jp.co.lanvivia.FileArchiver
         /** スプリットファイルのアーカイブを展開する */
         static public string[] ExtractToFile(string[] splitFiles, string exportPath = "")
         {
-            // A relative path, so the temporary file is created in the process working directory
-            // and is not deleted if extraction throws.
+            // A relative path, so the temporary file is created in the process working directory;
+            // it is deleted also when rebuilding or extraction throws.
             var tmpPath = "Lanvivia_FileArchiver_ExtractArchive_tmpfile__";
-            RebuildArchive(tmpPath, splitFiles);
-            var result = ExtractToFile(tmpPath, exportPath);
-            File.Delete(tmpPath);
-
-            return result;
+            try
+            {
+                RebuildArchive(tmpPath, splitFiles);
+                return ExtractToFile(tmpPath, exportPath);
+            }
+            finally
+            {
+                File.Delete(tmpPath);
+            }
         }
 
         /** 分割されているアーカイブを再構成する */

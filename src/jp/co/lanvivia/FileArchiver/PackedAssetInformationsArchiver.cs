@@ -35,9 +35,9 @@ namespace jp.co.lanvivia.FileArchiver
             }
             catch (Exception e)
             {
-                // Errors are logged and swallowed, so callers get no signal that the export
-                // failed.
+                // Errors are logged and passed on, so callers know the export failed.
                 Debug.LogError(e);
+                throw;
             }
             finally
             {
