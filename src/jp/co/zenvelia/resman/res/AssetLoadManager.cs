@@ -344,14 +344,16 @@ namespace jp.co.zenvelia.resman.res {
         //GameResourcesを生成する
         public virtual GameAsset GetAsset<T>(string assetName, string assetPath, AssetLocation location, FileType fileType, AssetType assetType) where T : AssetInformation {
             // A new ScriptableObject is created on every call, even when the key is already
-            // loaded.
+            // loaded; GetAsset keeps only copies of it, so it is destroyed once asked.
             AssetInformation assetInformation = ScriptableObject.CreateInstance<T>();
             assetInformation.assetName = assetName;
             assetInformation.assetPath = assetPath;
             assetInformation.assetLocation = location;
             assetInformation.fileType = fileType;
             assetInformation.assetType = assetType;
-            return GetAsset(assetInformation);
+            GameAsset asset = GetAsset(assetInformation);
+            Destroy(assetInformation);
+            return asset;
         }
 
         //GameResourcesを生成する

@@ -34,8 +34,10 @@ namespace jp.co.zenvelia.resman.res
 			this.Result = AssetErrorCode.NONE;
 			this.RefCount = 0;
 
-			// Each Reset allocates a fresh AssetInformation, so information copied in earlier is
-			// lost after Dispose.
+			// Each Reset allocates a fresh AssetInformation and destroys the earlier one, so
+			// information copied in earlier is lost after Dispose.
+			if (this.AssetInformation != null)
+				UnityEngine.Object.Destroy(this.AssetInformation);
 			this.AssetInformation = (AssetInformation)ScriptableObject.CreateInstance<AssetInformation>();
 		}
 

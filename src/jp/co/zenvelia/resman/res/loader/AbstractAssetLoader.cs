@@ -49,8 +49,8 @@ namespace jp.co.zenvelia.resman.res.loader
                 if (typeof(UnityEngine.Component).IsAssignableFrom(unityAssetType))
                 {
                     // For component types the bundle holds a GameObject, and the component is
-                    // taken from it; a null result causes an exception, which is caught and
-                    // logged.
+                    // taken from it; a null result causes an exception, which is caught, logged
+                    // and reported as NOT_FOUND.
                     asset.Asset = ((request.asset as GameObject).GetComponent(unityAssetType));
                 }
                 else
@@ -64,13 +64,14 @@ namespace jp.co.zenvelia.resman.res.loader
                 assetInformation.assetLocation.ToString() + " / " +
                 _GetFileType(assetInformation.fileType) + "/" +
                 assetInformation.assetName + " ... in " + assetBundle.name + " ... " + e.Message);
+                asset.Result = AssetErrorCode.NOT_FOUND;
             }
             finally
             {
                 try
                 {
                     // Finished is set even on failure, so the manager's queue never waits forever
-                    // on this loader; Result is left unchanged.
+                    // on this loader; Result is changed only by the catch above.
                     asset.Finished = true;
                 }
                 catch (Exception) { }
