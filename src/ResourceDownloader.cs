@@ -101,8 +101,9 @@ public class ResourceDownloader : MonoBehaviour {
                     onResult(false);
 
                 } else {
-                    // The fallback uses the previous index, not the temporary one.
-                    yield return StartCoroutine(SetDownloadedInitialData(aaiInfo, manifestInfo));
+                    // The fallback uses the previous index, or the temporary one when only that
+                    // is left.
+                    yield return StartCoroutine(SetDownloadedInitialData(AssetUtil.ExistDownloadedAsset(aaiInfo) ? aaiInfo : aaiInfoTmp, manifestInfo));
                     onResult(true);
                 }
 
