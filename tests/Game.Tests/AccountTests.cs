@@ -109,8 +109,7 @@ namespace Game.Tests
 				Assert.True(EngineHost.RunUntil(() => GameObject.Find("DialogInputHandoffCode(Clone)") != null));
 
 				Send("WRONGCODE2");
-				Assert.True(EngineHost.RunUntil(() => World.DialogText() == "通信エラーが発生しました。\nリトライしますか？？"));
-				World.Tap("DialogCommon(Clone)/ButtonNo");
+				World.DeclineRetry();
 				Assert.True(EngineHost.RunUntil(() => World.DialogText() == "無効な引き継ぎコードです"));
 				World.Tap("DialogCommon(Clone)/ButtonOk");
 				Assert.True(EngineHost.RunUntil(() => GameObject.Find("DialogInputHandoffCode(Clone)") != null));

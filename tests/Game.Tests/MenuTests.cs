@@ -337,8 +337,7 @@ namespace Game.Tests
 
 				Find("DialogUpDateUserName(Clone)/EditName").GetComponent<InputField>().text = "ばかもの";
 				World.Tap("DialogUpDateUserName(Clone)/ButtonChange");
-				Assert.True(EngineHost.RunUntil(() => World.DialogText() == "通信エラーが発生しました。\nリトライしますか？？"));
-				World.Tap("DialogCommon(Clone)/ButtonNo");
+				World.DeclineRetry();
 				Assert.True(EngineHost.RunUntil(() => World.DialogText() == "その言葉は使えません！"));
 				World.Tap("DialogCommon(Clone)/ButtonOk");
 				MenuScene.Open<DialogUpDateUserName>();

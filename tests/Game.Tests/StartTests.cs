@@ -23,28 +23,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AfterTheContentDownloadTheTitleIsReadyWithNoDialogLeftAndTapsOn()
-		{
-			using (var server = SignedIn())
-			{
-				Assert.True(DialogManager.IsClose());
-				Assert.True(EventSystemMonitor.IsActive());
-			}
-		}
-
-		[Fact]
 		public void FirstEntryAsksConsentAndNameThenLoadsTheMainMenu()
 		{
 			using (var server = SignedIn())
 			{
+				// After the content download the title is ready with no dialog left and taps on.
+				Assert.True(DialogManager.IsClose());
+				Assert.True(EventSystemMonitor.IsActive());
 				string loaded = null;
 				SceneManager.sceneLoaded += (scene, mode) => loaded = scene.name;
 				World.Tap("Canvas/TitleManager/TapToStart");
 				Assert.True(EngineHost.RunUntil(() => GameObject.Find(NAME_DIALOG) != null));
 
 				EnterName("ばかもの");
-				Assert.True(EngineHost.RunUntil(() => World.DialogText() == "通信エラーが発生しました。\nリトライしますか？？"));
-				World.Tap("Canvas/DialogManager/DialogCommon(Clone)/ButtonNo");
+				World.DeclineRetry();
 				Assert.True(EngineHost.RunUntil(() => World.DialogText() == "その言葉は使えません！"));
 				Assert.Equal("False", PlayerPrefs.GetString("isRuleConsent", "False"));
 				World.Tap("Canvas/DialogManager/DialogCommon(Clone)/ButtonOk");

@@ -55,13 +55,6 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>The retry asked after a call that got no response, declined.</summary>
-		static void DeclineRetry()
-		{
-			Assert.True(EngineHost.RunUntil(() => World.DialogText() == "通信エラーが発生しました。\nリトライしますか？？"));
-			World.Tap("DialogCommon(Clone)/ButtonNo");
-		}
-
 		[Fact]
 		public void AHandoffWithNoResponseAndRetryDeclinedIsNotFinished()
 		{
@@ -69,7 +62,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_WEBAPI_URL", "http://127.0.0.1:" + GameServer.Server.FreePort() + "/");
 			Managers();
 			HandoffCodeConnector.StartHandoff("GOODCODE22");
-			DeclineRetry();
+			World.DeclineRetry();
 
 			// No finish call follows: no connecting indicator comes up again.
 			Assert.False(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIConnecting>() != null, 300));
@@ -88,7 +81,7 @@ namespace Game.Tests
 				World.Tap("DialogConf(Clone)/ButtonShare");
 				MenuScene.Open<DialogShare>();
 				World.Tap("DialogShare(Clone)/ButtonTwitter");
-				DeclineRetry();
+				World.DeclineRetry();
 
 				Assert.False(EngineHost.RunUntil(() => EngineHost.Exceptions > 0, 300));
 				Assert.Empty(SNSManager.Posts);

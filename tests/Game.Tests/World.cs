@@ -48,6 +48,13 @@ namespace Game.Tests
 			return dialog == null ? null : dialog.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text;
 		}
 
+		/// <summary>The retry asked after a call that got no response, declined.</summary>
+		public static void DeclineRetry()
+		{
+			Assert.True(EngineHost.RunUntil(() => DialogText() == "通信エラーが発生しました。\nリトライしますか？？"));
+			Tap("DialogCommon(Clone)/ButtonNo");
+		}
+
 		/// <summary>Taps the button at a path under the named dialog.</summary>
 		public static void Tap(string path)
 		{
