@@ -308,10 +308,10 @@ namespace jp.co.zenvelia.resman.res {
                 case AssetLocation.Local:
                     go = new GameObject ();
                     if (info.enabledLoadAsync) {
-                        loader = (IAssetLoader)go.AddComponent<LocalAssetAsyncLoader> ();
+                        loader = go.AddComponent<LocalAssetAsyncLoader> ();
                     }
                     else {
-                        loader = (IAssetLoader)go.AddComponent<LocalAssetLoader> ();
+                        loader = go.AddComponent<LocalAssetLoader> ();
                     }
 
                     loader.SetAssetInformation (info);
@@ -319,13 +319,13 @@ namespace jp.co.zenvelia.resman.res {
 
                 case AssetLocation.Downloaded:
                     go = new GameObject ();
-                    loader = (IAssetLoader)go.AddComponent<DownloadedAssetLoader> ();
+                    loader = go.AddComponent<DownloadedAssetLoader> ();
                     loader.SetAssetInformation (info);
                     break;
 
                 case AssetLocation.StreamingAssets:
                     go = new GameObject ();
-                    loader = (IAssetLoader)go.AddComponent<StreamingAssetsLoader> ();
+                    loader = go.AddComponent<StreamingAssetsLoader> ();
                     loader.SetAssetInformation (info);
                     break;
             }

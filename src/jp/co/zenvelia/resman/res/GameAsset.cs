@@ -38,7 +38,7 @@ namespace jp.co.zenvelia.resman.res
 			// information copied in earlier is lost after Dispose.
 			if (this.AssetInformation != null)
 				UnityEngine.Object.Destroy(this.AssetInformation);
-			this.AssetInformation = (AssetInformation)ScriptableObject.CreateInstance<AssetInformation>();
+			this.AssetInformation = ScriptableObject.CreateInstance<AssetInformation>();
 		}
 
 		public bool Protect {get; set; }
