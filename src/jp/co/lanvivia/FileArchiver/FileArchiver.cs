@@ -65,8 +65,6 @@ namespace jp.co.lanvivia.FileArchiver
                         throw new System.Exception("Can not support file size over 2GB.");
                     }
 
-                    // Builds an object that is then discarded.
-                    new ArchiveFileInfo(info);
                     infos.Add(new ArchiveFileInfo(info));
                 }
 
