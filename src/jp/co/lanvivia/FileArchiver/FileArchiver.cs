@@ -13,7 +13,7 @@ namespace jp.co.lanvivia.FileArchiver
         /// <summary>
         /// Equals int.MaxValue; sizes are stored as 32-bit ints.
         /// </summary>
-        public const int MAX_FILE_SIZE          = 2147483647;       /*!< 扱えるアーカイブファイルの最大ファイルサイズ */
+        public const int MAX_FILE_SIZE          = int.MaxValue;     /*!< 扱えるアーカイブファイルの最大ファイルサイズ */
         /// <summary>
         /// Each split piece holds at least this many data bytes plus a 4-byte index. Reads come in
         /// whole buffers, so with both at 1 MiB, a 2.5 MiB archive becomes pieces of 1, 1 and 0.5
