@@ -63,7 +63,7 @@ public class CraftDataItem : MonoBehaviour {
 		if(_thumbnailData != null && _thumbnailData.LoadCaptureImage( out _tex )) {
 			m_Thumbnail.color = Color.white;
 			m_Thumbnail.sprite = Sprite.Create(_tex,
-				new Rect(0, 0, (float)_thumbnailData.ImageWidth, (float)_thumbnailData.ImageHeight),
+				new Rect(0, 0, _thumbnailData.ImageWidth, _thumbnailData.ImageHeight),
 				new Vector2(0.5f, 0.5f));
 			this.m_Connecting.SetActive(false);
 		}

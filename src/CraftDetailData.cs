@@ -138,7 +138,7 @@ public class CraftDetailData {
 		if(this.PlayedCount == 0) {
 			return 0f;
 		}
-		return ((float)this.ClearedCount * 100f) / this.PlayedCount;
+		return (this.ClearedCount * 100f) / this.PlayedCount;
 	}
 
 	public DateTime GetCreatedAtDateTime() {
