@@ -48,7 +48,7 @@ public class PagePoint : MonoBehaviour
 
 	public void PushPoint()
 	{
-		SoundManager.PlaySE( (int)SOUNDLIST.TAP );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		m_PageSelect.GotoPage(m_Index);
 	}

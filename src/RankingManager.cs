@@ -268,7 +268,7 @@ public class RankingManager : MonoBehaviour {
 	/// </summary>
 	public void PushUserData()
 	{
-		SoundManager.PlaySE( (int)SOUNDLIST.TAP );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		// 押した状態なら押さない
 		if(m_State == RANKING_STATE.USER) return;
@@ -285,7 +285,7 @@ public class RankingManager : MonoBehaviour {
 	/// </summary>
 	public void PushCraftRanking()
 	{
-		SoundManager.PlaySE( (int)SOUNDLIST.TAP );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		// 押した状態なら押さない
 		if(m_State == RANKING_STATE.CRAFT) return;
@@ -299,7 +299,7 @@ public class RankingManager : MonoBehaviour {
 
 	public void PushChangeName()
 	{
-		SoundManager.PlaySE( (int)SOUNDLIST.TAP );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		//ダイアログを子起動する
 		DialogManager.StartDialogUpDataUserInfo();

@@ -54,7 +54,7 @@ public class RankingUserData : MonoBehaviour {
 
 	public void OnPressShare()
 	{
-		SoundManager.PlaySE( (int)SOUNDLIST.TAP );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 		// Needs InitData to have run first; m_UserData is null until then.
 		DialogManager.StartDialogShareUserInfo(m_UserData.Name,m_UserData.UploadCount,m_UserData.ThumbsupCount);
 	}

@@ -187,7 +187,7 @@ public class SaveSlotCheck : MonoBehaviour {
 
 	public void PushButtonGotoMain()
 	{
-		SoundManager.PlaySE( (int)SOUNDLIST.TAP );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		// An existing slot asks for confirmation; an empty slot goes straight to crafting.
 		MainMenuManager.IsMoveScene = true;

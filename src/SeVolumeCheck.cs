@@ -9,6 +9,6 @@ public class SeVolumeCheck : MonoBehaviour,IPointerUpHandler {
 
 	public void OnPointerUp(PointerEventData _eventData)
 	{
-		SoundManager.PlaySE( (int)SOUNDLIST.TAP );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 	}
 }
