@@ -190,7 +190,7 @@ public class PartsParamWeight : MonoBehaviour {
 
 	public void ChangeDefaultToggle()
 	{
-		SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		// ロードし終わってかつ、他の場所からの物体更新により発火したものでないとき
 		if(!m_IsInit)

@@ -65,7 +65,7 @@ public class PhysicsModeUIManager : MonoBehaviour {
 
 	public void PushButtonCraftMode()
 	{
-		SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 		// ゴール表示を消す
 		jp.co.lanvivia.physics.craft.ClearCount.ViewClearCount(false);
 		ZoomModeUIManager.RestratZoom();
@@ -81,7 +81,7 @@ public class PhysicsModeUIManager : MonoBehaviour {
 			return;
 		}
 
-		SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 		// 引数がないからnullを入れておく
 		PhysicsPersonalManager.ResetPhysics(null);
 	}

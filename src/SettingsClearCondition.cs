@@ -111,7 +111,7 @@ public class SettingsClearCondition : MonoBehaviour {
 		// スイッチが入っていなくてかつ、UIを開いてから情報のロードを終えてかつ自動入力以外から値が変更されたなら
 		if(!m_IsInit && !m_IsUpdate)
 		{
-			SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+			SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 			m_ButtonAnimator.SetBool("IsUpdate", true);
 		}
 
@@ -131,7 +131,7 @@ public class SettingsClearCondition : MonoBehaviour {
 		// スイッチが入っていなくてかつ、UIを開いてから情報のロードを終えてかつ自動入力以外から値が変更されたなら
 		if(!m_IsInit && !m_IsUpdate)
 		{
-			SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+			SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 			m_ButtonAnimator.SetBool("IsUpdate", true);
 		}
 		// 条件 ==
@@ -170,7 +170,7 @@ public class SettingsClearCondition : MonoBehaviour {
 		// スイッチが入っていなくて、ロードを終えてかつ自動入力以外から値が変更されたなら
 		if(!m_IsInit && !m_IsUpdate)
 		{
-			SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+			SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 			m_ButtonAnimator.SetBool("IsUpdate", true);
 		}
 	}

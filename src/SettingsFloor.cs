@@ -45,7 +45,7 @@ public class SettingsFloor : MonoBehaviour {
 		// ロードし終わった後なら、数値の変更を反映させる
 		if(!m_IsInit)
 		{
-			SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+			SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 			m_ButtonAnimator.SetBool("IsUpdate", true);
 		}
 	}

@@ -58,7 +58,7 @@ public class SettingsUIManager : DialogBase {
 
 	public void PushButtonOK()
 	{
-		SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		// OK does nothing, and the dialog stays open, until some control has set IsUpdate.
 		if(!m_ButtonAnimator.GetBool("IsUpdate"))
@@ -99,14 +99,14 @@ public class SettingsUIManager : DialogBase {
 
 	public void PushButtonClose()
 	{	
-		SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 		RemoveDebugSettings() ;
 		CloseDialog();
 	}
 
 	public void PushButtonSave()
 	{
-		SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		// Settings are committed before the save dialog opens so the save includes them.
 		UpdateSetting();
@@ -118,7 +118,7 @@ public class SettingsUIManager : DialogBase {
 
 	public void PushButtonAllDelete()
 	{
-		SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		RemoveDebugSettings();
 

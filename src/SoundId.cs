@@ -1,11 +1,6 @@
 /// <summary>
 /// 効果音の番号 : SoundManager の効果音リストの添字 (0 はボタン音、1 は成功音)
 /// </summary>
-public enum SOUNDDATA_SE
-{
-	OK_BUTTON_SE = 0,
-}
-
 public enum eSeClipIndex
 {
 	UISE_YES = 0,

@@ -27,7 +27,7 @@ public class TempPhysicsModeUIManager : MonoBehaviour {
 
 	public void PushButtonExit()
 	{
-		SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 		// 物理演算前の状態に戻す
 		PartsManager.TempPhysiscsReturnCraft();
 
