@@ -150,7 +150,7 @@ public class PartsParamAxis : MonoBehaviour {
 			if ( m_IsUpdate == false )
 			{
 				// 効果音を再生する.
-				SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+				SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 				m_isDateRenewal = true;
 				m_ButtonAnimator.SetBool("IsUpdate", true);
@@ -172,7 +172,7 @@ public class PartsParamAxis : MonoBehaviour {
 			if ( m_IsUpdate == false )
 			{
 				// 効果音を再生する.
-				SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+				SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 				m_isDateRenewal = true;
 
@@ -196,7 +196,7 @@ public class PartsParamAxis : MonoBehaviour {
 			if ( m_IsUpdate == false )
 			{
 				// 効果音を再生する.
-				SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+				SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 				m_isDateRenewal = true;
 
 				m_ButtonAnimator.SetBool("IsUpdate", true);
@@ -220,7 +220,7 @@ public class PartsParamAxis : MonoBehaviour {
 			if ( m_IsUpdate == false )
 			{
 				// 効果音を再生する.
-				SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+				SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 				// Unlike the angle handlers, this does not set m_isDateRenewal. UpdatePartsParam
 				// sets it itself when it sees Default on.

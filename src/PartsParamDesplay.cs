@@ -152,7 +152,7 @@ public class PartsParamDesplay : MonoBehaviour {
 				m_isDateRenewal = true;
 
 				// 効果音を再生する.
-				SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+				SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 				m_ButtonAnimator.SetBool("IsUpdate", true);
 			}
@@ -168,7 +168,7 @@ public class PartsParamDesplay : MonoBehaviour {
 				m_isDateRenewal = true;
 
 				// 効果音を再生する.
-				SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+				SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 				m_ButtonAnimator.SetBool("IsUpdate", true);
 			}
@@ -182,7 +182,7 @@ public class PartsParamDesplay : MonoBehaviour {
 			if ( m_IsUpdate == false )
 			{
 				// 効果音を再生する.
-				SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+				SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 				m_ButtonAnimator.SetBool("IsUpdate", true);
 			}

@@ -107,7 +107,7 @@ public class PartsParamGravityScale : MonoBehaviour {
 	}
 	//-------------------------------------------------------
 	public void ChangeDefaultToggle() {
-		SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 		
 		if ( m_IsInit == false )
 		{

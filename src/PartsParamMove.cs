@@ -147,7 +147,7 @@ public class PartsParamMove : MonoBehaviour {
 			if ( m_IsUpdate == false )
 			{
 				// 効果音を再生する.
-				SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+				SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 				m_isDateRenewal = true;
 
@@ -173,7 +173,7 @@ public class PartsParamMove : MonoBehaviour {
 			if ( m_IsUpdate == false )
 			{
 				// 効果音を再生する.
-				SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+				SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 				m_isDateRenewal = true;
 
@@ -193,7 +193,7 @@ public class PartsParamMove : MonoBehaviour {
 
 	//-------------------------------------------------------
 	public void ChangeDefaultToggle() {
-		SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		if ( m_IsInit == false )
 		{

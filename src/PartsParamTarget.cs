@@ -133,7 +133,7 @@ public class PartsParamTarget : MonoBehaviour {
 			if ( m_IsUpdate == false )
 			{
 				// 効果音を再生する.
-				SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+				SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 				m_isDateRenewal = true;
 

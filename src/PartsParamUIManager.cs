@@ -59,7 +59,7 @@ public class PartsParamUIManager : DialogBase {
     // Publics.
     public void PushBottonOK() {
         // 効果音を再生する.
-        SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+        SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
         if ( SelectCursor.IsSelect() == false ) {
             CloseDialog();
@@ -140,7 +140,7 @@ public class PartsParamUIManager : DialogBase {
     //-------------------------------------------------------
     public void PushBottonCancel() {
         // 効果音を再生する.
-        SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+        SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
         // ダイアログを閉じる.
         CloseDialog();
@@ -148,7 +148,7 @@ public class PartsParamUIManager : DialogBase {
     //-------------------------------------------------------
     public void ChangeValueRotReset() {
         // 効果音を再生する.
-        SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+        SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
         m_ButtonAnimator.SetBool( "IsUpdate" , true );
     }
@@ -156,7 +156,7 @@ public class PartsParamUIManager : DialogBase {
     //-------------------------------------------------------
     public void ChangeToggleValue() {
         // 効果音を再生する.
-        SoundManager.PlaySE( (int)eSeClipIndex.UISE_YES );
+        SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
         m_ButtonAnimator.SetBool( "IsUpdate" , true );
     }
