@@ -44,7 +44,7 @@ public class DialogNotEdit : DialogBase
     /// </summary>
     public void PushClose()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         CloseDialog();
     }
 }

@@ -79,7 +79,7 @@ public class DialogShare : DialogBase
 
     public void PushTwitter()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         IsClosedHold = true;
 
@@ -105,7 +105,7 @@ public class DialogShare : DialogBase
 
     public void PushLine()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // LINE gets the text without the hashtag.
         ShareSnsConnector.Instance.PostToLine(m_ShareText);
@@ -116,7 +116,7 @@ public class DialogShare : DialogBase
     /// </summary>
     public void PushClose()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         // Releases the hold set in Init so CloseDialog can actually close the dialog.
         IsClosedHold = false;
         CloseDialog();

@@ -25,7 +25,7 @@ public class DialogShowHandoffCode : DialogBase
     /// </summary>
     public void PushCopyHandoffCode()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // クリップボードにコピーする
         UtilityPlugin.CopyClipBoard(m_HandoffCodeView.text);

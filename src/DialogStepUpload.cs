@@ -122,7 +122,7 @@ public class DialogStepUpload : DialogBase
     /// </summary>
     public void PushNext()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         m_StepList[m_StepIndex].SetActive(false);
 
@@ -172,7 +172,7 @@ public class DialogStepUpload : DialogBase
     /// </summary>
     public void PushUpload()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         if (CraftStateManager.PlayMode == CraftStateManager.PLAY_MODE.MENU)
         {
@@ -200,7 +200,7 @@ public class DialogStepUpload : DialogBase
     /// </summary>
     public void PushPrev()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // インデックス0の場合はダイアログ閉じる
         if (m_StepIndex <= 0)

@@ -78,7 +78,7 @@ public class DialogTextInput : MonoBehaviour
     /// </summary>
     public void PushButtonOK()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         m_InputText = m_InputField.text;
         // IsEnd is true only after OK; cancel and CloseDialog force it false.
         m_IsEnd = true;
@@ -92,7 +92,7 @@ public class DialogTextInput : MonoBehaviour
     /// </summary>
     public void PushButtonCansel()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         m_Instance.m_IsEnd = false;
 

@@ -52,7 +52,7 @@ public class DialogUpDateUserName : DialogBase
 
     public void PushButtonChange()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // The sound plays even when the button is disabled.
         if (!m_isGotoMain) return;
@@ -67,7 +67,7 @@ public class DialogUpDateUserName : DialogBase
     /// </summary>
     public void PushButtonClose()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         CloseDialog();
     }
 }

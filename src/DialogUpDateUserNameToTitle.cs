@@ -36,7 +36,7 @@ public class DialogUpDateUserNameToTitle : DialogBase
 
     public void ChangeToggleValue()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         CheckGotoMain();
     }
 
@@ -59,13 +59,13 @@ public class DialogUpDateUserNameToTitle : DialogBase
 
     public void PushButtonRule()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         Application.OpenURL("http://www.company.example/contents/q/craft/policy");
     }
 
     public void PushButtonStart()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         if (!m_isGotoMain) return;
 

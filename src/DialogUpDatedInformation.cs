@@ -12,7 +12,7 @@ public class DialogUpDatedInformation : DialogBase
     public void PushClose()
     {
         // Plays the OK sound and closes the dialog.
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         CloseDialog();
     }
 }

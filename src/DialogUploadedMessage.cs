@@ -13,7 +13,7 @@ public class DialogUploadedMessage : DialogBase
     /// </summary>
     public void PuchClose()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // メニュー画面の場合は閉じるだけ
         if (CraftStateManager.PlayMode == CraftStateManager.PLAY_MODE.MENU)

@@ -1,11 +1,6 @@
 /// <summary>
 /// 効果音の番号 : SoundManager の効果音リストの添字 (0 はボタン音、1 は成功音)
 /// </summary>
-public static class MessageSE_Id
-{
-	public const int OK = 0;
-}
-
 public static class SceneDefine
 {
 	public enum SE
