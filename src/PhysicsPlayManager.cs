@@ -33,7 +33,7 @@ public class PhysicsPlayManager : MonoBehaviour {
 				// 自分で作ったクラフト
 				PhysicsPersonalManager.ProcessCleared = () => {
 					SoundManager.StopBGM();
-					SoundManager.PlaySE((int)SceneDefine.SE.SE_SUCCESS);
+					SoundManager.PlaySE(SoundManager.SEDATA.SE_ARRIVAL);
 				};
 
 				PhysicsPersonalManager.ProcessAfterCleared = () => {
@@ -68,7 +68,7 @@ public class PhysicsPlayManager : MonoBehaviour {
 
 	public void PushRetry() {
 
-		SoundManager.PlaySE((int)SceneDefine.SE.SE_DECISION);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		// Retry resets the physics run in place without reloading the scene.
 		PhysicsPersonalManager.ResetPhysics(null);
@@ -76,7 +76,7 @@ public class PhysicsPlayManager : MonoBehaviour {
 
 	public void PushExit() {
 
-		SoundManager.PlaySE((int)SceneDefine.SE.SE_DECISION);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		FadeManager.StartFadeOut(
 			() =>

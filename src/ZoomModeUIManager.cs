@@ -85,7 +85,7 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 	/// </summary>
 	public void PushBottonZoomModeEnd() {
 
-		SoundManager.PlaySE((int)SceneDefine.SE.SE_DECISION);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 		
 		// Pushes the final camera offset to the grid before capture is switched off, so the grid
 		// matches the view on return to craft mode.
