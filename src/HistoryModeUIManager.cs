@@ -96,7 +96,7 @@ public class HistoryModeUIManager : MonoBehaviour
         }
 
         // ボタン音
-        SoundManager.PlaySE(SoundManager.SE_ID.BUTTON);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         CraftHistory _ch = HistoryManager.GetHistory(_index);
         switch (_ch.ActionType)
@@ -146,7 +146,7 @@ public class HistoryModeUIManager : MonoBehaviour
         }
 
         // ボタン音
-        SoundManager.PlaySE(SoundManager.SE_ID.BUTTON);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         CraftHistory _ch = HistoryManager.GetHistory(_index);
         switch (_ch.ActionType)
@@ -183,7 +183,7 @@ public class HistoryModeUIManager : MonoBehaviour
     public void PushBottonExit()
     {
         // ボタン音
-        SoundManager.PlaySE(SoundManager.SE_ID.BUTTON);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // 物理演算モードへ
         CraftModeUIManager.CheckGotoPysics();

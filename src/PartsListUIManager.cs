@@ -66,7 +66,7 @@ public class IconBase : Button
     public void PushButton()
     {
         // ボタン音
-        SoundManager.PlaySE(SoundManager.SE_ID.BUTTON);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         PushProcess();
     }
@@ -251,7 +251,7 @@ public class PartsListUIManager : DialogBase
     public void PushCloseList()
     {
         // ボタン音
-        SoundManager.PlaySE(SoundManager.SE_ID.BUTTON);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         CloseList();
     }

@@ -438,11 +438,6 @@ public class SoundManager : MonoBehaviour
 		public const int SE_ARRIVAL = 1;
 	}
 
-	public static class SE_ID
-	{
-		public const int BUTTON = 0;
-	}
-
 	/// <summary>
 	/// BGMの番号 : m_BgmList の添字
 	/// </summary>
