@@ -13,7 +13,7 @@ public class DialogCheckAllDelete : DialogBase
 	{
 		// Parts are deleted before the dialog closes, and the settings dialog is then opened in
 		// place of this one.
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		// パーツ一括削除
 		jp.co.lanvivia.physics.craft.PartsManager.AllDeleteParts();
@@ -31,7 +31,7 @@ public class DialogCheckAllDelete : DialogBase
 	/// </summary>
 	public void PushCancel ()
 	{
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		// ダイアログが開いているので、画面のタップは無効にしておく
 		EventSystemMonitor.SetActive ( false );

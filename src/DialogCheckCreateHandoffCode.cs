@@ -8,7 +8,7 @@ public class DialogCheckCreateHandoffCode : DialogBase
 	public void PushYes ()
 	{
 		// This does not close the dialog itself; what happens next is left to the connector.
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 		HandoffCodeConnector.StartCreateHandoffCode ();
 	}
 
@@ -18,7 +18,7 @@ public class DialogCheckCreateHandoffCode : DialogBase
 	/// </summary>
 	public void PushNo ()
 	{
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 		// ダイアログを閉じる
 		CloseDialog ();
 	}

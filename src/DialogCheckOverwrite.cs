@@ -30,7 +30,7 @@ public class DialogCheckOverwrite : DialogBase
 
 	public void PushYes ()
 	{
-		SoundManager.PlaySE ( 0 );
+		SoundManager.PlaySE ( SoundManager.SEDATA.SE_BUTTON );
 
 		// The dialog stays open here. The callbacks come from SetNextConnectParam and are null
 		// unless it was called first.
@@ -40,7 +40,7 @@ public class DialogCheckOverwrite : DialogBase
 
 	public void PushNo ()
 	{
-		SoundManager.PlaySE ( 0 );
+		SoundManager.PlaySE ( SoundManager.SEDATA.SE_BUTTON );
 		// ダイアログを閉じる
 		CloseDialog ();
 	}

@@ -12,7 +12,7 @@ public class DialogCheckPrivate : DialogBase
 	/// </summary>
 	public void PushPrivate ()
 	{
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 		// Does nothing if the slot is already private, so the close request is sent only for
 		// public craft.
 		if( false == SceneStraideData.SlotData.PublicFlag )
@@ -29,7 +29,7 @@ public class DialogCheckPrivate : DialogBase
 	/// </summary>
 	public void PushCansel ()
 	{
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 		// ダイアログを閉じる
 		CloseDialog ();
 	}

@@ -28,7 +28,7 @@ public class DialogCheckReturn : DialogBase
 	{
 		// Capture requires the capture sort order; SortParts restores the normal order afterwards,
 		// before saving.
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		Texture2D texSmall = null;
 		Texture2D texLarge = null;
@@ -65,7 +65,7 @@ public class DialogCheckReturn : DialogBase
 	/// </summary>
 	public void PushNotSaveReturn()
 	{
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
         
         GotoMainMenu();
 	}
@@ -76,7 +76,7 @@ public class DialogCheckReturn : DialogBase
 	/// </summary>
 	public void PushCancel ()
 	{
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		// ダイアログが開いているので、画面のタップは無効にしておく
 		EventSystemMonitor.SetActive ( false );

@@ -31,7 +31,7 @@ public class DialogCheckSave : DialogBase
 	/// </summary>
 	public void PushSave()
 	{
-        SoundManager.PlaySE( 0 );
+        SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		// アップロードに必要な情報を取得
 		jp.co.lanvivia.physics.craft.ThumbnailData thumbSmall = new jp.co.lanvivia.physics.craft.ThumbnailData ( m_TextureSmall.EncodeToPNG (), m_TextureSmall.width, m_TextureSmall.height );
@@ -61,7 +61,7 @@ public class DialogCheckSave : DialogBase
 	/// </summary>
 	public void PushCancel()
 	{
-        SoundManager.PlaySE( 0 );
+        SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		// ダイアログが開いているので、画面のタップは無効にしておく
 		EventSystemMonitor.SetActive ( false );

@@ -90,7 +90,7 @@ public class DialogCheckUpload : DialogBase
     /// </summary>
 	public void PushYes ()
 	{
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		if ( false == m_IsGotoUpload )
 		{
@@ -121,7 +121,7 @@ public class DialogCheckUpload : DialogBase
 
 	public void PushNo ()
 	{
-        SoundManager.PlaySE( 0 );
+        SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
         // ダイアログを閉じる
 		CloseDialog ();

@@ -11,7 +11,7 @@ public class DialogCloseCraftData : DialogBase
 	/// </summary>
 	public void PushClose ()
 	{
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 		// ダイアログを閉じる
 		CloseDialog ();
 	}

@@ -90,7 +90,7 @@ public class DialogCommon : DialogBase {
 	// Yes
 	public void PushButtonYes ()
 	{
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		// The action runs before the close starts, so it may open another dialog while this one is
 		// still animating out.
@@ -105,7 +105,7 @@ public class DialogCommon : DialogBase {
 	// No
 	public void PushButtonNo ()
 	{
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		if ( null != m_PushNoAction )
 		{
@@ -118,7 +118,7 @@ public class DialogCommon : DialogBase {
     // Ok
     public void PushButtonOk()
     {
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
         if ( null != m_PushOkAction )
         {

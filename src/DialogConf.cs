@@ -98,7 +98,7 @@ public class DialogConf : DialogBase
     /// </summary>
     public void PushGotoCraft()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // Keeps this dialog held while the next dialog opens, rather than closing it.
         IsClosedHold = true;
@@ -125,7 +125,7 @@ public class DialogConf : DialogBase
     /// </summary>
     public void PushPhysics()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         MainMenuManager.IsMoveScene = true;
         EventSystemMonitor.SetActive(false);
@@ -187,7 +187,7 @@ public class DialogConf : DialogBase
     /// </summary>
     public void PushUpload()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // An uncleared slot cannot be uploaded, and the press does nothing beyond the sound.
         if (!m_IsCleared)
@@ -214,7 +214,7 @@ public class DialogConf : DialogBase
     /// </summary>
     public void PushInfo()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         IsClosedHold = true;
         DialogManager.StartDialogInfo();
@@ -225,7 +225,7 @@ public class DialogConf : DialogBase
     /// </summary>
     public void PushShare()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // Sharing is refused unless the slot is both cleared and public, which matches the button
         // colour set in Init.
@@ -243,7 +243,7 @@ public class DialogConf : DialogBase
     /// </summary>
     public void PushCancel()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         CloseDialog();
     }
 }

@@ -64,7 +64,7 @@ public class DialogCreateHandoffCode : DialogBase
     /// </summary>
     public void PushCreateID()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         IsClosedHold = true;
         DialogManager.StartDialogCheckCreateHandoffCode();
@@ -75,7 +75,7 @@ public class DialogCreateHandoffCode : DialogBase
     /// </summary>
     public void PushInputID()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         IsClosedHold = true;
         DialogManager.StartDialogInputHandoffCode();
@@ -86,7 +86,7 @@ public class DialogCreateHandoffCode : DialogBase
     /// </summary>
     public void PushClose()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         CloseDialog();
     }
 }

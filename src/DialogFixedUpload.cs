@@ -6,7 +6,7 @@ public class DialogFixedUpload : DialogBase
     /// </summary>
     public void PushShare()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         IsClosedHold = true;
         DialogManager.StartDialogShareCraftData(CraftDataConnectLoader.Instance.LastUploadCraftID,
@@ -19,7 +19,7 @@ public class DialogFixedUpload : DialogBase
     /// </summary>
     public void PushClose()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // Releases the held dialog before the uploaded message is opened.
         DialogManager.RemoveHoldDialog();

@@ -129,7 +129,7 @@ public class DialogInfo : DialogBase
     /// </summary>
     public void PushEdit()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         IsClosedHold = true;
         // Stops the thumbnail wait before the edit dialog takes over.
         m_IsLoadThumbnail = false;
@@ -141,7 +141,7 @@ public class DialogInfo : DialogBase
     /// </summary>
     public void PushCancel()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         m_IsLoadThumbnail = false;
         CloseDialog();
     }

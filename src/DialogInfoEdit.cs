@@ -46,7 +46,7 @@ public class DialogInfoEdit : DialogBase
     /// </summary>
     public void PushOk()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // The tag ID is looked up from the caption text, not from the dropdown index.
         CraftInformationConnecter.StartUpdataCraftInformation(m_TitleEdit.text, 
@@ -60,7 +60,7 @@ public class DialogInfoEdit : DialogBase
     /// </summary>
     public void PushCancel()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         CloseDialog();
     }
 

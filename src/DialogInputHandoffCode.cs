@@ -52,7 +52,7 @@ public class DialogInputHandoffCode : DialogBase
     /// </summary>
     public void PushButtonSend()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // Stops an empty code from being sent, because the button stays pressable even while
         // greyed out.
@@ -69,7 +69,7 @@ public class DialogInputHandoffCode : DialogBase
     /// </summary>
     public void PushButtonClose()
     {
-        SoundManager.PlaySE(0);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         CloseDialog();
     }
 
