@@ -205,7 +205,7 @@ public class HandoffCodeConnector : MonoBehaviour
 				if (_response.GetLastErrorCode() == QCraftWebApiErrorCode.ERROR_SERVER_EXCEPTION
 					|| _response.GetLastErrorCode() == QCraftWebApiErrorCode.ERROR_SERVER_MAINTENANCE)
 				{
-					jp.co.lanvivia.physics.craft.webapi.QCraftWebApiPreference.SerializeWebApi(_finishApi.Request, "jp.co.lanvivia.physics.craft.prefs.finish_handoff");
+					jp.co.lanvivia.physics.craft.webapi.QCraftWebApiPreference.SerializeWebApi(_finishApi.Request, GameData.FINISH_HANDOFF);
 				}
 
 				_failed = true;

@@ -268,7 +268,7 @@ public class TitleManager : MonoBehaviour {
 	private IEnumerator ExecFinishHandOff() {
 		//ハンドオフリクエスト取得
 		QCraftWebApiFinishHandOffRequest _request =
-			QCraftWebApiPreference.DeSerializeWebApi<QCraftWebApiFinishHandOffRequest>("jp.co.lanvivia.physics.craft.prefs.finish_handoff");
+			QCraftWebApiPreference.DeSerializeWebApi<QCraftWebApiFinishHandOffRequest>(GameData.FINISH_HANDOFF);
 		// No saved finish request means no handoff is waiting to be closed.
 		if(_request == null) {
 			yield break;
@@ -281,7 +281,7 @@ public class TitleManager : MonoBehaviour {
 		(_response) => {
 			//なんでも成功扱い
 		}, true));
-		QCraftWebApiPreference.SerializeWebApi(null, "jp.co.lanvivia.physics.craft.prefs.finish_handoff");
+		QCraftWebApiPreference.SerializeWebApi(null, GameData.FINISH_HANDOFF);
 
 		Destroy(_finishApi.gameObject);
 		_finishApi = null;
