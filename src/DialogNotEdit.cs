@@ -24,7 +24,7 @@ public class DialogNotEdit : DialogBase
         // The top digit of ReleaseState picks the message: 1 public, 2 release stopped, 3 under
         // review; e.g. 20000000 / 10000000 = 2. Any other value leaves the text as set in the
         // prefab.
-        int tmpRelease = (int)SceneStraideData.SlotData.ReleaseState / 10000000;
+        int tmpRelease = SceneStraideData.SlotData.ReleaseState / 10000000;
         if (tmpRelease == 1)
         {
             m_Message.text = m_MessageRelease;

@@ -936,14 +936,14 @@ public class WebViewManager
 		}
 
 		// ネイティブの解像度へ変換するする
-		float _rateX = (float)Screen.width / 960.0f;
-		float _rateY = (float)Screen.height / 640.0f;
+		float _rateX = Screen.width / 960.0f;
+		float _rateY = Screen.height / 640.0f;
 
-		_left = (int)((float)_left * _rateX);
-		_right = (int)((float)_right * _rateX);
+		_left = (int)(_left * _rateX);
+		_right = (int)(_right * _rateX);
 
-		_top = (int)((float)_top * _rateY);
-		_bottom = (int)((float)_bottom * _rateY);
+		_top = (int)(_top * _rateY);
+		_bottom = (int)(_bottom * _rateY);
 
 
 		m_Instance.SetMargins(_left, _top, _right, _bottom);
