@@ -158,10 +158,8 @@ namespace jp.co.lanvivia.physics.craft.webapi{
 			// JSON形式で復元する
 			jsonString = FromBase64String (jsonString);
 			T webAPI = new T();
-			Dictionary<string, object> json = new Dictionary<string, object> ();
-			// The dictionary made on the line above is discarded; the deserialized object replaces
-			// it, and a non-object JSON throws on the cast.
-			json = (Dictionary<string, object>)Json.Deserialize (jsonString);
+			// A non-object JSON throws on the cast.
+			Dictionary<string, object> json = (Dictionary<string, object>)Json.Deserialize (jsonString);
 			// The result of the parse is ignored, so a partly parsed object is still returned.
 			webAPI.ParseFromJSON (json);
 			return webAPI;
@@ -235,8 +233,7 @@ namespace jp.co.lanvivia.physics.craft.webapi{
 				return result;
 			}
 			string jsonString = FromBase64String (storedString);
-			Dictionary<string, object> all = new Dictionary<string, object> ();
-			all = (Dictionary<string, object>)Json.Deserialize (jsonString);
+			Dictionary<string, object> all = (Dictionary<string, object>)Json.Deserialize (jsonString);
 			// The count is read only to confirm that the key exists; a missing key throws.
 			int count = (int)((long)all["list_count"]);
 			List<object> ll = (List<object>)all ["list"];
