@@ -474,10 +474,8 @@ public class TitleManager : MonoBehaviour {
 		if(GameData.ThumbnailCacheInfo == null) {
 			return;
 		}
-		ThumbnailCacheData data;
 		// Removes the saved per-slot key, then the cache index itself.
-		foreach( var item in GameData.ThumbnailCacheInfo.List) {
-			data = item;
+		foreach( ThumbnailCacheData data in GameData.ThumbnailCacheInfo.List) {
 			if( data == null) {
 				continue;
 			}
