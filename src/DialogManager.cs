@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// Single-scene manager for modal dialogs. At most one dialog is shown at a time (m_Dialog); a
@@ -285,7 +286,7 @@ public class DialogManager : MonoBehaviour
 			// The background is shown before the dialog is created so it sits behind it under the
 			// same canvas.
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogConf");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_CONF);
 		}
 	}
 
@@ -311,7 +312,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogCheckBuy");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_CHECK_BUY);
 		}
 	}
 
@@ -340,7 +341,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogInfo");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_INFO);
 		}
 	}
 
@@ -366,7 +367,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogInfoEdit");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_INFO_EDIT);
 		}
 	}
 
@@ -393,7 +394,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogCheckPrivate");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_CHECK_PRIVATE);
 		}
 	}
 
@@ -432,7 +433,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/Connectting");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.UI_CONNECTING);
 		}
 	}
 
@@ -529,7 +530,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/NowLoading");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.UI_LOADING);
 		}
 	}
 
@@ -592,7 +593,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/Downloading");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.UI_DOWNLOADING);
 		}
 	}
 
@@ -618,7 +619,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogCheckReturn");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_CHECK_RETURN);
 		}
 	}
 
@@ -644,7 +645,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogCheckSave");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_CHECK_SAVE);
 		}
 	}
 
@@ -671,7 +672,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogCheckAllDelete");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_CHECK_ALL_DELETE);
 		}
 	}
 
@@ -697,7 +698,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogCheckUpload");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_CHECK_UPLOAD);
 		}
 	}
 
@@ -723,7 +724,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogStepUpload");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_STEP_UPLOAD);
 		}
 	}
 
@@ -749,7 +750,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogFixedUpload");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_FIXED_UPLOAD);
 		}
 	}
 
@@ -775,7 +776,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogNotEdit");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_NOT_EDIT);
 		}
 	}
 
@@ -801,7 +802,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogClosedCraftData");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_CLOSED_CRAFT_DATA);
 		}
 	}
 
@@ -827,7 +828,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogUpDatedInformation");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_UPDATED_INFO);
 		}
 	}
 
@@ -853,7 +854,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogUpDateUserNameToTitle");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_UPDATE_USER_INFO_TITLE);
 		}
 	}
 
@@ -880,7 +881,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogUpDateUserName");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_UPDATE_USER_INFO);
 		}
 	}
 
@@ -906,7 +907,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogUploadedMessage");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_UPLOADED_MESSAGE);
 		}
 	}
 
@@ -932,7 +933,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogInputHandoffCode");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_INPUT_HANDOFF_CODE);
 		}
 	}
 
@@ -958,7 +959,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogCreateHandoffCode");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_CREATE_HANDOFF_CODE);
 		}
 	}
 
@@ -984,7 +985,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogCheckCreateHandoffCode");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_CHECK_CREATE_HANDOFF_CODE);
 		}
 	}
 
@@ -1010,7 +1011,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogShowHandoffCode");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_SHOW_HANDOFF_CODE);
 		}
 	}
 
@@ -1042,7 +1043,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogShare");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_SHARE);
 			// Data is set right after creation, so DialogShare must be able to take it on the same
 			// frame it is instantiated.
 			m_Instance.m_Dialog.GetComponent<DialogShare>().SetShareUserData(_userName, _uploadCount, _thumbsupCount);
@@ -1071,7 +1072,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogShare");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_SHARE);
 			m_Instance.m_Dialog.GetComponent<DialogShare>().SetShareCraftData(_craftId, _title, _userName);
 		}
 	}
@@ -1101,7 +1102,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogCommon");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_COMMON);
 			m_Instance.m_Dialog.GetComponent<DialogCommon>().InitParams(_message, _ok, _okText, _yes, _yesText, _no, _noText);
 		}
 	}
@@ -1132,7 +1133,7 @@ public class DialogManager : MonoBehaviour
 			m_Instance.m_BackImage.gameObject.SetActive(true);
 			// These UI screens use StartUI instead of StartDialog but share the same single-slot
 			// and queue rules.
-			m_Instance.m_Dialog = DialogBase.StartUI(m_Instance.m_ParantCanvas, "Prefab/Dialog/PartsListUI");
+			m_Instance.m_Dialog = DialogBase.StartUI(m_Instance.m_ParantCanvas, DialogPrefabPath.UI_PARTS_LIST_VIEW);
 		}
 	}
 
@@ -1158,7 +1159,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartUI(m_Instance.m_ParantCanvas, "Prefab/Dialog/SettingsUI");
+			m_Instance.m_Dialog = DialogBase.StartUI(m_Instance.m_ParantCanvas, DialogPrefabPath.UI_SETTINGS);
 		}
 	}
 
@@ -1185,7 +1186,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartUI(m_Instance.m_ParantCanvas, "Prefab/Dialog/PartsParamUI");
+			m_Instance.m_Dialog = DialogBase.StartUI(m_Instance.m_ParantCanvas, DialogPrefabPath.UI_PARAM_VIEW);
 		}
 	}
 
@@ -1215,7 +1216,7 @@ public class DialogManager : MonoBehaviour
 		else
 		{
 			m_Instance.m_BackImage.gameObject.SetActive(true);
-			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, "Prefab/Dialog/DialogCraftDetailData");
+			m_Instance.m_Dialog = DialogBase.StartDialog(m_Instance.m_ParantCanvas, DialogPrefabPath.DIALOG_CRAFT_DETAIL_DATA);
 
 			// The detail object is passed by reference; changes made to it before the queued call
 			// runs show up in the dialog.

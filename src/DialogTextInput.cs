@@ -38,7 +38,7 @@ public class DialogTextInput : MonoBehaviour
         if (m_Instance != null) { return false; }
 
         // ゲームオブジェクト初期化
-        GameObject dialogObject = Instantiate(Resources.Load("Prefab/Dialog/DialogTextInput")) as GameObject;
+        GameObject dialogObject = Instantiate(Resources.Load(DialogPrefabPath.DIALOG_TEXT_INPUT)) as GameObject;
         if (dialogObject == null) { return false; }
 
         // コンポーネント指定
