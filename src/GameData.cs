@@ -19,8 +19,7 @@ public class GameData {
 	private const string TRANSFER_INFO = ".transfer_id";
 	public static string TransferId {
 		get {
-			string tid = GetPlayerPrefs( GAME_KEY + TRANSFER_INFO );
-			return tid;
+			return GetPlayerPrefs( GAME_KEY + TRANSFER_INFO );
 		}
 		set {
 			// Null or empty deletes the key rather than storing an empty string.

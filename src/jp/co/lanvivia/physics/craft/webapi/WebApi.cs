@@ -166,10 +166,8 @@ namespace jp.co.lanvivia.physics.craft.webapi
 		/// Destroy removes it.
 		/// </summary>
 		public static T CreateWebApi<T>() where T : Component {
-			T script;
 			GameObject go = new GameObject(typeof(T).Name);
-			script = go.AddComponent<T>();
-			return script;
+			return go.AddComponent<T>();
 		}
 	}
 
