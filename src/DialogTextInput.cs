@@ -38,7 +38,7 @@ public class DialogTextInput : MonoBehaviour
         if (m_Instance != null) { return false; }
 
         // ゲームオブジェクト初期化
-        GameObject dialogObject = Instantiate(Resources.Load("Prefab/Dialog/DialogTextInput")) as GameObject;
+        GameObject dialogObject = Instantiate(Resources.Load(DialogPrefabPath.DIALOG_TEXT_INPUT)) as GameObject;
         if (dialogObject == null) { return false; }
 
         // コンポーネント指定
@@ -78,7 +78,7 @@ public class DialogTextInput : MonoBehaviour
     /// </summary>
     public void PushButtonOK()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
         m_InputText = m_InputField.text;
         // IsEnd is true only after OK; cancel and CloseDialog force it false.
         m_IsEnd = true;
@@ -92,7 +92,7 @@ public class DialogTextInput : MonoBehaviour
     /// </summary>
     public void PushButtonCansel()
     {
-        SoundManager.PlaySE(MessageSE_Id.OK);
+        SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         m_Instance.m_IsEnd = false;
 

@@ -205,7 +205,7 @@ public class HandoffCodeConnector : MonoBehaviour
 				if (_response.GetLastErrorCode() == QCraftWebApiErrorCode.ERROR_SERVER_EXCEPTION
 					|| _response.GetLastErrorCode() == QCraftWebApiErrorCode.ERROR_SERVER_MAINTENANCE)
 				{
-					jp.co.lanvivia.physics.craft.webapi.QCraftWebApiPreference.SerializeWebApi(_finishApi.Request, "jp.co.lanvivia.physics.craft.prefs.finish_handoff");
+					jp.co.lanvivia.physics.craft.webapi.QCraftWebApiPreference.SerializeWebApi(_finishApi.Request, GameData.FINISH_HANDOFF);
 				}
 
 				_failed = true;
@@ -436,11 +436,6 @@ public class SoundManager : MonoBehaviour
 	{
 		public const int SE_BUTTON = 0;
 		public const int SE_ARRIVAL = 1;
-	}
-
-	public static class SE_ID
-	{
-		public const int BUTTON = 0;
 	}
 
 	/// <summary>
@@ -941,14 +936,14 @@ public class WebViewManager
 		}
 
 		// ネイティブの解像度へ変換するする
-		float _rateX = (float)Screen.width / 960.0f;
-		float _rateY = (float)Screen.height / 640.0f;
+		float _rateX = Screen.width / 960.0f;
+		float _rateY = Screen.height / 640.0f;
 
-		_left = (int)((float)_left * _rateX);
-		_right = (int)((float)_right * _rateX);
+		_left = (int)(_left * _rateX);
+		_right = (int)(_right * _rateX);
 
-		_top = (int)((float)_top * _rateY);
-		_bottom = (int)((float)_bottom * _rateY);
+		_top = (int)(_top * _rateY);
+		_bottom = (int)(_bottom * _rateY);
 
 
 		m_Instance.SetMargins(_left, _top, _right, _bottom);
