@@ -86,12 +86,12 @@ public class MultipleSelectManager : MonoBehaviour, IDragHandler, IPointerDownHa
         List<GameObject> selectArray = m_MultipleSelect.SelectList;
         if (selectArray.Count == 1)  // 選択がひとつならグループにはせず単製タップ操作
         {
-            SoundManager.PlaySE(0);
+            SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
             PartsManager.SelectParts(selectArray[0].GetComponent<CraftParts>());
         }
         else if (selectArray.Count > 1)
         {
-            SoundManager.PlaySE(0);
+            SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
             PartsManager.TempGrouping(selectArray);
         }

@@ -50,7 +50,7 @@ public class PartsTouchEvent : MonoBehaviour, IDragHandler, IEventSystemHandler,
 			SelectCursor.IsPush = true;
 			return ;
 		}
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		PartsManager.SortParts();
 		PartsManager.SelectParts( m_CraftParts );

@@ -34,7 +34,7 @@ public class SelectActionGroup : SelectActionBase
 		{
 			return ;
 		}
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 		CraftParts parts = SelectCursor.GetSelectParts();
 		// A committed group is split apart, while a temporary multi-selection is made into a
 		// group.

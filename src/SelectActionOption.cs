@@ -14,7 +14,7 @@ public class SelectActionOption : SelectActionBase
 	protected override void PointerUp( PointerEventData _eventData )
 	{
 		base.PointerUp( _eventData );
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 		CraftModeUIManager.OpenParams();
 	}
 }

@@ -12,7 +12,7 @@ public class SelectActionRotation : SelectActionBase
 	protected override void PointerDown( PointerEventData _eventData )
 	{
 		base.PointerDown( _eventData );
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 	}
 	/// <param name="_eventData">event data param</param>
 	protected override void PointerDrag( PointerEventData _eventData )

@@ -14,7 +14,7 @@ public class SelectActionRotation15 : SelectActionBase
 	protected override void PointerDown( PointerEventData _eventData )
 	{
 		base.PointerDown( _eventData );
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 		m_NowRotZ = 0;
 	}
 	/// <param name="_eventData">event data param</param>

@@ -12,7 +12,7 @@ public class SelectActionScale : SelectActionBase
 	protected override void PointerDown( PointerEventData _eventData )
 	{
 		base.PointerDown( _eventData );
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 		m_DownPos = Camera.main.ScreenToWorldPoint( _eventData.position );
 	}
 	/// <param name="_eventData">event data param</param>

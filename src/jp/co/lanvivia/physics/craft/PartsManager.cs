@@ -85,7 +85,7 @@ namespace jp.co.lanvivia.physics.craft {
 				CraftModeUIManager.CheckUseSelectUI();
 				CraftModeUIManager.CheckGotoPysics();
 			}
-			SoundManager.PlayBGM(1);
+			SoundManager.PlayBGM(SoundManager.BGMDATA.BGM_BUILD);
 
 			HistoryManager.Init();
 			m_IsInit = false;
