@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using jp.co.lanvivia.physics.craft;
 using UnityEngine;
 using UnityEngine.UI;
+using jp.co.lanvivia.physics.craft.define;
 /// <summary>
 /// 生成物の切り替え
 /// </summary>
@@ -97,7 +98,7 @@ public class CraftParts : PhysicsParts
 
 		// On a copied group only the root rigidbody is kept; the child bodies are destroyed so the
 		// group moves as one body.
-		if ( CompareTag("Q_Craft_Group") || CompareTag("Q_Craft_GroupTemp") )
+		if ( CompareTag(Tag.TAG_GROUP) || CompareTag(Tag.TAG_GROUP_TEMP) )
 		{
 			Rigidbody2D[] rbodyies = gameObject.GetComponentsInChildren<Rigidbody2D>();
 			for( int i = 0; i < rbodyies.Length; ++i )
@@ -119,11 +120,11 @@ public class CraftParts : PhysicsParts
 		foreach (var child in _list)
 		{
 			string name = _base;
-			if( child.CompareTag("Q_Craft_ClearRange") )
+			if( child.CompareTag(Tag.TAG_CLEAR_RANGE) )
 			{
 				name += "_clearRange";
 			}
-			if( child.CompareTag("Q_Craft_NotDraw") )
+			if( child.CompareTag(Tag.TAG_NOT_DRAW) )
 			{
 				name += "_NotDrawArea";
 			}
@@ -251,7 +252,7 @@ public class CraftParts : PhysicsParts
 		}
 		// The part's own colliders are turned off so that touches reach only the selection
 		// trigger.
-		if( gameObject.CompareTag("Q_Craft_TextObject") )
+		if( gameObject.CompareTag(Tag.TAG_TEXT_OBJECT) )
 		{
 			Collider2D c2d = m_Text.GetComponent<Collider2D>();
 			c2d.enabled = false;
@@ -326,7 +327,7 @@ public class CraftParts : PhysicsParts
 	{
 		m_LineFrame.ChangeLineColor( false );
 		//	仮登録のグループなら解除する
-		if( ! CompareTag("Q_Craft_GroupTemp") )
+		if( ! CompareTag(Tag.TAG_GROUP_TEMP) )
 		{
 			return ;
 		}
@@ -385,7 +386,7 @@ public class CraftParts : PhysicsParts
 	/// <param name="_list">新規登録用リスト</param>
 	public void InitGroupTemp( List<GameObject> _list = null )
 	{
-		gameObject.tag = "Q_Craft_GroupTemp";
+		gameObject.tag = Tag.TAG_GROUP_TEMP;
 		PartsRigidbody.isKinematic = true;
 
 		// A new list replaces the members. Without one, the current members are first moved back
@@ -418,11 +419,11 @@ public class CraftParts : PhysicsParts
 			parts.transform.SetParent( transform );
 			float posZ = 0;
 			// Z offsets keep clear-range and not-draw members layered behind the ordinary parts.
-			if( parts.CompareTag("Q_Craft_ClearRange") )
+			if( parts.CompareTag(Tag.TAG_CLEAR_RANGE) )
 			{
 				posZ = 0.1f;
 			}
-			else if( parts.CompareTag("Q_Craft_NotDraw") )
+			else if( parts.CompareTag(Tag.TAG_NOT_DRAW) )
 			{
 				posZ = 0.2f;
 			}
@@ -446,7 +447,7 @@ public class CraftParts : PhysicsParts
 	/// </summary>
 	public void InitCraftGroup()
 	{
-		gameObject.tag = "Q_Craft_Group";
+		gameObject.tag = Tag.TAG_GROUP;
 		PartsRigidbody.isKinematic = true;
 
 		// Passing the group's own position makes the frame corners relative to it.
@@ -460,11 +461,11 @@ public class CraftParts : PhysicsParts
 			}
 			parts.transform.SetParent( transform );
 			float posZ = 0;
-			if( parts.CompareTag("Q_Craft_ClearRange") )
+			if( parts.CompareTag(Tag.TAG_CLEAR_RANGE) )
 			{
 				posZ = 0.1f;
 			}
-			else if( parts.CompareTag("Q_Craft_NotDraw") )
+			else if( parts.CompareTag(Tag.TAG_NOT_DRAW) )
 			{
 				posZ = 0.2f;
 			}
@@ -566,7 +567,7 @@ public class CraftParts : PhysicsParts
 		ChangeColor();
 		// A text object's size depends on its message, so the frame is rebuilt after the text is
 		// set.
-		if( tag.Equals("Q_Craft_TextObject") )
+		if( tag.Equals(Tag.TAG_TEXT_OBJECT) )
 		{
 			UpDateFrameToBounds();
 		}
@@ -578,7 +579,7 @@ public class CraftParts : PhysicsParts
 	protected override void UseClearRange( bool _flag )
 	{
 		base.UseClearRange( _flag );
-		if( ! CompareTag("Q_Craft_ClearRange") )
+		if( ! CompareTag(Tag.TAG_CLEAR_RANGE) )
 		{
 			return ;
 		}
@@ -601,7 +602,7 @@ public class CraftParts : PhysicsParts
 		bool isChange = base.UpdateReversal( _reversalX, _reversalY );
 		if( isChange )
 		{
-			if( ! CompareTag("Q_Craft_TextObject") && m_LineFrame != null && m_PrefabParts != null )
+			if( ! CompareTag(Tag.TAG_TEXT_OBJECT) && m_LineFrame != null && m_PrefabParts != null )
 			{
 				m_LineFrame.transform.localRotation = m_PrefabParts.transform.localRotation;
 			}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// Flip section. It stores the X and Y mirror flags, and the Y flip is only enabled for certain
@@ -57,7 +58,7 @@ public class PartsParamDesplay : MonoBehaviour {
 
 		// パーツとクリア用足場矩形はYフラグを保持する.
 		bool flag = m_Instance.CheckUseParamToPartsTag(_cp.tag);
-		if ( _cp.CompareTag( "Q_Craft_GroupTemp" ) == true ) {
+		if ( _cp.CompareTag( Tag.TAG_GROUP_TEMP ) == true ) {
 			var parts = _cp.GroupList.Find( x => m_Instance.CheckUseParamToPartsTag( x.tag ) == true );
 			flag = parts != null;
 		}
@@ -70,9 +71,9 @@ public class PartsParamDesplay : MonoBehaviour {
 	//-------------------------------------------------------
 	private bool CheckUseParamToPartsTag( string _tag ) {
 		// Tags that may use the Y flip. These are ordinary parts, clear targets and text objects.
-		return ( _tag.Equals( "Q_Craft_Parts" ) == true ) ||
-				( _tag.Equals( "Q_Craft_ClearTarget" ) == true ) ||
-				( _tag.Equals( "Q_Craft_TextObject" ) == true );
+		return ( _tag.Equals( Tag.TAG_PARTS ) == true ) ||
+				( _tag.Equals( Tag.TAG_CLEAR_TARGET ) == true ) ||
+				( _tag.Equals( Tag.TAG_TEXT_OBJECT ) == true );
 	}
 
 	//-------------------------------------------------------
@@ -94,11 +95,11 @@ public class PartsParamDesplay : MonoBehaviour {
 		if( m_Instance.gameObject.activeSelf == false ) { return _update; }
 	
 		// 矩形関連.
-		if ( _cp.CompareTag( "Q_Craft_ClearRange" ) == true ) { return _update; }
-		if ( _cp.CompareTag( "Q_Craft_NotDraw" ) == true ) { return _update; }
+		if ( _cp.CompareTag( Tag.TAG_CLEAR_RANGE ) == true ) { return _update; }
+		if ( _cp.CompareTag( Tag.TAG_NOT_DRAW ) == true ) { return _update; }
 
 		// 棒つなぎの矩形.
-		if ( _cp.CompareTag( "Q_Craft_Group" ) == true ) { return _update; }
+		if ( _cp.CompareTag( Tag.TAG_GROUP ) == true ) { return _update; }
 
 		m_Instance.m_IsUpdate = true;
 

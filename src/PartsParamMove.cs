@@ -1,6 +1,7 @@
 using UnityEngine;
 using jp.co.lanvivia.qcraft;
 using jp.co.lanvivia.physics.craft;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// Movable and hinge section. The two toggles are mutually exclusive, and hinge is only enabled for
@@ -51,7 +52,7 @@ public class PartsParamMove : MonoBehaviour {
 
 		// ヒンジのみパーツを保持する.
 		bool flag = m_Instance.CheckUseParamToPartsTag( _cp.tag );
-		if ( _cp.CompareTag( "Q_Craft_GroupTemp" ) == true ) {
+		if ( _cp.CompareTag( Tag.TAG_GROUP_TEMP ) == true ) {
 			var parts = _cp.GroupList.Find( x => m_Instance.CheckUseParamToPartsTag( x.tag ) == true );
 			flag = parts != null;
 		}
@@ -63,9 +64,9 @@ public class PartsParamMove : MonoBehaviour {
 
 	//-------------------------------------------------------
 	private bool CheckUseParamToPartsTag( string _tag ) {
-		return ( _tag.Equals( "Q_Craft_Parts" ) == true ) ||
-				( _tag.Equals( "Q_Craft_Group" ) == true ) ||
-				( _tag.Equals( "Q_Craft_ClearTarget" ) == true );
+		return ( _tag.Equals( Tag.TAG_PARTS ) == true ) ||
+				( _tag.Equals( Tag.TAG_GROUP ) == true ) ||
+				( _tag.Equals( Tag.TAG_CLEAR_TARGET ) == true );
 	}
 
 	//-------------------------------------------------------
@@ -111,9 +112,9 @@ public class PartsParamMove : MonoBehaviour {
 
 		// Rectangles, hidden objects and text never get a hinge, even inside a group.
 		if ( ( ( _cp.IsHinge != m_Instance.m_HingeToggle.isOn ) &&
-				( _cp.CompareTag( "Q_Craft_ClearRange" ) == false ) &&
-				( _cp.CompareTag( "Q_Craft_NotDraw" ) == false ) &&
-				( _cp.CompareTag( "Q_Craft_TextObject" ) == false ) )
+				( _cp.CompareTag( Tag.TAG_CLEAR_RANGE ) == false ) &&
+				( _cp.CompareTag( Tag.TAG_NOT_DRAW ) == false ) &&
+				( _cp.CompareTag( Tag.TAG_TEXT_OBJECT ) == false ) )
 				) {
 			_cp.IsHinge = m_Instance.m_HingeToggle.isOn;
 			// The hinge axis must be set up to match the new flag, otherwise the flag alone

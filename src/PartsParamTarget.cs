@@ -1,4 +1,5 @@
 using UnityEngine;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// Goal target section. A part is made a target by retagging it between Q_Craft_ClearTarget and
@@ -44,11 +45,11 @@ public class PartsParamTarget : MonoBehaviour {
 		if( m_Instance == null ) { return; }
 
 		// The tag itself holds the target state. No separate field exists.
-		m_Instance.m_ClearTarget.isOn				= _cp.CompareTag( "Q_Craft_ClearTarget" );
+		m_Instance.m_ClearTarget.isOn				= _cp.CompareTag( Tag.TAG_CLEAR_TARGET );
 
 		// 取得可能オブジェクトパーツのみターゲットパラメーターを保持する.
 		bool flag = m_Instance.CheckUseParamToPartsTag( _cp.tag );
-		if ( _cp.CompareTag( "Q_Craft_GroupTemp" ) == true ) {
+		if ( _cp.CompareTag( Tag.TAG_GROUP_TEMP ) == true ) {
 			var parts = _cp.GroupList.Find( x => m_Instance.CheckUseParamToPartsTag( x.tag ) == true );
 			flag = parts != null;
 		}
@@ -61,8 +62,8 @@ public class PartsParamTarget : MonoBehaviour {
 	//-------------------------------------------------------
 	private bool CheckUseParamToPartsTag( string _tag ) {
 		// Only ordinary parts and existing targets can switch target state.
-		return ( _tag.Equals( "Q_Craft_Parts" ) == true ) ||
-				( _tag.Equals( "Q_Craft_ClearTarget" ) == true );
+		return ( _tag.Equals( Tag.TAG_PARTS ) == true ) ||
+				( _tag.Equals( Tag.TAG_CLEAR_TARGET ) == true );
 	}
 
 	//-------------------------------------------------------
@@ -84,12 +85,12 @@ public class PartsParamTarget : MonoBehaviour {
 		if( m_Instance.gameObject.activeSelf == false ) { return _update; }
 
 		// 矩形関連.
-		if ( _cp.CompareTag( "Q_Craft_ClearRange" ) == true ) { return _update; }
-		if ( _cp.CompareTag( "Q_Craft_NotDraw" ) == true ) { return _update; }
-		if ( _cp.CompareTag( "Q_Craft_Group" ) == true ) { return _update; }
+		if ( _cp.CompareTag( Tag.TAG_CLEAR_RANGE ) == true ) { return _update; }
+		if ( _cp.CompareTag( Tag.TAG_NOT_DRAW ) == true ) { return _update; }
+		if ( _cp.CompareTag( Tag.TAG_GROUP ) == true ) { return _update; }
 
 		// テキスト.
-		if ( _cp.CompareTag( "Q_Craft_TextObject" ) == true ) { return _update; }
+		if ( _cp.CompareTag( Tag.TAG_TEXT_OBJECT ) == true ) { return _update; }
 
 		m_Instance.m_IsUpdate = true;
 
@@ -102,8 +103,8 @@ public class PartsParamTarget : MonoBehaviour {
 
 		// ターゲット系.
 		if ( m_Instance.m_ClearTarget.isOn == true ) {
-			if ( _cp.CompareTag( "Q_Craft_ClearTarget" ) == false ) {
-				_cp.tag = "Q_Craft_ClearTarget";
+			if ( _cp.CompareTag( Tag.TAG_CLEAR_TARGET ) == false ) {
+				_cp.tag = Tag.TAG_CLEAR_TARGET;
 				// The colour is refreshed after the tag changes, so the look follows the target
 				// state.
 				_cp.ChangeColor();
@@ -112,8 +113,8 @@ public class PartsParamTarget : MonoBehaviour {
 		}
 		else {
 			// If the toggle is off, any other tag that reaches here is converted to Q_Craft_Parts.
-			if ( _cp.CompareTag( "Q_Craft_Parts" ) == false ) {
-				_cp.tag = "Q_Craft_Parts";
+			if ( _cp.CompareTag( Tag.TAG_PARTS ) == false ) {
+				_cp.tag = Tag.TAG_PARTS;
 				_cp.ChangeColor();
 				_update = true;
 			}

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using jp.co.lanvivia.qcraft;
 using jp.co.lanvivia.physics.craft;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// Parts settings dialog. It fills every section from the selection and applies all of them on OK.
@@ -77,7 +78,7 @@ public class PartsParamUIManager : DialogBase {
         bool update = false;
 
         // 編集内容をパーツに適用.
-        if ( parts.CompareTag( "Q_Craft_GroupTemp" ) == true ) {
+        if ( parts.CompareTag( Tag.TAG_GROUP_TEMP ) == true ) {
 
             // 現在のパーツの状態を履歴一時送りにする.
             HistoryManager.SetTemporarily( parts.GetDeployDataList() );

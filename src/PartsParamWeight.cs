@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using jp.co.lanvivia.physics.craft;
 using UnityEngine.UI;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// Weight panel for the selected part; a static instance lets the static SetParam, UpdatePartsParam
@@ -52,7 +53,7 @@ public class PartsParamWeight : MonoBehaviour {
 
 		// A temporary group is editable if at least one of its pieces has an editable tag, even
 		// when the group's own tag is not.
-		if( _cp.CompareTag( "Q_Craft_GroupTemp" ) )
+		if( _cp.CompareTag( Tag.TAG_GROUP_TEMP ) )
 		{
 			List<GameObject> pieces = _cp.GroupList;
 			GameObject childPartsForCheck = pieces.Find( (GameObject x) => {
@@ -72,9 +73,9 @@ public class PartsParamWeight : MonoBehaviour {
 	private bool CheckUseParamToPartsTag( string _tag )
 	{
 		return ( 
-				_tag.Equals("Q_Craft_Parts")
-				|| _tag.Equals("Q_Craft_Group")
-				|| _tag.Equals("Q_Craft_ClearTarget")
+				_tag.Equals(Tag.TAG_PARTS)
+				|| _tag.Equals(Tag.TAG_GROUP)
+				|| _tag.Equals(Tag.TAG_CLEAR_TARGET)
 		);
 	}
 
@@ -111,17 +112,17 @@ public class PartsParamWeight : MonoBehaviour {
 		}
 
 		// クリア時の範囲マーカーはここでは変更させない
-		if( _cp.CompareTag( "Q_Craft_ClearRange" ) )
+		if( _cp.CompareTag( Tag.TAG_CLEAR_RANGE ) )
 		{
 			return ( _update );
 		}
 
-		if( _cp.CompareTag( "Q_Craft_NotDraw" ) )
+		if( _cp.CompareTag( Tag.TAG_NOT_DRAW ) )
 		{
 			return ( _update );
 		}
 
-		if( _cp.CompareTag( "Q_Craft_TextObject" ) )
+		if( _cp.CompareTag( Tag.TAG_TEXT_OBJECT ) )
 		{
 			return ( _update );
 		}

@@ -2,6 +2,7 @@ using jp.co.lanvivia.physics.craft;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using jp.co.lanvivia.physics.craft.define;
 /// <summary>
 /// 選択物のグループ解除又はグループ化する機能
 /// </summary>
@@ -38,11 +39,11 @@ public class SelectActionGroup : SelectActionBase
 		CraftParts parts = SelectCursor.GetSelectParts();
 		// A committed group is split apart, while a temporary multi-selection is made into a
 		// group.
-		if( parts.CompareTag("Q_Craft_Group") )
+		if( parts.CompareTag(Tag.TAG_GROUP) )
 		{
 			PartsManager.ReleaseGroupParts();
 		}
-		else if( parts.CompareTag("Q_Craft_GroupTemp") )
+		else if( parts.CompareTag(Tag.TAG_GROUP_TEMP) )
 		{
 			PartsManager.SetGroupParts();
 		}
@@ -62,12 +63,12 @@ public class SelectActionGroup : SelectActionBase
 			return ;
 		}
 		CraftParts parts = SelectCursor.GetSelectParts();
-		if( parts.CompareTag("Q_Craft_Group") )
+		if( parts.CompareTag(Tag.TAG_GROUP) )
 		{
 			m_Instance.m_Image.sprite = m_Instance.m_ReleaseIcon;
 			m_Instance.gameObject.SetActive( true );
 		}
-		else if( parts.CompareTag("Q_Craft_GroupTemp") )
+		else if( parts.CompareTag(Tag.TAG_GROUP_TEMP) )
 		{
 			m_Instance.m_Image.sprite = m_Instance.m_GroupIcon;
 			m_Instance.gameObject.SetActive( true );

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// テキスト入力をするオブジェクトの挙動
@@ -81,7 +82,7 @@ public class SelectActionTextInput : SelectActionBase {
 		if(parts == null) { return; }
 
 		// 選択中のパーツがテキストパーツかどうか
-		if(!parts.CompareTag("Q_Craft_TextObject")) { return; }
+		if(!parts.CompareTag(Tag.TAG_TEXT_OBJECT)) { return; }
 
 		// 選択中のパーツを取得
 		m_SelectTextObject = parts;
@@ -110,6 +111,6 @@ public class SelectActionTextInput : SelectActionBase {
 		CraftParts tmp = SelectCursor.GetSelectParts();
 
 		// テキストパーツならアイコン表示
-		m_Instance.gameObject.SetActive(tmp.CompareTag("Q_Craft_TextObject"));
+		m_Instance.gameObject.SetActive(tmp.CompareTag(Tag.TAG_TEXT_OBJECT));
     }
 }

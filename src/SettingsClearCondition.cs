@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using jp.co.lanvivia.physics.craft;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// Clear-condition settings; m_IsUpdate guards against the Dropdown callbacks that fire when the
@@ -62,7 +63,7 @@ public class SettingsClearCondition : MonoBehaviour {
 			m_ClearNum.template.sizeDelta = new Vector2(m_ClearNum.template.sizeDelta.x, 55f);
 		}
 
-		GameObject[] gos = GameObject.FindGameObjectsWithTag("Q_Craft_ClearTarget");
+		GameObject[] gos = GameObject.FindGameObjectsWithTag(Tag.TAG_CLEAR_TARGET);
 
 		if(gos == null || gos.Length <= 0)
 		{

@@ -145,7 +145,7 @@ namespace jp.co.lanvivia.physics.craft {
 		/// </summary>
 		private CraftParts SetCraftPartsComponent(DeployParts _dp, Transform _parant) {
 			GameObject root = new GameObject(_dp.ObjectName);
-			root.tag = "Q_Craft_Parts";
+			root.tag = Tag.TAG_PARTS;
 			root.transform.SetParent(_parant);
 
 			GameObject body = null;
@@ -164,7 +164,7 @@ namespace jp.co.lanvivia.physics.craft {
 				body.transform.SetParent(root.transform);
 				body.transform.localPosition = Vector3.zero;
 				body.transform.localScale = Vector3.one;
-				if (partsComponent.CompareTag("Q_Craft_TextObject")) {
+				if (partsComponent.CompareTag(Tag.TAG_TEXT_OBJECT)) {
 					// テキストの場合
 					partsComponent.GetTextComponent(_dp.TextMessage);
 					MeshRenderer mr = body.GetComponent<MeshRenderer>();
@@ -185,16 +185,16 @@ namespace jp.co.lanvivia.physics.craft {
 
 			partsComponent.ChangeColor();
 
-			if (partsComponent.CompareTag("Q_Craft_ClearRange")) {
+			if (partsComponent.CompareTag(Tag.TAG_CLEAR_RANGE)) {
 				// ゴール設定エリアの場合
 				root.layer = LayerMask.NameToLayer("OtherLayer");
 				partsComponent.PrefabParts.AddComponent<HitCheckWall>().SelectClearInRange(GoalManager.GetClearType() == jp.co.lanvivia.physics.craft.define.CONDITION.MY_IN_WHITEAREA);
 			}
-			else if (partsComponent.CompareTag("Q_Craft_NotDraw")) {
+			else if (partsComponent.CompareTag(Tag.TAG_NOT_DRAW)) {
 				// 描画されないエリアの場合
 				root.layer = LayerMask.NameToLayer("QuestionLayer");
 			}
-			else if (partsComponent.CompareTag("Q_Craft_TextObject")) {
+			else if (partsComponent.CompareTag(Tag.TAG_TEXT_OBJECT)) {
 				// テキストの場合
 				root.layer = LayerMask.NameToLayer("OtherLayer");
 				// Text bodies are moved down 0.2, which matches the offset used by
@@ -207,7 +207,7 @@ namespace jp.co.lanvivia.physics.craft {
 
 			// Group children are built recursively under this part's transform. If any child fails
 			// to load, the whole group returns null.
-			if (partsComponent.CompareTag("Q_Craft_Group")) {
+			if (partsComponent.CompareTag(Tag.TAG_GROUP)) {
 				foreach (DeployParts dp in _dp.GroupList) {
 					CraftParts cp = AddCraftParts(dp, partsComponent.transform);
 					if(m_IsLoadFail)
@@ -308,16 +308,16 @@ namespace jp.co.lanvivia.physics.craft {
 			
 			partsComponent.ChangeColor();
 
-			if (partsComponent.CompareTag("Q_Craft_ClearRange")) {
+			if (partsComponent.CompareTag(Tag.TAG_CLEAR_RANGE)) {
 				// ゴール設定エリアの場合
 				root.layer = LayerMask.NameToLayer("OtherLayer");
 				partsComponent.PrefabParts.AddComponent<HitCheckWall>().SelectClearInRange(GoalManager.GetClearType() == CONDITION.MY_IN_WHITEAREA);
 			}
-			else if (partsComponent.CompareTag("Q_Craft_NotDraw")) {
+			else if (partsComponent.CompareTag(Tag.TAG_NOT_DRAW)) {
 				// 描画されないエリアの場合
 				root.layer = LayerMask.NameToLayer("QuestionLayer");
 			}
-			else if (partsComponent.CompareTag("Q_Craft_TextObject")) {
+			else if (partsComponent.CompareTag(Tag.TAG_TEXT_OBJECT)) {
 				// テキストの場合
 				partsComponent.GetTextComponent(_dp.TextMessage);
 
@@ -328,7 +328,7 @@ namespace jp.co.lanvivia.physics.craft {
 				root.layer = LayerMask.NameToLayer("QuestionLayer");
 			}
 
-			if (partsComponent.CompareTag("Q_Craft_Group")) {
+			if (partsComponent.CompareTag(Tag.TAG_GROUP)) {
 				foreach (DeployParts dp in _dp.GroupList) {
 					PhysicsParts pp = AddPhysicsParts(dp, partsComponent.transform);
 					if(m_IsLoadFail)
@@ -374,7 +374,7 @@ namespace jp.co.lanvivia.physics.craft {
 			pos = pos - gameObject.transform.position;
 			DeployParts dp = new DeployParts();
 
-			dp.PartsTag = "Q_Craft_Parts";
+			dp.PartsTag = Tag.TAG_PARTS;
 			dp.ObjectName = CreateUniqueName();
 			dp.Position = pos;
 			dp.Uuid = _partInfo.uuid;
@@ -386,13 +386,13 @@ namespace jp.co.lanvivia.physics.craft {
 			// The uuids "239", "240" and "241" mark the goal area, the non-drawn area and the text
 			// part. GetNewLoadUUIDList assigns the same uuids to untagged saved data.
 			if (_partInfo.uuid.Equals("239")) {
-				dp.PartsTag = "Q_Craft_ClearRange";
+				dp.PartsTag = Tag.TAG_CLEAR_RANGE;
 			}
 			else if (_partInfo.uuid.Equals("240")) {
-				dp.PartsTag = "Q_Craft_NotDraw";
+				dp.PartsTag = Tag.TAG_NOT_DRAW;
 			}
 			else if (_partInfo.uuid.Equals("241")) {
-				dp.PartsTag = "Q_Craft_TextObject";
+				dp.PartsTag = Tag.TAG_TEXT_OBJECT;
 				dp.TextMessage = "テキストを入力";
 			}
 
@@ -473,13 +473,13 @@ namespace jp.co.lanvivia.physics.craft {
 				// depths: the non-drawn area at 5, the goal area at 3, and text at -1, in front of
 				// the others.
 				Vector3 pos = parts.GetDeployData().Position;
-				if(parts.CompareTag("Q_Craft_NotDraw")) {
+				if(parts.CompareTag(Tag.TAG_NOT_DRAW)) {
 					parts.transform.localPosition = new Vector3(pos.x, pos.y, 5f);
 				}
-				else if(parts.CompareTag("Q_Craft_ClearRange")) {
+				else if(parts.CompareTag(Tag.TAG_CLEAR_RANGE)) {
 					parts.transform.localPosition = new Vector3(pos.x, pos.y, 3f);
 				}
-				else if(parts.CompareTag("Q_Craft_TextObject")) {
+				else if(parts.CompareTag(Tag.TAG_TEXT_OBJECT)) {
 					parts.transform.localPosition = new Vector3(pos.x, pos.y, -1f);
 				}
 				else {
@@ -545,16 +545,16 @@ namespace jp.co.lanvivia.physics.craft {
 				return false;
 
 			// 名前の変更
-			if (copyParts.CompareTag("Q_Craft_GroupTemp") || copyParts.CompareTag("Q_Craft_Group")) {
+			if (copyParts.CompareTag(Tag.TAG_GROUP_TEMP) || copyParts.CompareTag(Tag.TAG_GROUP)) {
 				copyParts.name += "_group";
 			}
-			else if (copyParts.CompareTag("Q_Craft_ClearRange")) {
+			else if (copyParts.CompareTag(Tag.TAG_CLEAR_RANGE)) {
 				copyParts.name += "_clearRange";
 			}
-			else if (copyParts.CompareTag("Q_Craft_NotDraw")) {
+			else if (copyParts.CompareTag(Tag.TAG_NOT_DRAW)) {
 				copyParts.name += "_NotDrawArea";
 			}
-			else if(copyParts.CompareTag("Q_Craft_TextObject")) {
+			else if(copyParts.CompareTag(Tag.TAG_TEXT_OBJECT)) {
 				copyParts.name += "_text";
 			}
 			copyParts.ReplicateInit();
@@ -614,7 +614,7 @@ namespace jp.co.lanvivia.physics.craft {
 				retCraftPartsComponent.transform.localPosition = new Vector3(fixPosX, fixPosY, 0.5f);
 			}
 
-			if (retCraftPartsComponent.CompareTag("Q_Craft_Group")) {
+			if (retCraftPartsComponent.CompareTag(Tag.TAG_GROUP)) {
 				// 名前が変わらないように固定のものを作る
 				string groupName = CreateUniqueName();
 				for(int i = 0; i < retCraftPartsComponent.GroupList.Count; ++i) {
@@ -905,7 +905,7 @@ namespace jp.co.lanvivia.physics.craft {
 			CraftStateManager.PlayMode = CraftStateManager.PLAY_MODE.PHYSICS;
 			// wait target check
 			if(GoalManager.ClearCondition == CONDITION.LEAVE || GoalManager.ClearCondition == CONDITION.LEAVE_CONTINUE) {
-				GameObject clearTarget = GameObject.FindGameObjectWithTag("Q_Craft_ClearTarget");
+				GameObject clearTarget = GameObject.FindGameObjectWithTag(Tag.TAG_CLEAR_TARGET);
 				if (clearTarget == null) {
 					yield break;
 				}
@@ -991,7 +991,7 @@ namespace jp.co.lanvivia.physics.craft {
 				return;
 
 			CraftParts group = SelectCursor.GetSelectParts();
-			if(!group.CompareTag("Q_Craft_GroupTemp"))
+			if(!group.CompareTag(Tag.TAG_GROUP_TEMP))
 				return;
 
 			group.InitCraftGroup();
@@ -1009,9 +1009,9 @@ namespace jp.co.lanvivia.physics.craft {
 				return;
 
 			CraftParts group = SelectCursor.GetSelectParts();
-			if(!group.CompareTag("Q_Craft_Group"))
+			if(!group.CompareTag(Tag.TAG_GROUP))
 				return;
-			group.tag = "Q_Craft_GroupTemp";
+			group.tag = Tag.TAG_GROUP_TEMP;
 
 			// history(履歴は、GroupTempになった時点で変更)
 			HistoryManager.SetHistoryGroup(group.GetDeployDataList());
@@ -1077,7 +1077,7 @@ namespace jp.co.lanvivia.physics.craft {
 				return null;
 
 			GameObject root = new GameObject(_objName);
-			root.tag = "Q_Craft_NotDraw";
+			root.tag = Tag.TAG_NOT_DRAW;
 			root.layer = LayerMask.NameToLayer("QuestionLayer");
 
 			notDrawAreaObject.transform.SetParent(root.transform);
@@ -1118,7 +1118,7 @@ namespace jp.co.lanvivia.physics.craft {
 			go.transform.SetParent(_parant);
 			_dp.SetTransformParam(go.transform, isCenter: false);
 
-			if(panelComponent.CompareTag("Q_Craft_ClearRange"))
+			if(panelComponent.CompareTag(Tag.TAG_CLEAR_RANGE))
 				go.GetComponentInChildren<HitCheckWall>().SelectClear(true);
 
 			panelComponent.PartsRigidbody.isKinematic = true;
@@ -1130,7 +1130,7 @@ namespace jp.co.lanvivia.physics.craft {
 				return null;
 
 			GameObject root = new GameObject(_objName);
-			root.tag = "Q_Craft_ClearRange";
+			root.tag = Tag.TAG_CLEAR_RANGE;
 			root.layer = LayerMask.NameToLayer("OtherLayer");
 
 			go.transform.SetParent(root.transform);
@@ -1179,7 +1179,7 @@ namespace jp.co.lanvivia.physics.craft {
 				return null;
 
 			GameObject root = new GameObject(_objName);
-			root.tag = "Q_Craft_TextObject";
+			root.tag = Tag.TAG_TEXT_OBJECT;
 			root.layer = LayerMask.NameToLayer("OtherLayer");
 			
 			go.transform.SetParent(root.transform);
@@ -1208,7 +1208,7 @@ namespace jp.co.lanvivia.physics.craft {
 				return;
 
 			m_Instance.m_TempPhysicsList.Clear();
-			if(selectParts.CompareTag("Q_Craft_GroupTemp")) {
+			if(selectParts.CompareTag(Tag.TAG_GROUP_TEMP)) {
 				foreach (GameObject groupObj in selectParts.GroupList) {
 					CraftParts group = groupObj.GetComponent<CraftParts>();
 					if(group == null)
@@ -1376,13 +1376,13 @@ namespace jp.co.lanvivia.physics.craft {
 			foreach(var dp in _dpList) {
 				// Older data may have no uuid for special parts. Their tag gives the fixed uuid
 				// that these parts use when placed.
-				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals("Q_Craft_ClearRange")) {
+				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals(Tag.TAG_CLEAR_RANGE)) {
 					dp.Uuid = "239";
 				}
-				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals("Q_Craft_NotDraw")) {
+				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals(Tag.TAG_NOT_DRAW)) {
 					dp.Uuid = "240";
 				}
-				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals("Q_Craft_TextObject")) {
+				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals(Tag.TAG_TEXT_OBJECT)) {
 					dp.Uuid = "241";
 				}
 

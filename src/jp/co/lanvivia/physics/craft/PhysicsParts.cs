@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using jp.co.lanvivia.physics.craft.define;
 
 namespace jp.co.lanvivia.physics.craft
 {
@@ -118,7 +119,7 @@ namespace jp.co.lanvivia.physics.craft
 		/// </summary>
 		void Awake()
 		{
-			if( transform.parent != null && transform.parent.CompareTag("Q_Craft_Group") )
+			if( transform.parent != null && transform.parent.CompareTag(Tag.TAG_GROUP) )
 			{
 				Destroy( GetComponent<Rigidbody2D>() );
 				return ;
@@ -153,14 +154,14 @@ namespace jp.co.lanvivia.physics.craft
 			{
 				return ;
 			}
-			if( ! CompareTag("Q_Craft_Parts") && ! CompareTag("Q_Craft_ClearTarget") )
+			if( ! CompareTag(Tag.TAG_PARTS) && ! CompareTag(Tag.TAG_CLEAR_TARGET) )
 			{
 				return ;
 			}
 			SpriteRenderer sr = m_PrefabParts.GetComponent<SpriteRenderer>();
 			if( sr != null )
 			{
-				sr.color = CompareTag("Q_Craft_ClearTarget") ? TARGET_COLOR : Color.white;
+				sr.color = CompareTag(Tag.TAG_CLEAR_TARGET) ? TARGET_COLOR : Color.white;
 			}
 		}
 		/// <summary>
@@ -248,7 +249,7 @@ namespace jp.co.lanvivia.physics.craft
 			dp.Uuid = m_Uuid;
 			dp.PartsTag = tag;
 			dp.TextMessage = m_TextMessage;
-			if( transform.parent != null && transform.parent.CompareTag("Q_Craft_GroupTemp") )
+			if( transform.parent != null && transform.parent.CompareTag(Tag.TAG_GROUP_TEMP) )
 			{
 				dp.Position = transform.position - PartsManager.GetTransform().position;
 				dp.Rotation = transform.rotation.eulerAngles;
@@ -281,7 +282,7 @@ namespace jp.co.lanvivia.physics.craft
 		/// </summary>
 		public List<DeployParts> GetDeployDataList()
 		{
-			if( CompareTag("Q_Craft_GroupTemp") )
+			if( CompareTag(Tag.TAG_GROUP_TEMP) )
 			{
 				return GetDeployData().GroupList;
 			}
