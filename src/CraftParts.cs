@@ -306,7 +306,7 @@ public class CraftParts : PhysicsParts
 		child.transform.localScale = Vector3.one;
 		child.transform.localPosition = Vector3.zero;
 		child.transform.localRotation = Quaternion.Euler( Vector3.zero );
-		child.layer = LayerMask.NameToLayer( "QuestionLayer" );
+		child.layer = LayerMask.NameToLayer( Layer.QUESTION_LAYER );
 		return child;
 	}
 	/// <summary>

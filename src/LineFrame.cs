@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using jp.co.lanvivia.physics.craft;
+using jp.co.lanvivia.physics.craft.define;
 
 public class LineFrame : MonoBehaviour
 {
@@ -96,7 +97,7 @@ public class LineFrame : MonoBehaviour
             m_IsFrameCreated = true;
             // Put on a layer once, when the lines are first built, so only the child objects made
             // then are included.
-            PartsManager.SetNameToLayerAll(gameObject, "LineFrame");
+            PartsManager.SetNameToLayerAll(gameObject, Layer.LINE_FRAME_LAYER);
         }
     }
 

@@ -187,22 +187,22 @@ namespace jp.co.lanvivia.physics.craft {
 
 			if (partsComponent.CompareTag(Tag.TAG_CLEAR_RANGE)) {
 				// ゴール設定エリアの場合
-				root.layer = LayerMask.NameToLayer("OtherLayer");
+				root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
 				partsComponent.PrefabParts.AddComponent<HitCheckWall>().SelectClearInRange(GoalManager.GetClearType() == jp.co.lanvivia.physics.craft.define.CONDITION.MY_IN_WHITEAREA);
 			}
 			else if (partsComponent.CompareTag(Tag.TAG_NOT_DRAW)) {
 				// 描画されないエリアの場合
-				root.layer = LayerMask.NameToLayer("QuestionLayer");
+				root.layer = LayerMask.NameToLayer(Layer.QUESTION_LAYER);
 			}
 			else if (partsComponent.CompareTag(Tag.TAG_TEXT_OBJECT)) {
 				// テキストの場合
-				root.layer = LayerMask.NameToLayer("OtherLayer");
+				root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
 				// Text bodies are moved down 0.2, which matches the offset used by
 				// LoadTextObjectPrefab.
 				body.transform.localPosition = new Vector3(0, -0.2f, 0);
 			}
 			else {
-				root.layer = LayerMask.NameToLayer("QuestionLayer");
+				root.layer = LayerMask.NameToLayer(Layer.QUESTION_LAYER);
 			}
 
 			// Group children are built recursively under this part's transform. If any child fails
@@ -310,22 +310,22 @@ namespace jp.co.lanvivia.physics.craft {
 
 			if (partsComponent.CompareTag(Tag.TAG_CLEAR_RANGE)) {
 				// ゴール設定エリアの場合
-				root.layer = LayerMask.NameToLayer("OtherLayer");
+				root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
 				partsComponent.PrefabParts.AddComponent<HitCheckWall>().SelectClearInRange(GoalManager.GetClearType() == CONDITION.MY_IN_WHITEAREA);
 			}
 			else if (partsComponent.CompareTag(Tag.TAG_NOT_DRAW)) {
 				// 描画されないエリアの場合
-				root.layer = LayerMask.NameToLayer("QuestionLayer");
+				root.layer = LayerMask.NameToLayer(Layer.QUESTION_LAYER);
 			}
 			else if (partsComponent.CompareTag(Tag.TAG_TEXT_OBJECT)) {
 				// テキストの場合
 				partsComponent.GetTextComponent(_dp.TextMessage);
 
-				root.layer = LayerMask.NameToLayer("OtherLayer");
+				root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
 				body.transform.localPosition = new Vector3(0, -0.2f, 0);
 			}
 			else {
-				root.layer = LayerMask.NameToLayer("QuestionLayer");
+				root.layer = LayerMask.NameToLayer(Layer.QUESTION_LAYER);
 			}
 
 			if (partsComponent.CompareTag(Tag.TAG_GROUP)) {
@@ -1078,7 +1078,7 @@ namespace jp.co.lanvivia.physics.craft {
 
 			GameObject root = new GameObject(_objName);
 			root.tag = Tag.TAG_NOT_DRAW;
-			root.layer = LayerMask.NameToLayer("QuestionLayer");
+			root.layer = LayerMask.NameToLayer(Layer.QUESTION_LAYER);
 
 			notDrawAreaObject.transform.SetParent(root.transform);
 			notDrawAreaObject.transform.localPosition = Vector3.zero;
@@ -1131,7 +1131,7 @@ namespace jp.co.lanvivia.physics.craft {
 
 			GameObject root = new GameObject(_objName);
 			root.tag = Tag.TAG_CLEAR_RANGE;
-			root.layer = LayerMask.NameToLayer("OtherLayer");
+			root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
 
 			go.transform.SetParent(root.transform);
 			go.transform.localPosition = Vector3.zero;
@@ -1180,7 +1180,7 @@ namespace jp.co.lanvivia.physics.craft {
 
 			GameObject root = new GameObject(_objName);
 			root.tag = Tag.TAG_TEXT_OBJECT;
-			root.layer = LayerMask.NameToLayer("OtherLayer");
+			root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
 			
 			go.transform.SetParent(root.transform);
 			go.transform.localPosition = new Vector3(0, -0.2f, 0);
