@@ -177,7 +177,7 @@ public class LineFrame : MonoBehaviour
         if (!_flag && m_HingeAxis == null) { return; }
         if (m_HingeAxis == null)
         {
-            GameObject go = Instantiate(Resources.Load("Prefab/02_Craft/UI/HingeAxis")) as GameObject;
+            GameObject go = Instantiate(Resources.Load(CraftPrefabPath.HINGE_AXIS)) as GameObject;
             go.transform.SetParent(gameObject.transform);
             // A z of -0.1 draws the marker in front of the outline lines.
             go.transform.localPosition = new Vector3(_anchor.x, _anchor.y, -0.1f);

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using jp.co.lanvivia.physics.craft;
+using jp.co.lanvivia.physics.craft.define;
 
 public class MultipleSelectManager : MonoBehaviour, IDragHandler, IPointerDownHandler, IPointerUpHandler
 {
@@ -37,7 +38,7 @@ public class MultipleSelectManager : MonoBehaviour, IDragHandler, IPointerDownHa
 
     void Start()
     {
-        GameObject go = Instantiate(Resources.Load("Prefab/02_Craft/UI/MultipleSelecter")) as GameObject;
+        GameObject go = Instantiate(Resources.Load(CraftPrefabPath.MULTIPLE_SELECTER)) as GameObject;
         m_MultipleSelect = go.GetComponent<MultipleSelecter>();
         m_MultipleSelect.transform.SetParent(m_CursorParant);
         m_MultipleSelect.gameObject.SetActive(false);

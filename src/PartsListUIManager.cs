@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// Icon that returns from a category to the category list, resetting the scroll to the top (1.0).
@@ -363,7 +364,7 @@ public class PartsListUIManager : DialogBase
     /// <returns></returns>
     private RectTransform LoadLinePrefab()
     {
-        GameObject _go = Instantiate(Resources.Load("Prefab/02_Craft/UI/PartsListLine")) as GameObject;
+        GameObject _go = Instantiate(Resources.Load(CraftPrefabPath.PREFAB_PARTS_LIST_LINE)) as GameObject;
         RectTransform _rt = _go.GetComponent<RectTransform>();
         _rt.SetParent(m_ScrollRect.content);
         _rt.localScale = Vector3.one;
@@ -398,7 +399,7 @@ public class PartsListUIManager : DialogBase
                     break;
                 }
 
-                GameObject _newGo = Instantiate(Resources.Load("Prefab/02_Craft/UI/FolderIcon")) as GameObject;
+                GameObject _newGo = Instantiate(Resources.Load(CraftPrefabPath.PREFAB_FOLDER)) as GameObject;
                 FolderIcon _fi = _newGo.GetComponent<FolderIcon>();
                 _fi.SetParant(_rt, new Vector3(53 + (_index - _i) * 105, -75, 0.0f));
                 _fi.Init(jp.co.lanvivia.physics.craft.PartsManager.PartsMasterData.categories[_index]);
@@ -425,7 +426,7 @@ public class PartsListUIManager : DialogBase
         for (int _i = m_PartsButtonList.Count - 1; _i < _list.Count; _i++)
         {
             // ライン上に生成
-            GameObject _go = Instantiate(Resources.Load("Prefab/02_Craft/UI/PartsIcon")) as GameObject;
+            GameObject _go = Instantiate(Resources.Load(CraftPrefabPath.PREFAB_PARTS)) as GameObject;
             PartsIcon _pi = _go.GetComponent<PartsIcon>();
             _pi.SetParant(_parant, new Vector3(53 + _listTop * 105, -75, 0.0f));
             _pi.SetInfo(_list[_i]);
@@ -443,7 +444,7 @@ public class PartsListUIManager : DialogBase
     /// </summary>
     private void CreateBackButton(RectTransform _parant, int _index)
     {
-        GameObject _go = Instantiate(Resources.Load("Prefab/02_Craft/UI/BackIcon")) as GameObject;
+        GameObject _go = Instantiate(Resources.Load(CraftPrefabPath.PREFAB_BACK)) as GameObject;
         BackIcon _bi = _go.GetComponent<BackIcon>();
         _bi.SetParant(_parant, new Vector3(53 + _index * 105, -75, 0.0f));
         m_PartsButtonList.Add(_bi);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// カーソルの特殊機能クラス
@@ -197,7 +198,7 @@ public class SelectCursor : MonoBehaviour {
 		// 作成できるかどうかでパーツの処理を変える
 		if (m_Instance == null) {
 			GameObject obj;
-			obj = Instantiate(Resources.Load("Prefab/02_Craft/UI/SelectCursor")) as GameObject;
+			obj = Instantiate(Resources.Load(CraftPrefabPath.SELECT_CURSOR)) as GameObject;
 			m_Instance = obj.GetComponent<SelectCursor>();
 			m_Instance.gameObject.name = "SelectObject";
 			m_Instance.transform.SetParent(m_Instance.transform);

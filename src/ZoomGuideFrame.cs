@@ -1,4 +1,5 @@
 using UnityEngine;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// ズーム時に表示されるガイドラインの枠.
@@ -38,7 +39,7 @@ public class ZoomGuideFrame : MonoBehaviour {
 			if(_flag == false)
 				return;
 
-			GameObject call = Instantiate(Resources.Load("Prefab/02_Craft/UI/ZoomFrame")) as GameObject;
+			GameObject call = Instantiate(Resources.Load(CraftPrefabPath.ZOOM_FRAME)) as GameObject;
 			
 			m_Instance = call.GetComponent<ZoomGuideFrame>();
 			// Parented to the main camera one unit in front, so the frame pans with the view.

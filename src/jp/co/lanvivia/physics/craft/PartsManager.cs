@@ -1072,7 +1072,7 @@ namespace jp.co.lanvivia.physics.craft {
 			return panelComponent;
 		}
 		private static GameObject LoadNotDrawAreaPrefab(string _objName) {
-			GameObject notDrawAreaObject = Instantiate(Resources.Load("Prefab/02_Craft/SpecialParts/NotDrawArea")) as GameObject;
+			GameObject notDrawAreaObject = Instantiate(Resources.Load(CraftPrefabPath.NOT_DRAW_AREA)) as GameObject;
 			if(notDrawAreaObject == null)
 				return null;
 
@@ -1125,7 +1125,7 @@ namespace jp.co.lanvivia.physics.craft {
 			return panelComponent;
 		}
 		private static GameObject LoadClearRangePrefab(string _objName) {
-			GameObject go = Instantiate(Resources.Load("Prefab/02_Craft/SpecialParts/ClearRange")) as GameObject;
+			GameObject go = Instantiate(Resources.Load(CraftPrefabPath.CLEAR_RANGE)) as GameObject;
 			if(go == null)
 				return null;
 
@@ -1174,7 +1174,7 @@ namespace jp.co.lanvivia.physics.craft {
 			return panelComponent;
 		}
 		private static GameObject LoadTextObjectPrefab(string _objName) {
-			GameObject go = Instantiate(Resources.Load("Prefab/02_Craft/SpecialParts/TextParts")) as GameObject;
+			GameObject go = Instantiate(Resources.Load(CraftPrefabPath.TEXT_PASRTS)) as GameObject;
 			if(go == null)
 				return null;
 
@@ -1188,7 +1188,7 @@ namespace jp.co.lanvivia.physics.craft {
 			go.transform.localScale = Vector3.one;
 
 			TextMesh tm = go.GetComponent<TextMesh>();
-			tm.font = Resources.Load("Font/FOT-RodinNTLGPro-DB") as Font;
+			tm.font = Resources.Load(ResorcesPath.TEXT_OBJECT_FONT) as Font;
 
 			return root;
 		}

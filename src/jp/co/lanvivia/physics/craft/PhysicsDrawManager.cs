@@ -395,7 +395,7 @@ namespace jp.co.lanvivia.physics.craft
 		public GameObject CreateObject( Vector3 _pos , PhysicsMaterial2D _material , Color _color )
 		{
 			// 玉を生成
-			GameObject go = Instantiate( Resources.Load( "Prefab/02_Craft/Sphere" ) ) as GameObject;
+			GameObject go = Instantiate( Resources.Load( jp.co.lanvivia.physics.craft.define.CraftPrefabPath.SPHERE ) ) as GameObject;
 			go.tag = jp.co.lanvivia.physics.craft.define.Tag.TAG_DRAW_SPHERE;
 			var spRenderer = go.GetComponent<SpriteRenderer>();
 			spRenderer.color = _color;
