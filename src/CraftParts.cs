@@ -122,11 +122,11 @@ public class CraftParts : PhysicsParts
 			string name = _base;
 			if( child.CompareTag(Tag.TAG_CLEAR_RANGE) )
 			{
-				name += "_clearRange";
+				name += NameTag.NAME_CLEAR_RANGE;
 			}
 			if( child.CompareTag(Tag.TAG_NOT_DRAW) )
 			{
-				name += "_NotDrawArea";
+				name += NameTag.NAME_NOT_DRAW;
 			}
 			// Suffixes for clear-range and not-draw parts are added before the index, so each name
 			// keeps its kind.

@@ -385,13 +385,13 @@ namespace jp.co.lanvivia.physics.craft {
 			dp.CenterPoint = _partInfo.centerPoint;
 			// The uuids "239", "240" and "241" mark the goal area, the non-drawn area and the text
 			// part. GetNewLoadUUIDList assigns the same uuids to untagged saved data.
-			if (_partInfo.uuid.Equals("239")) {
+			if (_partInfo.uuid.Equals(SpecalPartsUUID.PARTS_CLEAR_RANGE)) {
 				dp.PartsTag = Tag.TAG_CLEAR_RANGE;
 			}
-			else if (_partInfo.uuid.Equals("240")) {
+			else if (_partInfo.uuid.Equals(SpecalPartsUUID.PARTS_NOT_DRAW)) {
 				dp.PartsTag = Tag.TAG_NOT_DRAW;
 			}
-			else if (_partInfo.uuid.Equals("241")) {
+			else if (_partInfo.uuid.Equals(SpecalPartsUUID.PARTS_TEXT_OBJECT)) {
 				dp.PartsTag = Tag.TAG_TEXT_OBJECT;
 				dp.TextMessage = "テキストを入力";
 			}
@@ -546,16 +546,16 @@ namespace jp.co.lanvivia.physics.craft {
 
 			// 名前の変更
 			if (copyParts.CompareTag(Tag.TAG_GROUP_TEMP) || copyParts.CompareTag(Tag.TAG_GROUP)) {
-				copyParts.name += "_group";
+				copyParts.name += NameTag.NAME_GROUP;
 			}
 			else if (copyParts.CompareTag(Tag.TAG_CLEAR_RANGE)) {
-				copyParts.name += "_clearRange";
+				copyParts.name += NameTag.NAME_CLEAR_RANGE;
 			}
 			else if (copyParts.CompareTag(Tag.TAG_NOT_DRAW)) {
-				copyParts.name += "_NotDrawArea";
+				copyParts.name += NameTag.NAME_NOT_DRAW;
 			}
 			else if(copyParts.CompareTag(Tag.TAG_TEXT_OBJECT)) {
-				copyParts.name += "_text";
+				copyParts.name += NameTag.NAME_TEXT;
 			}
 			copyParts.ReplicateInit();
 
@@ -966,7 +966,7 @@ namespace jp.co.lanvivia.physics.craft {
 			if(m_Instance == null)
 				return;
 
-			GameObject group = new GameObject(CreateUniqueName() + "_group");
+			GameObject group = new GameObject(CreateUniqueName() + NameTag.NAME_GROUP);
 			CraftParts partsComponent = group.AddComponent<CraftParts>();
 			partsComponent.transform.SetParent(m_Instance.transform);
 			partsComponent.InitGroupTemp(_list);
@@ -1377,13 +1377,13 @@ namespace jp.co.lanvivia.physics.craft {
 				// Older data may have no uuid for special parts. Their tag gives the fixed uuid
 				// that these parts use when placed.
 				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals(Tag.TAG_CLEAR_RANGE)) {
-					dp.Uuid = "239";
+					dp.Uuid = SpecalPartsUUID.PARTS_CLEAR_RANGE;
 				}
 				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals(Tag.TAG_NOT_DRAW)) {
-					dp.Uuid = "240";
+					dp.Uuid = SpecalPartsUUID.PARTS_NOT_DRAW;
 				}
 				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals(Tag.TAG_TEXT_OBJECT)) {
-					dp.Uuid = "241";
+					dp.Uuid = SpecalPartsUUID.PARTS_TEXT_OBJECT;
 				}
 
 				if(!string.IsNullOrEmpty(dp.Uuid) && !stockUUIDList.Contains(dp.Uuid)) {
