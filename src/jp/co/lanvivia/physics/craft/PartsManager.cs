@@ -137,8 +137,7 @@ namespace jp.co.lanvivia.physics.craft {
 			if(m_Instance.m_IsLoadFail)
 				return null;
 
-			CraftParts cp = m_Instance.SetCraftPartsComponent(_dp, _parant);
-			return cp;
+			return m_Instance.SetCraftPartsComponent(_dp, _parant);
 		}
 		/// <summary>
 		/// _parantの配下にパーツを生成し、CraftPartsとして初期化
@@ -188,7 +187,7 @@ namespace jp.co.lanvivia.physics.craft {
 			if (partsComponent.CompareTag(Tag.TAG_CLEAR_RANGE)) {
 				// ゴール設定エリアの場合
 				root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
-				partsComponent.PrefabParts.AddComponent<HitCheckWall>().SelectClearInRange(GoalManager.GetClearType() == jp.co.lanvivia.physics.craft.define.CONDITION.MY_IN_WHITEAREA);
+				partsComponent.PrefabParts.AddComponent<HitCheckWall>().SelectClearInRange(GoalManager.GetClearType() == CONDITION.MY_IN_WHITEAREA);
 			}
 			else if (partsComponent.CompareTag(Tag.TAG_NOT_DRAW)) {
 				// 描画されないエリアの場合
@@ -280,8 +279,7 @@ namespace jp.co.lanvivia.physics.craft {
 			if (m_Instance.m_IsLoadFail)
 				return null;
 
-			PhysicsParts pp = m_Instance.SetPhysicsPartsComponent(_dp, _parant);
-			return pp;
+			return m_Instance.SetPhysicsPartsComponent(_dp, _parant);
 		}
 		/// <summary>
 		/// _parantの配下にパーツを生成

@@ -529,8 +529,7 @@ namespace jp.co.lanvivia.physics.craft
 				return null;
 			}
 			
-			SpriteRenderer[] charas = m_Instance.GetComponentsInChildren<SpriteRenderer>();
-			return charas;
+			return m_Instance.GetComponentsInChildren<SpriteRenderer>();
 		}
 	}
 }
