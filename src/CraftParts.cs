@@ -62,7 +62,7 @@ public class CraftParts : PhysicsParts
 		CreateSelectCollider();
 		// Only a part sitting directly under the parts root keeps its own rigidbody; a part nested
 		// in a group loses it so only the group body simulates.
-		if( base.transform.parent == PartsManager.GetTransform() )
+		if( transform.parent == PartsManager.GetTransform() )
 		{
 			PartsRigidbody.isKinematic = true;
 		}
@@ -89,7 +89,7 @@ public class CraftParts : PhysicsParts
 		m_LineFrame.ChangeLineColor( false );
 		// A copy already carries the selection child, so it is looked up by name instead of being
 		// created a second time.
-		Transform child = base.transform.FindChild( SELECT_NAME );
+		Transform child = transform.FindChild( SELECT_NAME );
 		m_SelectCollier = child.GetComponent<PolygonCollider2D>();
 
 		// Every part in the copied group gets a fresh unique base name, numbered in depth-first
@@ -154,11 +154,11 @@ public class CraftParts : PhysicsParts
 		{
 			return ;
 		}
-		GameObject frame = CreateChild( "Frame", base.transform );
+		GameObject frame = CreateChild( "Frame", transform );
 		m_LineFrame = frame.AddComponent<LineFrame>();
 		// Uses half extents, so the frame spans the full collider bounds.
 		m_LineFrame.SetFramePos( _c2d.bounds.extents.x, _c2d.bounds.extents.y );
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 	}
 	/// <summary>
 	/// スプライトからLineFrameの再作成と作成
@@ -169,7 +169,7 @@ public class CraftParts : PhysicsParts
 		{
 			return ;
 		}
-		GameObject frame = CreateChild( "Frame", base.transform );
+		GameObject frame = CreateChild( "Frame", transform );
 		m_LineFrame = frame.AddComponent<LineFrame>();
 		Bounds bound = _sprite.bounds;
 		float x, y;
@@ -178,7 +178,7 @@ public class CraftParts : PhysicsParts
 		x = bound.size.x * _scale.x;
 		y = bound.size.y * _scale.y;
 		m_LineFrame.SetFramePos( bound.center, x / 2.0f, y / 2.0f );
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 		// The frame follows the prefab's rotation so the outline lines up with a reversed or
 		// rotated sprite.
 		m_LineFrame.transform.localRotation = m_PrefabParts.transform.localRotation;
@@ -189,10 +189,10 @@ public class CraftParts : PhysicsParts
 	/// <param name="bounds">Bounds構造体</param>
 	void GetFrameToBounds( Bounds bounds )
 	{
-		GameObject frame = CreateChild( "Frame", base.transform );
+		GameObject frame = CreateChild( "Frame", transform );
 		m_LineFrame = frame.AddComponent<LineFrame>();
 		m_LineFrame.SetFramePos( bounds.extents.x, bounds.extents.y );
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 	}
 	/// <summary>
 	/// LineFrameの再作成と作成
@@ -211,17 +211,17 @@ public class CraftParts : PhysicsParts
 		}
 		// Rotation and scale are reset to identity so renderer.bounds gives the unrotated size.
 		// They are restored afterwards, and the saved scale is still passed to CreateLine.
-		Quaternion tempQ = base.transform.localRotation;
-		Vector3 tempV = base.transform.localScale;
-		base.transform.localRotation = Quaternion.Euler( Vector3.zero );
-		base.transform.localScale = Vector3.one;
+		Quaternion tempQ = transform.localRotation;
+		Vector3 tempV = transform.localScale;
+		transform.localRotation = Quaternion.Euler( Vector3.zero );
+		transform.localScale = Vector3.one;
 		m_LineFrame.SetFramePos( Vector2.zero, renderer.bounds.extents.x, renderer.bounds.extents.y );
 		m_LineFrame.CreateLine( tempV  );
 		// The collider path is refreshed while the transform is still neutral, so it matches the
 		// new frame.
 		UpDateSelectCollider();
-		base.transform.localRotation = tempQ;
-		base.transform.localScale = tempV;
+		transform.localRotation = tempQ;
+		transform.localScale = tempV;
 	}
 	/// <summary>
 	/// LineのUVUpdate
@@ -232,7 +232,7 @@ public class CraftParts : PhysicsParts
 		{
 			return ;
 		}
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 	}
 	/// <summary>
 	/// 選択用のコライダーを作成
@@ -268,7 +268,7 @@ public class CraftParts : PhysicsParts
 				}
 			}
 		}
-		GameObject child = CreateChild( SELECT_NAME, base.transform );
+		GameObject child = CreateChild( SELECT_NAME, transform );
 		child.transform.localPosition = Vector3.zero;
 		PolygonCollider2D collider = child.AddComponent<PolygonCollider2D>();
 		collider.SetPath( 0, m_LineFrame.FramePos );
@@ -365,8 +365,8 @@ public class CraftParts : PhysicsParts
 		// FramePos[3] is the top-right corner of a frame centred on the origin, so doubling it
 		// gives the full width and height. For example, a corner at (0.5, 0.25) with scale 1 gives
 		// 1 × 0.5 × 1000 = 500.
-		float w = m_LineFrame.FramePos[3].x * 2.0f * base.transform.localScale.x;
-		float h = m_LineFrame.FramePos[3].y * 2.0f * base.transform.localScale.y;
+		float w = m_LineFrame.FramePos[3].x * 2.0f * transform.localScale.x;
+		float h = m_LineFrame.FramePos[3].y * 2.0f * transform.localScale.y;
 		m_AreaSize = Mathf.FloorToInt( w * h * 1000 );
 	}
 	/// <summary>
@@ -439,7 +439,7 @@ public class CraftParts : PhysicsParts
 		}
 		Weight = weight;
 		m_IsKinematic = isKinematic;
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 		CreateSelectCollider();
 	}
 	/// <summary>
@@ -451,7 +451,7 @@ public class CraftParts : PhysicsParts
 		PartsRigidbody.isKinematic = true;
 
 		// Passing the group's own position makes the frame corners relative to it.
-		SetGroupFrame( m_GroupList, base.transform.position );
+		SetGroupFrame( m_GroupList, transform.position );
 		foreach( GameObject obj in m_GroupList )
 		{
 			CraftParts parts = obj.GetComponent<CraftParts>();
@@ -475,7 +475,7 @@ public class CraftParts : PhysicsParts
 			// simulates.
 			parts.RemoveRigidbody();
 		}
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 		SetHingeAxis( IsHinge );
 		CreateSelectCollider();
 	}
@@ -488,7 +488,7 @@ public class CraftParts : PhysicsParts
 	{
 		if( m_LineFrame == null )
 		{
-			GameObject frame = CreateChild( "Frame", base.transform );
+			GameObject frame = CreateChild( "Frame", transform );
 			m_LineFrame = frame.AddComponent<LineFrame>();
 		}
 		List<Vector3> posList = new List<Vector3>();
