@@ -365,8 +365,8 @@ public class CraftParts : PhysicsParts
 		// FramePos[3] is the top-right corner of a frame centred on the origin, so doubling it
 		// gives the full width and height. For example, a corner at (0.5, 0.25) with scale 1 gives
 		// 1 × 0.5 × 1000 = 500.
-		float w = m_LineFrame.FramePos[3].x * 2.0f * transform.localScale.x;
-		float h = m_LineFrame.FramePos[3].y * 2.0f * transform.localScale.y;
+		float w = m_LineFrame.FramePos[LineFrame.FRAME_RT].x * 2.0f * transform.localScale.x;
+		float h = m_LineFrame.FramePos[LineFrame.FRAME_RT].y * 2.0f * transform.localScale.y;
 		m_AreaSize = Mathf.FloorToInt( w * h * 1000 );
 	}
 	/// <summary>
@@ -537,10 +537,10 @@ public class CraftParts : PhysicsParts
 		downRight -= new Vector3( rectCenterX, rectCenterY );
 		// The corner order topLeft, downLeft, downRight, topRight is relied on by UpDateAreaSize,
 		// which reads index 3.
-		m_LineFrame.SetFramePos( 0, topLeft );
-		m_LineFrame.SetFramePos( 1, downLeft );
-		m_LineFrame.SetFramePos( 2, downRight );
-		m_LineFrame.SetFramePos( 3, topRight );
+		m_LineFrame.SetFramePos( LineFrame.FRAME_LT, topLeft );
+		m_LineFrame.SetFramePos( LineFrame.FRAME_LB, downLeft );
+		m_LineFrame.SetFramePos( LineFrame.FRAME_RB, downRight );
+		m_LineFrame.SetFramePos( LineFrame.FRAME_RT, topRight );
 		return new Vector2( rectCenterX, rectCenterY );
 	}
 	/// <summary>
