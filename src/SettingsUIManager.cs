@@ -78,22 +78,22 @@ public class SettingsUIManager : DialogBase {
 	private void UpdateSetting()
 	{
 		// ヒストリー用に更新前の設定を保存しておく
-		Dictionary<string, object> dicBefore1 = GoalManager.ToJSON();
-		Dictionary<string, object> dicBefore2 = FloorManager.ToJSON();
+		Dictionary<string, object> goalBefore = GoalManager.ToJSON();
+		Dictionary<string, object> floorBefore = FloorManager.ToJSON();
 
 		// クリア条件を更新 
-		bool isPartsUpdate1 = SettingsClearCondition.UpdatePartsParam();
+		bool isGoalUpdate = SettingsClearCondition.UpdatePartsParam();
 		// 床の設定を更新
-		bool isPartsUpdate2 = SettingsFloor.UpdatePartsParam();
+		bool isFloorUpdate = SettingsFloor.UpdatePartsParam();
 
 		// ヒストリー用に新しい設定を保存しておく
-		Dictionary<string, object> dicAfter1 = GoalManager.ToJSON();
-		Dictionary<string, object> dicAfter2 = FloorManager.ToJSON();
+		Dictionary<string, object> goalAfter = GoalManager.ToJSON();
+		Dictionary<string, object> floorAfter = FloorManager.ToJSON();
 
 		// ヒストリーに登録
-		if( isPartsUpdate1 || isPartsUpdate2 )
+		if( isGoalUpdate || isFloorUpdate )
 		{
-			HistoryManager.SetHistorySetting( dicBefore1, dicBefore2, dicAfter1, dicAfter2 );
+			HistoryManager.SetHistorySetting( goalBefore, floorBefore, goalAfter, floorAfter );
 		}
 	}
 
