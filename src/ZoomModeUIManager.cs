@@ -181,13 +181,13 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 
 	public void OnDrag(PointerEventData _eventData) {
 
-		PointerEventData beenyet = null;
+		PointerEventData trackedData = null;
 		// Stored pointer data is replaced by the newest event for that pointer, so the pinch reads
 		// current positions. Pointers not registered in OnPointerDown are ignored.
-		beenyet = m_EventDataList.Find(x => x.pointerId == _eventData.pointerId);
+		trackedData = m_EventDataList.Find(x => x.pointerId == _eventData.pointerId);
 
-		if(beenyet != null) {
-			m_EventDataList.Remove(beenyet);
+		if(trackedData != null) {
+			m_EventDataList.Remove(trackedData);
 			m_EventDataList.Add(_eventData);
 		}
 
@@ -273,10 +273,10 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 	public void OnPointerDown(PointerEventData _eventData) {
 		m_IsDrag = false;
 
-		PointerEventData beenyet = null;
-		beenyet = m_EventDataList.Find(x => x.pointerId == _eventData.pointerId);
+		PointerEventData trackedData = null;
+		trackedData = m_EventDataList.Find(x => x.pointerId == _eventData.pointerId);
 
-		if(beenyet != null) {
+		if(trackedData != null) {
 			// Duplicate down events for a pointer that is already tracked are ignored, so the list
 			// holds at most one entry per pointer.
 			return;
@@ -288,11 +288,11 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 	public void OnPointerUp(PointerEventData _eventData) {
 		m_IsDrag = false;
 
-		PointerEventData beenyet = null;
-		beenyet = m_EventDataList.Find(x => x.pointerId == _eventData.pointerId);
+		PointerEventData trackedData = null;
+		trackedData = m_EventDataList.Find(x => x.pointerId == _eventData.pointerId);
 
-		if(beenyet != null) {
-			m_EventDataList.Remove(beenyet);
+		if(trackedData != null) {
+			m_EventDataList.Remove(trackedData);
 			// A finger lifting ends any pinch, so the next two-finger gesture starts a new
 			// baseline.
 			m_TwoPointDistance = -1;
