@@ -39,9 +39,9 @@ public class ZoomGuideFrame : MonoBehaviour {
 			if(_flag == false)
 				return;
 
-			GameObject call = Instantiate(Resources.Load(CraftPrefabPath.ZOOM_FRAME)) as GameObject;
+			GameObject frameObject = Instantiate(Resources.Load(CraftPrefabPath.ZOOM_FRAME)) as GameObject;
 			
-			m_Instance = call.GetComponent<ZoomGuideFrame>();
+			m_Instance = frameObject.GetComponent<ZoomGuideFrame>();
 			// Parented to the main camera one unit in front, so the frame pans with the view.
 			m_Instance.transform.SetParent(Camera.main.transform);
 			m_Instance.transform.localPosition = new Vector3(0.0f , 0.0f, 1.0f);
