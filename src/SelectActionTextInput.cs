@@ -108,9 +108,9 @@ public class SelectActionTextInput : SelectActionBase {
 		if (!SelectCursor.IsSelect()) { return; }
 
 		// 選択中のパーツを取得
-		CraftParts tmp = SelectCursor.GetSelectParts();
+		CraftParts parts = SelectCursor.GetSelectParts();
 
 		// テキストパーツならアイコン表示
-		m_Instance.gameObject.SetActive(tmp.CompareTag(Tag.TAG_TEXT_OBJECT));
+		m_Instance.gameObject.SetActive(parts.CompareTag(Tag.TAG_TEXT_OBJECT));
     }
 }
