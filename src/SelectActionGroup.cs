@@ -16,10 +16,6 @@ public class SelectActionGroup : SelectActionBase
 	[SerializeField]
 	private Sprite m_ReleaseIcon;
 
-	static SelectActionGroup()
-	{
-	}
-
 	protected override void AwakeProcess ()
 	{
 		base.AwakeProcess ();
