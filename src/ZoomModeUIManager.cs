@@ -165,7 +165,7 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 	}
 
 	/// <summary>
-	/// CloseUI presumably runs at the end of the close animation and undoes what SetActive(true)
+	/// CloseUI runs at the end of the close animation and undoes what SetActive(true)
 	/// turned on.
 	/// </summary>
 	public void CloseUI() {

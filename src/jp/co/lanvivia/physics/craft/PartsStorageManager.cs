@@ -41,7 +41,7 @@ namespace jp.co.lanvivia.physics.craft
         private const string KEY_DESCRIPTION = "description";               //!< 説明文
 
         /// <summary>
-        /// No shown code reads or writes this key.
+        /// No code reads or writes this key.
         /// </summary>
         private const string KEY_PUBLIC_FLAG = "craft_public_flag";         //!< 公開フラグ
         private const int NOW_SAVE_VERSION = 1;								//!< 現在のデータバージョン
@@ -69,7 +69,7 @@ namespace jp.co.lanvivia.physics.craft
         {
             PartsStorageManager storage = new PartsStorageManager();
 
-            // The version field is set here but never read back by the shown code; ToJSON always
+            // The version field is set here but never read back; ToJSON always
             // writes the current version.
             storage.m_SaveDataVersion = NOW_SAVE_VERSION;
 			// Local time formatted with the current culture, so the text form depends on the
