@@ -102,22 +102,22 @@ public class HistoryModeUIManager : MonoBehaviour
         switch (_ch.ActionType)
         {
         case ACTION_TYPE.ADD:
-            HistoryAdd(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.NEXT, _ch);
+            HistoryAdd(HISTORY_ACTION.NEXT, _ch);
             break;
         case ACTION_TYPE.DELETE:
-            HistoryDelete(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.NEXT, _ch);
+            HistoryDelete(HISTORY_ACTION.NEXT, _ch);
             break;
         case ACTION_TYPE.UPDATE:
-            HistoryParams(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.NEXT, _ch);
+            HistoryParams(HISTORY_ACTION.NEXT, _ch);
             break;
         case ACTION_TYPE.ALL_DELETE:
-            HistoryAllDelete(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.NEXT, _ch);
+            HistoryAllDelete(HISTORY_ACTION.NEXT, _ch);
             break;
         case ACTION_TYPE.GROUP:
-            HistoryGroup(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.NEXT, _ch);
+            HistoryGroup(HISTORY_ACTION.NEXT, _ch);
             break;
         case ACTION_TYPE.SETTING:
-            HistorySetting(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.NEXT, _ch);
+            HistorySetting(HISTORY_ACTION.NEXT, _ch);
             break;
         }
         // The position advances past the entry just applied, so a second press applies the
@@ -152,22 +152,22 @@ public class HistoryModeUIManager : MonoBehaviour
         switch (_ch.ActionType)
         {
         case ACTION_TYPE.ADD:
-            HistoryAdd(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV, _ch);
+            HistoryAdd(HISTORY_ACTION.PREV, _ch);
             break;
         case ACTION_TYPE.DELETE:
-            HistoryDelete(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV, _ch);
+            HistoryDelete(HISTORY_ACTION.PREV, _ch);
             break;
         case ACTION_TYPE.UPDATE:
-            HistoryParams(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV, _ch);
+            HistoryParams(HISTORY_ACTION.PREV, _ch);
             break;
         case ACTION_TYPE.ALL_DELETE:
-            HistoryAllDelete(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV, _ch);
+            HistoryAllDelete(HISTORY_ACTION.PREV, _ch);
             break;
         case ACTION_TYPE.GROUP:
-            HistoryGroup(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV, _ch);
+            HistoryGroup(HISTORY_ACTION.PREV, _ch);
             break;
         case ACTION_TYPE.SETTING:
-            HistorySetting(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV, _ch);
+            HistorySetting(HISTORY_ACTION.PREV, _ch);
             break;
         }
         // The position moves back onto the undone entry, so a later redo applies that same entry
@@ -205,11 +205,11 @@ public class HistoryModeUIManager : MonoBehaviour
     /// <summary>
     /// パーツの追加
     /// </summary>
-    void HistoryAdd(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION _action, CraftHistory _ch)
+    void HistoryAdd(HISTORY_ACTION _action, CraftHistory _ch)
     {
         // Undoing an add removes the parts recorded in NextData. Redoing it re-creates them from
         // the same list.
-        if (_action == jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV)
+        if (_action == HISTORY_ACTION.PREV)
         {
             // パーツを消す
             foreach (jp.co.lanvivia.physics.craft.DeployParts _dp in _ch.NextData.PartsList)
@@ -241,11 +241,11 @@ public class HistoryModeUIManager : MonoBehaviour
     /// <summary>
     /// パーツの削除
     /// </summary>
-    void HistoryDelete(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION _action, CraftHistory _ch)
+    void HistoryDelete(HISTORY_ACTION _action, CraftHistory _ch)
     {
         // A delete keeps the removed parts in PrevData. Both directions use that list, re-creating
         // them on undo and destroying them on redo.
-        if (_action == jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV)
+        if (_action == HISTORY_ACTION.PREV)
         {
             // パーツを生成する
             foreach (jp.co.lanvivia.physics.craft.DeployParts _dp in _ch.PrevData.PartsList)
@@ -275,9 +275,9 @@ public class HistoryModeUIManager : MonoBehaviour
     /// <summary>
     /// パーツのパラメータ変更
     /// </summary>
-    void HistoryParams(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION _action, CraftHistory _ch)
+    void HistoryParams(HISTORY_ACTION _action, CraftHistory _ch)
     {
-        if (_action == jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV)
+        if (_action == HISTORY_ACTION.PREV)
         {
             HistoryParams(_ch.PrevData.PartsList);
         }
@@ -312,11 +312,11 @@ public class HistoryModeUIManager : MonoBehaviour
     /// <summary>
     /// 全パーツの削除
     /// </summary>
-    void HistoryAllDelete(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION _action, CraftHistory _ch)
+    void HistoryAllDelete(HISTORY_ACTION _action, CraftHistory _ch)
     {
         // Undo re-creates every part from PrevData without destroying anything first, unlike
         // HistoryAdd and HistoryDelete.
-        if (_action == jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV)
+        if (_action == HISTORY_ACTION.PREV)
         {
             // パーツを生成する
             StartCoroutine(jp.co.lanvivia.physics.craft.PartsManager.AddCraftPartsToLoadAsset(_ch.PrevData.PartsList, jp.co.lanvivia.physics.craft.PartsManager.GetNewLoadUUIDList(_ch.PrevData.PartsList)));
@@ -338,11 +338,11 @@ public class HistoryModeUIManager : MonoBehaviour
     /// <summary>
     /// パーツの利用の切り替え
     /// </summary>
-    void HistoryGroup(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION _action, CraftHistory _ch)
+    void HistoryGroup(HISTORY_ACTION _action, CraftHistory _ch)
     {
         // A regroup swaps one set of parts for another. Undo restores PrevData and removes
         // NextData, and redo does the reverse.
-        if (_action == jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV)
+        if (_action == HISTORY_ACTION.PREV)
         {
             HistroyGroup(_ch.PrevData.PartsList, _ch.NextData.PartsList);
         }
@@ -375,11 +375,11 @@ public class HistoryModeUIManager : MonoBehaviour
     /// <summary>
     /// 設定を変える
     /// </summary>
-    void HistorySetting(jp.co.lanvivia.physics.craft.define.HISTORY_ACTION _action, CraftHistory _ch)
+    void HistorySetting(HISTORY_ACTION _action, CraftHistory _ch)
     {
         // Goal and floor conditions are restored from the JSON stored for the chosen direction.
         // The goal is applied before the floor.
-        if (_action == jp.co.lanvivia.physics.craft.define.HISTORY_ACTION.PREV)
+        if (_action == HISTORY_ACTION.PREV)
         {
             // クリア条件を変更する
             jp.co.lanvivia.physics.craft.GoalManager.ParseFromJSON(_ch.PrevData.GoalCondition);

@@ -60,14 +60,14 @@ public class PhysicsModeUIManager : MonoBehaviour {
 			}
 		}
 
-		jp.co.lanvivia.physics.craft.ClearImage.SetActive(false);
+		ClearImage.SetActive(false);
 	}
 
 	public void PushButtonCraftMode()
 	{
 		SoundManager.PlaySE((int)SOUNDDATA_SE.OK_BUTTON_SE);
 		// ゴール表示を消す
-		jp.co.lanvivia.physics.craft.ClearCount.ViewClearCount(false);
+		ClearCount.ViewClearCount(false);
 		ZoomModeUIManager.RestratZoom();
 
 		PhysicsPersonalManager.RunProcessAfterCleared();
@@ -76,7 +76,7 @@ public class PhysicsModeUIManager : MonoBehaviour {
 	public void PushButtonRetry()
 	{
 		// 切り替え中じゃないとき
-		if(jp.co.lanvivia.physics.craft.CraftStateManager.PlayMode == jp.co.lanvivia.physics.craft.CraftStateManager.PLAY_MODE.CHANGE)
+		if(CraftStateManager.PlayMode == CraftStateManager.PLAY_MODE.CHANGE)
 		{
 			return;
 		}
@@ -114,7 +114,7 @@ public class PhysicsModeUIManager : MonoBehaviour {
 		}
 
 		// Records that the panel was closed while the clear image was showing.
-		if(jp.co.lanvivia.physics.craft.ClearImage.IsActive())
+		if(ClearImage.IsActive())
 		{
 			m_IsCleardEnd = true;
 		}
