@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// 配置パーツに触れた際の制御
 /// </summary>
-public class PartsTouchEvent : MonoBehaviour, IDragHandler, IEventSystemHandler, IPointerDownHandler, IPointerUpHandler
+public class PartsTouchEvent : MonoBehaviour, IDragHandler, IPointerDownHandler, IPointerUpHandler
 {
 	//	マルチタッチ制御のための変数
 	private static int m_PointerID = -1;

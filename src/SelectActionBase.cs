@@ -4,7 +4,7 @@ using UnityEngine.UI;
 /// <summary>
 /// 各種命令ボタンの制御ベース
 /// </summary>
-public class SelectActionBase : MonoBehaviour, IDragHandler, IEventSystemHandler, IPointerDownHandler, IPointerUpHandler
+public class SelectActionBase : MonoBehaviour, IDragHandler, IPointerDownHandler, IPointerUpHandler
 {
 	//	マルチタッチ制御のための変数
 	private static int m_PointerID = -1;
