@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using jp.co.lanvivia.physics.craft;
 using UnityEngine;
 using UnityEngine.UI;
+using jp.co.lanvivia.physics.craft.define;
 /// <summary>
 /// 生成物の切り替え
 /// </summary>
@@ -61,7 +62,7 @@ public class CraftParts : PhysicsParts
 		CreateSelectCollider();
 		// Only a part sitting directly under the parts root keeps its own rigidbody; a part nested
 		// in a group loses it so only the group body simulates.
-		if( base.transform.parent == PartsManager.GetTransform() )
+		if( transform.parent == PartsManager.GetTransform() )
 		{
 			PartsRigidbody.isKinematic = true;
 		}
@@ -88,7 +89,7 @@ public class CraftParts : PhysicsParts
 		m_LineFrame.ChangeLineColor( false );
 		// A copy already carries the selection child, so it is looked up by name instead of being
 		// created a second time.
-		Transform child = base.transform.FindChild( SELECT_NAME );
+		Transform child = transform.FindChild( SELECT_NAME );
 		m_SelectCollier = child.GetComponent<PolygonCollider2D>();
 
 		// Every part in the copied group gets a fresh unique base name, numbered in depth-first
@@ -97,7 +98,7 @@ public class CraftParts : PhysicsParts
 
 		// On a copied group only the root rigidbody is kept; the child bodies are destroyed so the
 		// group moves as one body.
-		if ( CompareTag("Q_Craft_Group") || CompareTag("Q_Craft_GroupTemp") )
+		if ( CompareTag(Tag.TAG_GROUP) || CompareTag(Tag.TAG_GROUP_TEMP) )
 		{
 			Rigidbody2D[] rbodyies = gameObject.GetComponentsInChildren<Rigidbody2D>();
 			for( int i = 0; i < rbodyies.Length; ++i )
@@ -119,13 +120,13 @@ public class CraftParts : PhysicsParts
 		foreach (var child in _list)
 		{
 			string name = _base;
-			if( child.CompareTag("Q_Craft_ClearRange") )
+			if( child.CompareTag(Tag.TAG_CLEAR_RANGE) )
 			{
-				name += "_clearRange";
+				name += NameTag.NAME_CLEAR_RANGE;
 			}
-			if( child.CompareTag("Q_Craft_NotDraw") )
+			if( child.CompareTag(Tag.TAG_NOT_DRAW) )
 			{
-				name += "_NotDrawArea";
+				name += NameTag.NAME_NOT_DRAW;
 			}
 			// Suffixes for clear-range and not-draw parts are added before the index, so each name
 			// keeps its kind.
@@ -153,11 +154,11 @@ public class CraftParts : PhysicsParts
 		{
 			return ;
 		}
-		GameObject frame = CreateChild( "Frame", base.transform );
+		GameObject frame = CreateChild( "Frame", transform );
 		m_LineFrame = frame.AddComponent<LineFrame>();
 		// Uses half extents, so the frame spans the full collider bounds.
 		m_LineFrame.SetFramePos( _c2d.bounds.extents.x, _c2d.bounds.extents.y );
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 	}
 	/// <summary>
 	/// スプライトからLineFrameの再作成と作成
@@ -168,7 +169,7 @@ public class CraftParts : PhysicsParts
 		{
 			return ;
 		}
-		GameObject frame = CreateChild( "Frame", base.transform );
+		GameObject frame = CreateChild( "Frame", transform );
 		m_LineFrame = frame.AddComponent<LineFrame>();
 		Bounds bound = _sprite.bounds;
 		float x, y;
@@ -177,7 +178,7 @@ public class CraftParts : PhysicsParts
 		x = bound.size.x * _scale.x;
 		y = bound.size.y * _scale.y;
 		m_LineFrame.SetFramePos( bound.center, x / 2.0f, y / 2.0f );
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 		// The frame follows the prefab's rotation so the outline lines up with a reversed or
 		// rotated sprite.
 		m_LineFrame.transform.localRotation = m_PrefabParts.transform.localRotation;
@@ -188,10 +189,10 @@ public class CraftParts : PhysicsParts
 	/// <param name="bounds">Bounds構造体</param>
 	void GetFrameToBounds( Bounds bounds )
 	{
-		GameObject frame = CreateChild( "Frame", base.transform );
+		GameObject frame = CreateChild( "Frame", transform );
 		m_LineFrame = frame.AddComponent<LineFrame>();
 		m_LineFrame.SetFramePos( bounds.extents.x, bounds.extents.y );
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 	}
 	/// <summary>
 	/// LineFrameの再作成と作成
@@ -210,17 +211,17 @@ public class CraftParts : PhysicsParts
 		}
 		// Rotation and scale are reset to identity so renderer.bounds gives the unrotated size.
 		// They are restored afterwards, and the saved scale is still passed to CreateLine.
-		Quaternion tempQ = base.transform.localRotation;
-		Vector3 tempV = base.transform.localScale;
-		base.transform.localRotation = Quaternion.Euler( Vector3.zero );
-		base.transform.localScale = Vector3.one;
+		Quaternion tempQ = transform.localRotation;
+		Vector3 tempV = transform.localScale;
+		transform.localRotation = Quaternion.Euler( Vector3.zero );
+		transform.localScale = Vector3.one;
 		m_LineFrame.SetFramePos( Vector2.zero, renderer.bounds.extents.x, renderer.bounds.extents.y );
 		m_LineFrame.CreateLine( tempV  );
 		// The collider path is refreshed while the transform is still neutral, so it matches the
 		// new frame.
 		UpDateSelectCollider();
-		base.transform.localRotation = tempQ;
-		base.transform.localScale = tempV;
+		transform.localRotation = tempQ;
+		transform.localScale = tempV;
 	}
 	/// <summary>
 	/// LineのUVUpdate
@@ -231,7 +232,7 @@ public class CraftParts : PhysicsParts
 		{
 			return ;
 		}
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 	}
 	/// <summary>
 	/// 選択用のコライダーを作成
@@ -251,7 +252,7 @@ public class CraftParts : PhysicsParts
 		}
 		// The part's own colliders are turned off so that touches reach only the selection
 		// trigger.
-		if( gameObject.CompareTag("Q_Craft_TextObject") )
+		if( gameObject.CompareTag(Tag.TAG_TEXT_OBJECT) )
 		{
 			Collider2D c2d = m_Text.GetComponent<Collider2D>();
 			c2d.enabled = false;
@@ -267,7 +268,7 @@ public class CraftParts : PhysicsParts
 				}
 			}
 		}
-		GameObject child = CreateChild( SELECT_NAME, base.transform );
+		GameObject child = CreateChild( SELECT_NAME, transform );
 		child.transform.localPosition = Vector3.zero;
 		PolygonCollider2D collider = child.AddComponent<PolygonCollider2D>();
 		collider.SetPath( 0, m_LineFrame.FramePos );
@@ -305,7 +306,7 @@ public class CraftParts : PhysicsParts
 		child.transform.localScale = Vector3.one;
 		child.transform.localPosition = Vector3.zero;
 		child.transform.localRotation = Quaternion.Euler( Vector3.zero );
-		child.layer = LayerMask.NameToLayer( "QuestionLayer" );
+		child.layer = LayerMask.NameToLayer( Layer.QUESTION_LAYER );
 		return child;
 	}
 	/// <summary>
@@ -326,7 +327,7 @@ public class CraftParts : PhysicsParts
 	{
 		m_LineFrame.ChangeLineColor( false );
 		//	仮登録のグループなら解除する
-		if( ! CompareTag("Q_Craft_GroupTemp") )
+		if( ! CompareTag(Tag.TAG_GROUP_TEMP) )
 		{
 			return ;
 		}
@@ -364,8 +365,8 @@ public class CraftParts : PhysicsParts
 		// FramePos[3] is the top-right corner of a frame centred on the origin, so doubling it
 		// gives the full width and height. For example, a corner at (0.5, 0.25) with scale 1 gives
 		// 1 × 0.5 × 1000 = 500.
-		float w = m_LineFrame.FramePos[3].x * 2.0f * base.transform.localScale.x;
-		float h = m_LineFrame.FramePos[3].y * 2.0f * base.transform.localScale.y;
+		float w = m_LineFrame.FramePos[LineFrame.FRAME_RT].x * 2.0f * transform.localScale.x;
+		float h = m_LineFrame.FramePos[LineFrame.FRAME_RT].y * 2.0f * transform.localScale.y;
 		m_AreaSize = Mathf.FloorToInt( w * h * 1000 );
 	}
 	/// <summary>
@@ -385,7 +386,7 @@ public class CraftParts : PhysicsParts
 	/// <param name="_list">新規登録用リスト</param>
 	public void InitGroupTemp( List<GameObject> _list = null )
 	{
-		gameObject.tag = "Q_Craft_GroupTemp";
+		gameObject.tag = Tag.TAG_GROUP_TEMP;
 		PartsRigidbody.isKinematic = true;
 
 		// A new list replaces the members. Without one, the current members are first moved back
@@ -418,11 +419,11 @@ public class CraftParts : PhysicsParts
 			parts.transform.SetParent( transform );
 			float posZ = 0;
 			// Z offsets keep clear-range and not-draw members layered behind the ordinary parts.
-			if( parts.CompareTag("Q_Craft_ClearRange") )
+			if( parts.CompareTag(Tag.TAG_CLEAR_RANGE) )
 			{
 				posZ = 0.1f;
 			}
-			else if( parts.CompareTag("Q_Craft_NotDraw") )
+			else if( parts.CompareTag(Tag.TAG_NOT_DRAW) )
 			{
 				posZ = 0.2f;
 			}
@@ -438,7 +439,7 @@ public class CraftParts : PhysicsParts
 		}
 		Weight = weight;
 		m_IsKinematic = isKinematic;
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 		CreateSelectCollider();
 	}
 	/// <summary>
@@ -446,11 +447,11 @@ public class CraftParts : PhysicsParts
 	/// </summary>
 	public void InitCraftGroup()
 	{
-		gameObject.tag = "Q_Craft_Group";
+		gameObject.tag = Tag.TAG_GROUP;
 		PartsRigidbody.isKinematic = true;
 
 		// Passing the group's own position makes the frame corners relative to it.
-		SetGroupFrame( m_GroupList, base.transform.position );
+		SetGroupFrame( m_GroupList, transform.position );
 		foreach( GameObject obj in m_GroupList )
 		{
 			CraftParts parts = obj.GetComponent<CraftParts>();
@@ -460,11 +461,11 @@ public class CraftParts : PhysicsParts
 			}
 			parts.transform.SetParent( transform );
 			float posZ = 0;
-			if( parts.CompareTag("Q_Craft_ClearRange") )
+			if( parts.CompareTag(Tag.TAG_CLEAR_RANGE) )
 			{
 				posZ = 0.1f;
 			}
-			else if( parts.CompareTag("Q_Craft_NotDraw") )
+			else if( parts.CompareTag(Tag.TAG_NOT_DRAW) )
 			{
 				posZ = 0.2f;
 			}
@@ -474,7 +475,7 @@ public class CraftParts : PhysicsParts
 			// simulates.
 			parts.RemoveRigidbody();
 		}
-		m_LineFrame.CreateLine( base.transform.localScale );
+		m_LineFrame.CreateLine( transform.localScale );
 		SetHingeAxis( IsHinge );
 		CreateSelectCollider();
 	}
@@ -487,7 +488,7 @@ public class CraftParts : PhysicsParts
 	{
 		if( m_LineFrame == null )
 		{
-			GameObject frame = CreateChild( "Frame", base.transform );
+			GameObject frame = CreateChild( "Frame", transform );
 			m_LineFrame = frame.AddComponent<LineFrame>();
 		}
 		List<Vector3> posList = new List<Vector3>();
@@ -536,10 +537,10 @@ public class CraftParts : PhysicsParts
 		downRight -= new Vector3( rectCenterX, rectCenterY );
 		// The corner order topLeft, downLeft, downRight, topRight is relied on by UpDateAreaSize,
 		// which reads index 3.
-		m_LineFrame.SetFramePos( 0, topLeft );
-		m_LineFrame.SetFramePos( 1, downLeft );
-		m_LineFrame.SetFramePos( 2, downRight );
-		m_LineFrame.SetFramePos( 3, topRight );
+		m_LineFrame.SetFramePos( LineFrame.FRAME_LT, topLeft );
+		m_LineFrame.SetFramePos( LineFrame.FRAME_LB, downLeft );
+		m_LineFrame.SetFramePos( LineFrame.FRAME_RB, downRight );
+		m_LineFrame.SetFramePos( LineFrame.FRAME_RT, topRight );
 		return new Vector2( rectCenterX, rectCenterY );
 	}
 	/// <summary>
@@ -566,7 +567,7 @@ public class CraftParts : PhysicsParts
 		ChangeColor();
 		// A text object's size depends on its message, so the frame is rebuilt after the text is
 		// set.
-		if( tag.Equals("Q_Craft_TextObject") )
+		if( tag.Equals(Tag.TAG_TEXT_OBJECT) )
 		{
 			UpDateFrameToBounds();
 		}
@@ -578,7 +579,7 @@ public class CraftParts : PhysicsParts
 	protected override void UseClearRange( bool _flag )
 	{
 		base.UseClearRange( _flag );
-		if( ! CompareTag("Q_Craft_ClearRange") )
+		if( ! CompareTag(Tag.TAG_CLEAR_RANGE) )
 		{
 			return ;
 		}
@@ -601,7 +602,7 @@ public class CraftParts : PhysicsParts
 		bool isChange = base.UpdateReversal( _reversalX, _reversalY );
 		if( isChange )
 		{
-			if( ! CompareTag("Q_Craft_TextObject") && m_LineFrame != null && m_PrefabParts != null )
+			if( ! CompareTag(Tag.TAG_TEXT_OBJECT) && m_LineFrame != null && m_PrefabParts != null )
 			{
 				m_LineFrame.transform.localRotation = m_PrefabParts.transform.localRotation;
 			}

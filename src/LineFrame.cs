@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using jp.co.lanvivia.physics.craft;
+using jp.co.lanvivia.physics.craft.define;
 
 public class LineFrame : MonoBehaviour
 {
@@ -96,7 +97,7 @@ public class LineFrame : MonoBehaviour
             m_IsFrameCreated = true;
             // Put on a layer once, when the lines are first built, so only the child objects made
             // then are included.
-            PartsManager.SetNameToLayerAll(gameObject, "LineFrame");
+            PartsManager.SetNameToLayerAll(gameObject, Layer.LINE_FRAME_LAYER);
         }
     }
 
@@ -176,7 +177,7 @@ public class LineFrame : MonoBehaviour
         if (!_flag && m_HingeAxis == null) { return; }
         if (m_HingeAxis == null)
         {
-            GameObject go = Instantiate(Resources.Load("Prefab/02_Craft/UI/HingeAxis")) as GameObject;
+            GameObject go = Instantiate(Resources.Load(CraftPrefabPath.HINGE_AXIS)) as GameObject;
             go.transform.SetParent(gameObject.transform);
             // A z of -0.1 draws the marker in front of the outline lines.
             go.transform.localPosition = new Vector3(_anchor.x, _anchor.y, -0.1f);

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// 配置パーツに触れた際の制御
 /// </summary>
-public class PartsTouchEvent : MonoBehaviour, IDragHandler, IEventSystemHandler, IPointerDownHandler, IPointerUpHandler
+public class PartsTouchEvent : MonoBehaviour, IDragHandler, IPointerDownHandler, IPointerUpHandler
 {
 	//	マルチタッチ制御のための変数
 	private static int m_PointerID = -1;
@@ -50,7 +50,7 @@ public class PartsTouchEvent : MonoBehaviour, IDragHandler, IEventSystemHandler,
 			SelectCursor.IsPush = true;
 			return ;
 		}
-		SoundManager.PlaySE( 0 );
+		SoundManager.PlaySE( SoundManager.SEDATA.SE_BUTTON );
 
 		PartsManager.SortParts();
 		PartsManager.SelectParts( m_CraftParts );

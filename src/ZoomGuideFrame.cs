@@ -1,4 +1,5 @@
 using UnityEngine;
+using jp.co.lanvivia.physics.craft.define;
 
 /// <summary>
 /// ズーム時に表示されるガイドラインの枠.
@@ -38,9 +39,9 @@ public class ZoomGuideFrame : MonoBehaviour {
 			if(_flag == false)
 				return;
 
-			GameObject call = Instantiate(Resources.Load("Prefab/02_Craft/UI/ZoomFrame")) as GameObject;
+			GameObject frameObject = Instantiate(Resources.Load(CraftPrefabPath.ZOOM_FRAME)) as GameObject;
 			
-			m_Instance = call.GetComponent<ZoomGuideFrame>();
+			m_Instance = frameObject.GetComponent<ZoomGuideFrame>();
 			// Parented to the main camera one unit in front, so the frame pans with the view.
 			m_Instance.transform.SetParent(Camera.main.transform);
 			m_Instance.transform.localPosition = new Vector3(0.0f , 0.0f, 1.0f);

@@ -85,7 +85,7 @@ namespace jp.co.lanvivia.physics.craft {
 				CraftModeUIManager.CheckUseSelectUI();
 				CraftModeUIManager.CheckGotoPysics();
 			}
-			SoundManager.PlayBGM(1);
+			SoundManager.PlayBGM(SoundManager.BGMDATA.BGM_BUILD);
 
 			HistoryManager.Init();
 			m_IsInit = false;
@@ -137,15 +137,14 @@ namespace jp.co.lanvivia.physics.craft {
 			if(m_Instance.m_IsLoadFail)
 				return null;
 
-			CraftParts cp = m_Instance.SetCraftPartsComponent(_dp, _parant);
-			return cp;
+			return m_Instance.SetCraftPartsComponent(_dp, _parant);
 		}
 		/// <summary>
 		/// _parantの配下にパーツを生成し、CraftPartsとして初期化
 		/// </summary>
 		private CraftParts SetCraftPartsComponent(DeployParts _dp, Transform _parant) {
 			GameObject root = new GameObject(_dp.ObjectName);
-			root.tag = "Q_Craft_Parts";
+			root.tag = Tag.TAG_PARTS;
 			root.transform.SetParent(_parant);
 
 			GameObject body = null;
@@ -164,7 +163,7 @@ namespace jp.co.lanvivia.physics.craft {
 				body.transform.SetParent(root.transform);
 				body.transform.localPosition = Vector3.zero;
 				body.transform.localScale = Vector3.one;
-				if (partsComponent.CompareTag("Q_Craft_TextObject")) {
+				if (partsComponent.CompareTag(Tag.TAG_TEXT_OBJECT)) {
 					// テキストの場合
 					partsComponent.GetTextComponent(_dp.TextMessage);
 					MeshRenderer mr = body.GetComponent<MeshRenderer>();
@@ -185,29 +184,29 @@ namespace jp.co.lanvivia.physics.craft {
 
 			partsComponent.ChangeColor();
 
-			if (partsComponent.CompareTag("Q_Craft_ClearRange")) {
+			if (partsComponent.CompareTag(Tag.TAG_CLEAR_RANGE)) {
 				// ゴール設定エリアの場合
-				root.layer = LayerMask.NameToLayer("OtherLayer");
-				partsComponent.PrefabParts.AddComponent<HitCheckWall>().SelectClearInRange(GoalManager.GetClearType() == jp.co.lanvivia.physics.craft.define.CONDITION.MY_IN_WHITEAREA);
+				root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
+				partsComponent.PrefabParts.AddComponent<HitCheckWall>().SelectClearInRange(GoalManager.GetClearType() == CONDITION.MY_IN_WHITEAREA);
 			}
-			else if (partsComponent.CompareTag("Q_Craft_NotDraw")) {
+			else if (partsComponent.CompareTag(Tag.TAG_NOT_DRAW)) {
 				// 描画されないエリアの場合
-				root.layer = LayerMask.NameToLayer("QuestionLayer");
+				root.layer = LayerMask.NameToLayer(Layer.QUESTION_LAYER);
 			}
-			else if (partsComponent.CompareTag("Q_Craft_TextObject")) {
+			else if (partsComponent.CompareTag(Tag.TAG_TEXT_OBJECT)) {
 				// テキストの場合
-				root.layer = LayerMask.NameToLayer("OtherLayer");
+				root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
 				// Text bodies are moved down 0.2, which matches the offset used by
 				// LoadTextObjectPrefab.
 				body.transform.localPosition = new Vector3(0, -0.2f, 0);
 			}
 			else {
-				root.layer = LayerMask.NameToLayer("QuestionLayer");
+				root.layer = LayerMask.NameToLayer(Layer.QUESTION_LAYER);
 			}
 
 			// Group children are built recursively under this part's transform. If any child fails
 			// to load, the whole group returns null.
-			if (partsComponent.CompareTag("Q_Craft_Group")) {
+			if (partsComponent.CompareTag(Tag.TAG_GROUP)) {
 				foreach (DeployParts dp in _dp.GroupList) {
 					CraftParts cp = AddCraftParts(dp, partsComponent.transform);
 					if(m_IsLoadFail)
@@ -280,8 +279,7 @@ namespace jp.co.lanvivia.physics.craft {
 			if (m_Instance.m_IsLoadFail)
 				return null;
 
-			PhysicsParts pp = m_Instance.SetPhysicsPartsComponent(_dp, _parant);
-			return pp;
+			return m_Instance.SetPhysicsPartsComponent(_dp, _parant);
 		}
 		/// <summary>
 		/// _parantの配下にパーツを生成
@@ -308,27 +306,27 @@ namespace jp.co.lanvivia.physics.craft {
 			
 			partsComponent.ChangeColor();
 
-			if (partsComponent.CompareTag("Q_Craft_ClearRange")) {
+			if (partsComponent.CompareTag(Tag.TAG_CLEAR_RANGE)) {
 				// ゴール設定エリアの場合
-				root.layer = LayerMask.NameToLayer("OtherLayer");
+				root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
 				partsComponent.PrefabParts.AddComponent<HitCheckWall>().SelectClearInRange(GoalManager.GetClearType() == CONDITION.MY_IN_WHITEAREA);
 			}
-			else if (partsComponent.CompareTag("Q_Craft_NotDraw")) {
+			else if (partsComponent.CompareTag(Tag.TAG_NOT_DRAW)) {
 				// 描画されないエリアの場合
-				root.layer = LayerMask.NameToLayer("QuestionLayer");
+				root.layer = LayerMask.NameToLayer(Layer.QUESTION_LAYER);
 			}
-			else if (partsComponent.CompareTag("Q_Craft_TextObject")) {
+			else if (partsComponent.CompareTag(Tag.TAG_TEXT_OBJECT)) {
 				// テキストの場合
 				partsComponent.GetTextComponent(_dp.TextMessage);
 
-				root.layer = LayerMask.NameToLayer("OtherLayer");
+				root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
 				body.transform.localPosition = new Vector3(0, -0.2f, 0);
 			}
 			else {
-				root.layer = LayerMask.NameToLayer("QuestionLayer");
+				root.layer = LayerMask.NameToLayer(Layer.QUESTION_LAYER);
 			}
 
-			if (partsComponent.CompareTag("Q_Craft_Group")) {
+			if (partsComponent.CompareTag(Tag.TAG_GROUP)) {
 				foreach (DeployParts dp in _dp.GroupList) {
 					PhysicsParts pp = AddPhysicsParts(dp, partsComponent.transform);
 					if(m_IsLoadFail)
@@ -374,7 +372,7 @@ namespace jp.co.lanvivia.physics.craft {
 			pos = pos - gameObject.transform.position;
 			DeployParts dp = new DeployParts();
 
-			dp.PartsTag = "Q_Craft_Parts";
+			dp.PartsTag = Tag.TAG_PARTS;
 			dp.ObjectName = CreateUniqueName();
 			dp.Position = pos;
 			dp.Uuid = _partInfo.uuid;
@@ -385,14 +383,14 @@ namespace jp.co.lanvivia.physics.craft {
 			dp.CenterPoint = _partInfo.centerPoint;
 			// The uuids "239", "240" and "241" mark the goal area, the non-drawn area and the text
 			// part. GetNewLoadUUIDList assigns the same uuids to untagged saved data.
-			if (_partInfo.uuid.Equals("239")) {
-				dp.PartsTag = "Q_Craft_ClearRange";
+			if (_partInfo.uuid.Equals(SpecalPartsUUID.PARTS_CLEAR_RANGE)) {
+				dp.PartsTag = Tag.TAG_CLEAR_RANGE;
 			}
-			else if (_partInfo.uuid.Equals("240")) {
-				dp.PartsTag = "Q_Craft_NotDraw";
+			else if (_partInfo.uuid.Equals(SpecalPartsUUID.PARTS_NOT_DRAW)) {
+				dp.PartsTag = Tag.TAG_NOT_DRAW;
 			}
-			else if (_partInfo.uuid.Equals("241")) {
-				dp.PartsTag = "Q_Craft_TextObject";
+			else if (_partInfo.uuid.Equals(SpecalPartsUUID.PARTS_TEXT_OBJECT)) {
+				dp.PartsTag = Tag.TAG_TEXT_OBJECT;
 				dp.TextMessage = "テキストを入力";
 			}
 
@@ -473,13 +471,13 @@ namespace jp.co.lanvivia.physics.craft {
 				// depths: the non-drawn area at 5, the goal area at 3, and text at -1, in front of
 				// the others.
 				Vector3 pos = parts.GetDeployData().Position;
-				if(parts.CompareTag("Q_Craft_NotDraw")) {
+				if(parts.CompareTag(Tag.TAG_NOT_DRAW)) {
 					parts.transform.localPosition = new Vector3(pos.x, pos.y, 5f);
 				}
-				else if(parts.CompareTag("Q_Craft_ClearRange")) {
+				else if(parts.CompareTag(Tag.TAG_CLEAR_RANGE)) {
 					parts.transform.localPosition = new Vector3(pos.x, pos.y, 3f);
 				}
-				else if(parts.CompareTag("Q_Craft_TextObject")) {
+				else if(parts.CompareTag(Tag.TAG_TEXT_OBJECT)) {
 					parts.transform.localPosition = new Vector3(pos.x, pos.y, -1f);
 				}
 				else {
@@ -545,17 +543,17 @@ namespace jp.co.lanvivia.physics.craft {
 				return false;
 
 			// 名前の変更
-			if (copyParts.CompareTag("Q_Craft_GroupTemp") || copyParts.CompareTag("Q_Craft_Group")) {
-				copyParts.name += "_group";
+			if (copyParts.CompareTag(Tag.TAG_GROUP_TEMP) || copyParts.CompareTag(Tag.TAG_GROUP)) {
+				copyParts.name += NameTag.NAME_GROUP;
 			}
-			else if (copyParts.CompareTag("Q_Craft_ClearRange")) {
-				copyParts.name += "_clearRange";
+			else if (copyParts.CompareTag(Tag.TAG_CLEAR_RANGE)) {
+				copyParts.name += NameTag.NAME_CLEAR_RANGE;
 			}
-			else if (copyParts.CompareTag("Q_Craft_NotDraw")) {
-				copyParts.name += "_NotDrawArea";
+			else if (copyParts.CompareTag(Tag.TAG_NOT_DRAW)) {
+				copyParts.name += NameTag.NAME_NOT_DRAW;
 			}
-			else if(copyParts.CompareTag("Q_Craft_TextObject")) {
-				copyParts.name += "_text";
+			else if(copyParts.CompareTag(Tag.TAG_TEXT_OBJECT)) {
+				copyParts.name += NameTag.NAME_TEXT;
 			}
 			copyParts.ReplicateInit();
 
@@ -614,7 +612,7 @@ namespace jp.co.lanvivia.physics.craft {
 				retCraftPartsComponent.transform.localPosition = new Vector3(fixPosX, fixPosY, 0.5f);
 			}
 
-			if (retCraftPartsComponent.CompareTag("Q_Craft_Group")) {
+			if (retCraftPartsComponent.CompareTag(Tag.TAG_GROUP)) {
 				// 名前が変わらないように固定のものを作る
 				string groupName = CreateUniqueName();
 				for(int i = 0; i < retCraftPartsComponent.GroupList.Count; ++i) {
@@ -905,7 +903,7 @@ namespace jp.co.lanvivia.physics.craft {
 			CraftStateManager.PlayMode = CraftStateManager.PLAY_MODE.PHYSICS;
 			// wait target check
 			if(GoalManager.ClearCondition == CONDITION.LEAVE || GoalManager.ClearCondition == CONDITION.LEAVE_CONTINUE) {
-				GameObject clearTarget = GameObject.FindGameObjectWithTag("Q_Craft_ClearTarget");
+				GameObject clearTarget = GameObject.FindGameObjectWithTag(Tag.TAG_CLEAR_TARGET);
 				if (clearTarget == null) {
 					yield break;
 				}
@@ -966,7 +964,7 @@ namespace jp.co.lanvivia.physics.craft {
 			if(m_Instance == null)
 				return;
 
-			GameObject group = new GameObject(CreateUniqueName() + "_group");
+			GameObject group = new GameObject(CreateUniqueName() + NameTag.NAME_GROUP);
 			CraftParts partsComponent = group.AddComponent<CraftParts>();
 			partsComponent.transform.SetParent(m_Instance.transform);
 			partsComponent.InitGroupTemp(_list);
@@ -991,7 +989,7 @@ namespace jp.co.lanvivia.physics.craft {
 				return;
 
 			CraftParts group = SelectCursor.GetSelectParts();
-			if(!group.CompareTag("Q_Craft_GroupTemp"))
+			if(!group.CompareTag(Tag.TAG_GROUP_TEMP))
 				return;
 
 			group.InitCraftGroup();
@@ -1009,9 +1007,9 @@ namespace jp.co.lanvivia.physics.craft {
 				return;
 
 			CraftParts group = SelectCursor.GetSelectParts();
-			if(!group.CompareTag("Q_Craft_Group"))
+			if(!group.CompareTag(Tag.TAG_GROUP))
 				return;
-			group.tag = "Q_Craft_GroupTemp";
+			group.tag = Tag.TAG_GROUP_TEMP;
 
 			// history(履歴は、GroupTempになった時点で変更)
 			HistoryManager.SetHistoryGroup(group.GetDeployDataList());
@@ -1072,13 +1070,13 @@ namespace jp.co.lanvivia.physics.craft {
 			return panelComponent;
 		}
 		private static GameObject LoadNotDrawAreaPrefab(string _objName) {
-			GameObject notDrawAreaObject = Instantiate(Resources.Load("Prefab/02_Craft/SpecialParts/NotDrawArea")) as GameObject;
+			GameObject notDrawAreaObject = Instantiate(Resources.Load(CraftPrefabPath.NOT_DRAW_AREA)) as GameObject;
 			if(notDrawAreaObject == null)
 				return null;
 
 			GameObject root = new GameObject(_objName);
-			root.tag = "Q_Craft_NotDraw";
-			root.layer = LayerMask.NameToLayer("QuestionLayer");
+			root.tag = Tag.TAG_NOT_DRAW;
+			root.layer = LayerMask.NameToLayer(Layer.QUESTION_LAYER);
 
 			notDrawAreaObject.transform.SetParent(root.transform);
 			notDrawAreaObject.transform.localPosition = Vector3.zero;
@@ -1118,20 +1116,20 @@ namespace jp.co.lanvivia.physics.craft {
 			go.transform.SetParent(_parant);
 			_dp.SetTransformParam(go.transform, isCenter: false);
 
-			if(panelComponent.CompareTag("Q_Craft_ClearRange"))
+			if(panelComponent.CompareTag(Tag.TAG_CLEAR_RANGE))
 				go.GetComponentInChildren<HitCheckWall>().SelectClear(true);
 
 			panelComponent.PartsRigidbody.isKinematic = true;
 			return panelComponent;
 		}
 		private static GameObject LoadClearRangePrefab(string _objName) {
-			GameObject go = Instantiate(Resources.Load("Prefab/02_Craft/SpecialParts/ClearRange")) as GameObject;
+			GameObject go = Instantiate(Resources.Load(CraftPrefabPath.CLEAR_RANGE)) as GameObject;
 			if(go == null)
 				return null;
 
 			GameObject root = new GameObject(_objName);
-			root.tag = "Q_Craft_ClearRange";
-			root.layer = LayerMask.NameToLayer("OtherLayer");
+			root.tag = Tag.TAG_CLEAR_RANGE;
+			root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
 
 			go.transform.SetParent(root.transform);
 			go.transform.localPosition = Vector3.zero;
@@ -1174,13 +1172,13 @@ namespace jp.co.lanvivia.physics.craft {
 			return panelComponent;
 		}
 		private static GameObject LoadTextObjectPrefab(string _objName) {
-			GameObject go = Instantiate(Resources.Load("Prefab/02_Craft/SpecialParts/TextParts")) as GameObject;
+			GameObject go = Instantiate(Resources.Load(CraftPrefabPath.TEXT_PASRTS)) as GameObject;
 			if(go == null)
 				return null;
 
 			GameObject root = new GameObject(_objName);
-			root.tag = "Q_Craft_TextObject";
-			root.layer = LayerMask.NameToLayer("OtherLayer");
+			root.tag = Tag.TAG_TEXT_OBJECT;
+			root.layer = LayerMask.NameToLayer(Layer.OTHER_LAYER);
 			
 			go.transform.SetParent(root.transform);
 			go.transform.localPosition = new Vector3(0, -0.2f, 0);
@@ -1188,7 +1186,7 @@ namespace jp.co.lanvivia.physics.craft {
 			go.transform.localScale = Vector3.one;
 
 			TextMesh tm = go.GetComponent<TextMesh>();
-			tm.font = Resources.Load("Font/FOT-RodinNTLGPro-DB") as Font;
+			tm.font = Resources.Load(ResorcesPath.TEXT_OBJECT_FONT) as Font;
 
 			return root;
 		}
@@ -1208,7 +1206,7 @@ namespace jp.co.lanvivia.physics.craft {
 				return;
 
 			m_Instance.m_TempPhysicsList.Clear();
-			if(selectParts.CompareTag("Q_Craft_GroupTemp")) {
+			if(selectParts.CompareTag(Tag.TAG_GROUP_TEMP)) {
 				foreach (GameObject groupObj in selectParts.GroupList) {
 					CraftParts group = groupObj.GetComponent<CraftParts>();
 					if(group == null)
@@ -1376,14 +1374,14 @@ namespace jp.co.lanvivia.physics.craft {
 			foreach(var dp in _dpList) {
 				// Older data may have no uuid for special parts. Their tag gives the fixed uuid
 				// that these parts use when placed.
-				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals("Q_Craft_ClearRange")) {
-					dp.Uuid = "239";
+				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals(Tag.TAG_CLEAR_RANGE)) {
+					dp.Uuid = SpecalPartsUUID.PARTS_CLEAR_RANGE;
 				}
-				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals("Q_Craft_NotDraw")) {
-					dp.Uuid = "240";
+				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals(Tag.TAG_NOT_DRAW)) {
+					dp.Uuid = SpecalPartsUUID.PARTS_NOT_DRAW;
 				}
-				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals("Q_Craft_TextObject")) {
-					dp.Uuid = "241";
+				if(string.IsNullOrEmpty(dp.Uuid) && dp.PartsTag.Equals(Tag.TAG_TEXT_OBJECT)) {
+					dp.Uuid = SpecalPartsUUID.PARTS_TEXT_OBJECT;
 				}
 
 				if(!string.IsNullOrEmpty(dp.Uuid) && !stockUUIDList.Contains(dp.Uuid)) {
