@@ -287,7 +287,7 @@ public class MainMenuManager : MonoBehaviour {
 	/// クラフトボタンを押したときの処理
 	/// </summary>
 	public void PushCraft() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		// Pressing the button for the page already shown plays the sound but starts no transition,
 		// so input is never turned off without a matching animation end to turn it back on.
@@ -333,7 +333,7 @@ public class MainMenuManager : MonoBehaviour {
 	/// ランキングボタンを押したときの処理
 	/// </summary>
 	public void PushRanking() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		if(m_Animator.GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash(ANIMA_STATE_RANKING)) {
 			return;
@@ -375,7 +375,7 @@ public class MainMenuManager : MonoBehaviour {
 	/// ヘルプボタンを押したときの処理
 	/// </summary>
 	public void PushHelp() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		if(m_Animator.GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash(ANIMA_STATE_HELP)) {
 			return;
@@ -420,7 +420,7 @@ public class MainMenuManager : MonoBehaviour {
 	/// オプションボタンを押したときの処理
 	/// </summary>
 	public void PushOption() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		if(m_Animator.GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash(ANIMA_STATE_OPTION)) {
 			return;
@@ -462,7 +462,7 @@ public class MainMenuManager : MonoBehaviour {
 	/// インフォメーションボタンを押したときの処理
 	/// </summary>
 	public void PushInfo() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		if(m_Animator.GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash(ANIMA_STATE_INFO)) {
 			return;

@@ -67,18 +67,18 @@ public class OptionPageManager : MonoBehaviour {
 	}
 
 	public void PushFollow() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 		
 		Application.OpenURL("https://twitter.com/sample_studio");
 	}
 	
 	public void PushOffcial() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 	}
 	
 	public void PushFeedback() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		WebApiCommonHeader header = new WebApiCommonHeader( );
 		
@@ -89,29 +89,29 @@ public class OptionPageManager : MonoBehaviour {
 	}
 	
 	public void PushCredits() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 	}
 	
 	public void PushLanvivia() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 	}
 		
 	public void PushCangeDevice() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		DialogManager.StartDialogCreateHandoffCode();
 	}
 
 	public void PushLegal() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 		Application.OpenURL("http://www.app.example/contents/q/craft/policy");
 	}
 		
 	public void PusuRestore() {
-		SoundManager.PlaySE(0);
+		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
 	}
 
