@@ -223,7 +223,7 @@ namespace Example
 				changed |= Show("user id", QCraftWebApiPreference.UserId);
 				changed |= Show("uuid", QCraftWebApiPreference.UUID);
 				changed |= Show("display id", QCraftWebApiPreference.DisplayId);
-				List<string> tags = CategoryTagManager.GetTagListToUseble();
+				List<string> tags = CategoryTagManager.GetTagListToUsable();
 				changed |= Show("craft tags", tags == null ? null : string.Join(", ", tags));
 				changed |= Show("user name", SceneStraideData.UserName);
 				GameObject tapToStart = GameObject.Find("Canvas/TitleManager/TapToStart");

@@ -26,7 +26,7 @@ public static class CategoryTagManager
     /// <returns>タグ名</returns>
     public static string GetTagName(int _tagid)
     {
-        // With no list set, lookups return an empty name or ID 0, and GetTagListToUseble returns
+        // With no list set, lookups return an empty name or ID 0, and GetTagListToUsable returns
         // null rather than an empty list.
         if (m_TagList == null)
             return string.Empty;
@@ -42,7 +42,7 @@ public static class CategoryTagManager
     /// クラフト用タグの表示名リストを取得する.
     /// </summary>
     /// <returns>クラフト用タグの表示名リスト</returns>
-    public static List<string> GetTagListToUseble()
+    public static List<string> GetTagListToUsable()
     {
         if (m_TagList == null)
             return null;
@@ -52,7 +52,7 @@ public static class CategoryTagManager
         foreach (var tag in m_TagList)
         {
             // Only tags flagged for crafting are offered, in list order.
-            if (tag.UsebleForCraft == true)
+            if (tag.UsableForCraft == true)
                 list.Add(tag.TagName);
         }
 

@@ -17,7 +17,7 @@ public class CraftDataConnectLoader : MonoBehaviour
     /// Set by any failed word check; CheckNgwordList stops at the first failure and never calls its
     /// callback.
     /// </summary>
-    private bool m_IsNgWorFailed = false;
+    private bool m_IsNgWordFailed = false;
     private long m_LastUploadCraftID = -1;
     /// <summary>
     /// Public field behind a read-only property; it is cleared at the start of every upload.
@@ -87,7 +87,7 @@ public class CraftDataConnectLoader : MonoBehaviour
 					PhysicsPersonalManager.UpDateEditData( _response.CraftData );
 					GoalManager.IsCleared = PhysicsPersonalManager.EditData != null && PhysicsPersonalManager.EditData.IsCleared;
 					CraftModeUIManager.CheckUseSelectUI();
-                    CraftModeUIManager.CheckGotoPysics();
+                    CraftModeUIManager.CheckGotoPhysics();
 					PartsManager.LoadCraftPartsList();
 
 				} else {
@@ -98,7 +98,7 @@ public class CraftDataConnectLoader : MonoBehaviour
 						// クラフトモード起動(編集するロジックが無いため)
 						CraftStateManager.PlayMode = CraftStateManager.PLAY_MODE.CRAFT;
 						CraftModeUIManager.CheckUseSelectUI();
-						CraftModeUIManager.CheckGotoPysics();
+						CraftModeUIManager.CheckGotoPhysics();
 					}, "OK" );
 				}
 			},
@@ -191,7 +191,7 @@ public class CraftDataConnectLoader : MonoBehaviour
 			} 
             return;
         }
-        Instance.m_IsNgWorFailed = false;
+        Instance.m_IsNgWordFailed = false;
 
         if (PhysicsPersonalManager.EditData.PartsNum <= 0) {
 			if (_afterProcess != null) {
@@ -245,7 +245,7 @@ public class CraftDataConnectLoader : MonoBehaviour
         {
             // Texts are checked one request at a time, in order, stopping after the first failure.
             yield return CheckNgword( str );
-            if (m_IsNgWorFailed == true) {
+            if (m_IsNgWordFailed == true) {
                 yield break;
             }
         }
@@ -276,12 +276,12 @@ public class CraftDataConnectLoader : MonoBehaviour
 
 				} else if(error == QCraftWebApiErrorCode.ERROR_NG_WORD) {
 
-                    m_IsNgWorFailed = true;
+                    m_IsNgWordFailed = true;
 
 					// NGワードエラーダイアログ表示
 					DialogManager.StartDialogCommon("その言葉は使えません！", null, "とじる" );
                 } else {
-                    m_IsNgWorFailed = true;
+                    m_IsNgWordFailed = true;
 					// エラー
 					DialogManager.StartDialogCommon("失敗しました。\nエラーコード：" + error, null, "OK" );
 				}

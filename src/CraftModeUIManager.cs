@@ -336,7 +336,7 @@ public class CraftModeUIManager : MonoBehaviour {
 	/// <summary>
 	/// 物理エンジンに切り替えれることを知らせる
 	/// </summary>
-	public static void CheckGotoPysics() {
+	public static void CheckGotoPhysics() {
 		if (m_Instance == null) { return; }
 		// 物理エンジンボタンを表示させる
 		m_Instance.m_ButtonPysics.SetActive(true);

@@ -14,7 +14,7 @@ public class CraftSlotData {
 	/// </summary>
 	public int ReleaseState = 0;
 	public string AppVersion = String.Empty;
-	public string CreatedAd = String.Empty;
+	public string CreatedAt = String.Empty;
 	public string Title = String.Empty;
 	public string Description = String.Empty;
 	public bool ClearFlag = false;
@@ -40,7 +40,7 @@ public class CraftSlotData {
 			this.AppVersion = (string)_json["app_version"];
 		}
 		if(_json.ContainsKey("created_at")) {
-			this.CreatedAd = (string)_json["created_at"];
+			this.CreatedAt = (string)_json["created_at"];
 		}
 		if(_json.ContainsKey("title")) {
 			this.Title = (string)_json["title"];
@@ -67,7 +67,7 @@ public class CraftSlotData {
 		_json.Add("category_tag_id", (long)this.CategoryTagID);
 		_json.Add("release_state", (long)this.ReleaseState);
 		_json.Add("app_version", this.AppVersion);
-		_json.Add("created_at", this.CreatedAd);
+		_json.Add("created_at", this.CreatedAt);
 		_json.Add("title", this.Title);
 		_json.Add("description", this.Description);
 		_json.Add("clear_flag", this.ClearFlag);

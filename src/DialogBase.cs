@@ -49,7 +49,7 @@ public abstract class DialogBase : MonoBehaviour
 	 */
 	private void OnDestroy ()
 	{
-		DesrotyProcess();
+		DestroyProcess();
 	}
 
 
@@ -175,7 +175,7 @@ public abstract class DialogBase : MonoBehaviour
 	/// デストロイ時
 	/// 継承で上書きが前提
 	/// </summary>
-	protected virtual void DesrotyProcess ()
+	protected virtual void DestroyProcess ()
 	{
 	}
 

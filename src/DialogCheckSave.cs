@@ -20,7 +20,7 @@ public class DialogCheckSave : DialogBase
 		// 表示用画像の取得
 		jp.co.lanvivia.physics.craft.PartsManager.SortPartsToCapture ();
 		// The small capture is also shown in m_CaptureImage. Both textures are owned by this
-		// dialog and destroyed in DesrotyProcess.
+		// dialog and destroyed in DestroyProcess.
 		CaptureManager.GetCaptureSmall ( out m_TextureSmall, m_CaptureImage );
 		CaptureManager.GetCaptureLarge ( out m_TextureLarge );
 		jp.co.lanvivia.physics.craft.PartsManager.SortParts ();
@@ -73,9 +73,9 @@ public class DialogCheckSave : DialogBase
 	}
 
 
-	protected override void DesrotyProcess ()
+	protected override void DestroyProcess ()
 	{
-		base.DesrotyProcess ();
+		base.DestroyProcess ();
 		// 解放
 		Destroy ( m_TextureSmall );
 		Destroy ( m_TextureLarge );

@@ -133,9 +133,9 @@ public class DialogCheckUpload : DialogBase
         m_IsLoadThumbnail = false;
     }
 
-    protected override void DesrotyProcess ()
+    protected override void DestroyProcess ()
 	{
-		base.DesrotyProcess ();
+		base.DestroyProcess ();
 		// テクスチャの解放
 		if( null != m_Texture )
 		{

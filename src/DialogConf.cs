@@ -148,7 +148,7 @@ public class DialogConf : DialogBase
 
         yield return new WaitForSeconds(0.15f);
         // Set before the scene load so the thumbnail loading stops.
-        SlotThumbnailLoader.IslLoadBreak = true;
+        SlotThumbnailLoader.IsLoadBreak = true;
 
         SceneStraideData.NextMenuPage = MENU_PAGE.CRAFT;
         CraftStateManager.CraftStartMode = CraftStateManager.PLAY_MODE.LOAD_CRAFT;
@@ -169,7 +169,7 @@ public class DialogConf : DialogBase
         MainMenuManager.CloseMenu();
 
         yield return new WaitForSeconds(0.15f);
-        SlotThumbnailLoader.IslLoadBreak = true;
+        SlotThumbnailLoader.IsLoadBreak = true;
 
         SceneStraideData.NextMenuPage = MENU_PAGE.CRAFT;
         CraftStateManager.CraftStartMode = CraftStateManager.PLAY_MODE.LOAD_PHYSICS;

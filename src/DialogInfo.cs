@@ -112,9 +112,9 @@ public class DialogInfo : DialogBase
     /// <summary>
     /// 破棄後処理
     /// </summary>
-    protected override void DesrotyProcess()
+    protected override void DestroyProcess()
     {
-        base.DesrotyProcess();
+        base.DestroyProcess();
 
         if (m_Texture != null)
         {

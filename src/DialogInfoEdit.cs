@@ -35,7 +35,7 @@ public class DialogInfoEdit : DialogBase
 
         // Options are appended here, so the dropdown index from CategoryTagID only lines up if the
         // dropdown starts empty and the usable list is ordered by tag ID.
-        m_Tag.AddOptions(CategoryTagManager.GetTagListToUseble());
+        m_Tag.AddOptions(CategoryTagManager.GetTagListToUsable());
         m_TitleEdit.text = SceneStraideData.SlotData.Title;
         m_Tag.value = SceneStraideData.SlotData.CategoryTagID;
         m_CommentEdit.text = SceneStraideData.SlotData.Description;

@@ -47,7 +47,7 @@ public class DialogStepUpload : DialogBase
 
         m_StepIndex = 0;
 
-        m_Tag.AddOptions(CategoryTagManager.GetTagListToUseble());
+        m_Tag.AddOptions(CategoryTagManager.GetTagListToUsable());
 
         // Only step 0 stays visible at start; the loop starts at 1 on purpose.
         for (int loop = 1; loop < m_StepList.Length; loop++)
@@ -102,9 +102,9 @@ public class DialogStepUpload : DialogBase
     /// <summary>
     /// 破棄処理
     /// </summary>
-    protected override void DesrotyProcess()
+    protected override void DestroyProcess()
     {
-        base.DesrotyProcess();
+        base.DestroyProcess();
 
         // キャプチャー破棄
         if (m_TextureSmall != null) { Destroy(m_TextureSmall); }

@@ -68,7 +68,7 @@ public class GameUIManager : MonoBehaviour {
 				PhysicsDrawManager.Reset();
 				GridManager.ViewGrid(true);
 				PartsManager.LoadCraftPartsList();
-				ZoomModeUIManager.RestratZoom();    // 拡大率を戻す
+				ZoomModeUIManager.RestartZoom();    // 拡大率を戻す
 				SoundManager.PlayBGM(SoundManager.BGMDATA.BGM_BUILD);  // 建造BGMに戻す
 			};
 		}

@@ -6,7 +6,7 @@ public class GridManager : MonoBehaviour {
     
     private static GridManager m_Instance;
 
-    private Camera m_GredCamera;
+    private Camera m_GridCamera;
     private GameObject m_GridParant;
 
     //==================================================
@@ -15,7 +15,7 @@ public class GridManager : MonoBehaviour {
     void Awake() {
 
         m_Instance = this;
-        m_GredCamera = this.GetComponent<Camera>();
+        m_GridCamera = this.GetComponent<Camera>();
         // A child named "Grid" is required; without it Find returns null and Awake throws.
         m_GridParant = this.transform.Find("Grid").gameObject;
     }
@@ -32,7 +32,7 @@ public class GridManager : MonoBehaviour {
 
         // The grid object and its camera are switched together so neither is left showing alone.
         m_Instance.m_GridParant.SetActive( _flag );
-        m_Instance.m_GredCamera.enabled = _flag;
+        m_Instance.m_GridCamera.enabled = _flag;
     }
 
     //==================================================
@@ -48,6 +48,6 @@ public class GridManager : MonoBehaviour {
 		m_Instance.m_GridParant.transform.localPosition = new Vector3( _x, _y, 5.0f );
 
 		// ズーム率変更
-        m_Instance.m_GredCamera.orthographicSize = _size;
+        m_Instance.m_GridCamera.orthographicSize = _size;
     }
 }

@@ -186,7 +186,7 @@ public class HistoryModeUIManager : MonoBehaviour
         SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // 物理演算モードへ
-        CraftModeUIManager.CheckGotoPysics();
+        CraftModeUIManager.CheckGotoPhysics();
 
         // 履歴の位置が変わっていたらクリア状態を消す
         if (m_HistoryIndex != HistoryManager.HistoryIndex)
@@ -344,11 +344,11 @@ public class HistoryModeUIManager : MonoBehaviour
         // NextData, and redo does the reverse.
         if (_action == HISTORY_ACTION.PREV)
         {
-            HistroyGroup(_ch.PrevData.PartsList, _ch.NextData.PartsList);
+            HistoryGroup(_ch.PrevData.PartsList, _ch.NextData.PartsList);
         }
         else
         {
-            HistroyGroup(_ch.NextData.PartsList, _ch.PrevData.PartsList);
+            HistoryGroup(_ch.NextData.PartsList, _ch.PrevData.PartsList);
         }
     }
 
@@ -356,7 +356,7 @@ public class HistoryModeUIManager : MonoBehaviour
     /// Destroy only takes effect at the end of the frame, and creation is asynchronous, so for a
     /// moment objects from both lists can share names.
     /// </summary>
-    void HistroyGroup(List<jp.co.lanvivia.physics.craft.DeployParts> _add, List<jp.co.lanvivia.physics.craft.DeployParts> _del)
+    void HistoryGroup(List<jp.co.lanvivia.physics.craft.DeployParts> _add, List<jp.co.lanvivia.physics.craft.DeployParts> _del)
     {
         // パーツを消す
         foreach(jp.co.lanvivia.physics.craft.DeployParts _dp in _del)

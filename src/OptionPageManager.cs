@@ -22,7 +22,7 @@ public class OptionPageManager : MonoBehaviour {
 	/// <summary>
 	/// ボリュームの変更があったか
 	/// </summary>
-	private bool m_IsChnageVolume = false;
+	private bool m_IsChangeVolume = false;
 
 	/// <summary>
 	/// BGM Volumeを取得する
@@ -33,7 +33,7 @@ public class OptionPageManager : MonoBehaviour {
 
 		// Set only after both sliders are written, so values loaded into them do not count as a
 		// user change.
-		m_IsChnageVolume = false;
+		m_IsChangeVolume = false;
 	}
 
 	/// <summary>
@@ -42,7 +42,7 @@ public class OptionPageManager : MonoBehaviour {
 	public void ChangeBGMVolume() {
 		SoundManager.ChangeBGMVolume(m_BGMVolume.value);
 
-		m_IsChnageVolume = true;
+		m_IsChangeVolume = true;
 	}
 
 	/// <summary>
@@ -51,7 +51,7 @@ public class OptionPageManager : MonoBehaviour {
 	public void ChangeSEVolume() {
 		SoundManager.ChangeSEVolume(m_SEVolume.value);
 
-		m_IsChnageVolume = true;
+		m_IsChangeVolume = true;
 	}
 
 	/// <summary>
@@ -59,7 +59,7 @@ public class OptionPageManager : MonoBehaviour {
 	/// </summary>
 	public void SaveVolume() {
 		// Nothing is saved unless a slider was moved since the page was opened.
-		if(!m_IsChnageVolume) {
+		if(!m_IsChangeVolume) {
 			return;
 		}
 

@@ -122,7 +122,7 @@ public class PartsParamUIManager : DialogBase {
         SelectCursor.Reselect();
 
         // HACK : 内容の変更により初期状態で動く様になった可能性があるのでチェック.
-        CraftModeUIManager.CheckGotoPysics();
+        CraftModeUIManager.CheckGotoPhysics();
 
         // Cleared before closing so that the next open starts clean.
         m_ButtonAnimator.SetBool( "IsUpdate" , false );

@@ -68,7 +68,7 @@ public class PhysicsModeUIManager : MonoBehaviour {
 		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 		// ゴール表示を消す
 		ClearCount.ViewClearCount(false);
-		ZoomModeUIManager.RestratZoom();
+		ZoomModeUIManager.RestartZoom();
 
 		PhysicsPersonalManager.RunProcessAfterCleared();
 	}

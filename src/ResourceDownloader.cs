@@ -42,7 +42,7 @@ public class ResourceDownloader : MonoBehaviour {
         this.aaiInfo = aaiInfo;
         this.manifestInfo = manifestInfo;
         // The fresh index is written to a copy of the same path with "_tmp" appended, so the last
-        // good index is kept until FinishDownloding moves the copy over it.
+        // good index is kept until FinishDownloading moves the copy over it.
         this.aaiInfoTmp = ScriptableObject.CreateInstance<AssetInformation>();
         AssetInformation.Copy(this.aaiInfo, this.aaiInfoTmp);
         this.aaiInfoTmp.assetPath = this.aaiInfo.assetPath + TMP_SUFFIX;
@@ -86,7 +86,7 @@ public class ResourceDownloader : MonoBehaviour {
         while (!downloader.QueueEmpty)
             yield return null;
 
-        bool _isReadyMenifest = _existsManifest || _manifestQueue.Result == DownloadQueue.ErrorCode.OK;
+        bool _isReadyManifest = _existsManifest || _manifestQueue.Result == DownloadQueue.ErrorCode.OK;
         bool _isReadyAllInfo = _existsAllInfo || _aaiInfoQueue.Result == DownloadQueue.ErrorCode.OK;
 
         // If either download fails, start from the earlier local state only when both old files
@@ -116,7 +116,7 @@ public class ResourceDownloader : MonoBehaviour {
             Debug.LogError("Resource Download Error: Invalid download results.");
             onResult(false);
 
-        } else if (!_isReadyMenifest || !_isReadyAllInfo) {
+        } else if (!_isReadyManifest || !_isReadyAllInfo) {
             Debug.LogError("Resource Download Error: Can not ready files.");
             onResult(false);
 
@@ -170,7 +170,7 @@ public class ResourceDownloader : MonoBehaviour {
         onResult(!_isFailed);
 	}
 
-    public IEnumerator FinishDownloding(System.Action<bool> onResult) {
+    public IEnumerator FinishDownloading(System.Action<bool> onResult) {
         bool _isSuccess = true;
         yield return null;
         try {
@@ -189,7 +189,7 @@ public class ResourceDownloader : MonoBehaviour {
 
             manager.AssetBundleFileList.Add(aaiInfo);
 
-            MigretionLagacyFiles();
+            MigrateLegacyFiles();
 
             // Fields are cleared, so InitAssetInformation must run again before the next download.
             manifestInfo = null;
@@ -262,6 +262,6 @@ public class ResourceDownloader : MonoBehaviour {
     }
 
 
-    private void MigretionLagacyFiles() {
+    private void MigrateLegacyFiles() {
     }
 }

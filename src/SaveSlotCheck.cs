@@ -107,7 +107,7 @@ public class SaveSlotCheck : MonoBehaviour {
 		if( cacheData.AppVersion != m_SlotData.AppVersion )
 			return false;
 
-		if( !cacheData.CreatedAd.Equals(m_SlotData.CreatedAd) )
+		if( !cacheData.CreatedAt.Equals(m_SlotData.CreatedAt) )
 			return false;
 		
 		if( !PlayerPrefs.HasKey("thum_cache_" + m_SlotData.SlotNo) )
@@ -220,7 +220,7 @@ public class SaveSlotCheck : MonoBehaviour {
 		yield return new WaitForSeconds(0.15F);
 
 		// サムネイルロード処理を中止する
-		SlotThumbnailLoader.IslLoadBreak = true;
+		SlotThumbnailLoader.IsLoadBreak = true;
 
 		// クラフト画面開始設定
 		SceneStraideData.NextMenuPage = jp.co.lanvivia.physics.craft.define.MENU_PAGE.CRAFT;

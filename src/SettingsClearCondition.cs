@@ -209,7 +209,7 @@ public class SettingsClearCondition : MonoBehaviour {
 		GoalManager.ClearTargetNum	= m_Instance.m_ClearNum.value;
 		GoalManager.CompareSign		= (define.COMPARE_SIGN)m_Instance.m_ClearNumSign.value;
 		// クリア目標がキューブだったとき、草原画面にいた場合は物理演算画面に飛ばします
-		CraftModeUIManager.CheckGotoPysics();
+		CraftModeUIManager.CheckGotoPhysics();
 
 		m_Instance.m_IsUpdate = false;
 		m_Instance.m_ButtonAnimator.SetBool("IsUpdate", false);

@@ -14,7 +14,7 @@ public class ThumbnailCacheData
 	public long CraftID;
 	public int SlotNo;
 	public string AppVersion = string.Empty;
-	public string CreatedAd = string.Empty;
+	public string CreatedAt = string.Empty;
 
 	public ThumbnailCacheData()
 	{
@@ -25,7 +25,7 @@ public class ThumbnailCacheData
 		this.CraftID = _slotData.CraftID;
 		this.SlotNo = _slotData.SlotNo;
 		this.AppVersion = _slotData.AppVersion;
-		this.CreatedAd = _slotData.CreatedAd;
+		this.CreatedAt = _slotData.CreatedAt;
 	}
 
 	public void ParseFromJSON(Dictionary<string, object> _json)
@@ -46,7 +46,7 @@ public class ThumbnailCacheData
 		}
 		if (_json.ContainsKey("created_at"))
 		{
-			this.CreatedAd = (string)_json["created_at"];
+			this.CreatedAt = (string)_json["created_at"];
 		}
 	}
 
@@ -56,7 +56,7 @@ public class ThumbnailCacheData
 		// Written as long to match the type that ParseFromJSON unboxes.
 		_json.Add("slot_no", (long)this.SlotNo);
 		_json.Add("app_version", this.AppVersion);
-		_json.Add("created_at", this.CreatedAd);
+		_json.Add("created_at", this.CreatedAt);
 	}
 }
 public class HandoffCodeConnector : MonoBehaviour
@@ -270,10 +270,10 @@ public class ShareSnsConnector : MonoBehaviour
 
 	public void PostToTwitter(string _msg)
 	{
-		this.StartCoroutine(this.TweerMessage(_msg));
+		this.StartCoroutine(this.TweetMessage(_msg));
 	}
 
-	private IEnumerator TweerMessage(string _msg)
+	private IEnumerator TweetMessage(string _msg)
 	{
 		if (Application.internetReachability == NetworkReachability.NotReachable)
 		{
@@ -633,7 +633,7 @@ public class TagData
 	/// </summary>
 	private int m_TagID = -1;
 	private string m_TagName = string.Empty;
-	private bool m_UsebleForCraft = true;
+	private bool m_UsableForCraft = true;
 
 	public int TagID
 	{
@@ -649,11 +649,11 @@ public class TagData
 			return this.m_TagName;
 		}
 	}
-	public bool UsebleForCraft
+	public bool UsableForCraft
 	{
 		get
 		{
-			return this.m_UsebleForCraft;
+			return this.m_UsableForCraft;
 		}
 	}
 
@@ -669,7 +669,7 @@ public class TagData
 		}
 		if (_json.ContainsKey("usable_for_create"))
 		{
-			this.m_UsebleForCraft = (bool)_json["usable_for_create"];
+			this.m_UsableForCraft = (bool)_json["usable_for_create"];
 		}
 	}
 
@@ -679,7 +679,7 @@ public class TagData
 		// and read straight back without going through JSON text would fail that cast.
 		_json.Add("tag_id", this.m_TagID);
 		_json.Add("tag_name", this.m_TagName);
-		_json.Add("usable_for_create", this.m_UsebleForCraft);
+		_json.Add("usable_for_create", this.m_UsableForCraft);
 	}
 
 	/// <summary>

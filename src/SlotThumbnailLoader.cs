@@ -40,7 +40,7 @@ public class SlotThumbnailLoader : MonoBehaviour{
     //==================================================
     // 読込中断設定
     //==================================================
-    public static bool IslLoadBreak {
+    public static bool IsLoadBreak {
 		// Only sets the flag on a live loader; before the first load the value is dropped, and a
 		// later new loader starts with the flag false.
 		set{

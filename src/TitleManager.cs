@@ -407,7 +407,7 @@ public class TitleManager : MonoBehaviour {
 		// フェーズが終了したかを記憶するフラグをリセットして
 		m_IsDone = false;
 		while(!m_IsDone) {
-			yield return StartCoroutine(m_Downloader.FinishDownloding(_finishDelegate));
+			yield return StartCoroutine(m_Downloader.FinishDownloading(_finishDelegate));
 			if(!m_IsDone) {
 				DialogManager.CloseConnecting();
 				yield return StartCoroutine(this.DisplayErrorDialog());

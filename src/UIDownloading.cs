@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class UIDownloading : DialogBase
 {
-    private ResourceDownloader m_Downloder = null;
+    private ResourceDownloader m_Downloader = null;
     [SerializeField] private Text m_DownloadingText = null;
     [SerializeField] private Text m_ProgressText = null;
     [SerializeField] private Image m_ProgressBar = null;
@@ -19,13 +19,13 @@ public class UIDownloading : DialogBase
     /// </summary>
     void Update()
     {
-        if(m_Downloder == null)
+        if(m_Downloader == null)
         {
             return;
         }
 
         // 進捗率取得
-        float progress = m_Downloder.Progress;
+        float progress = m_Downloader.Progress;
         // Progress is 0 to 1, shown as a percentage, e.g. 0.42 becomes "42%".
         m_ProgressText.text = progress.ToString("0%");
 
@@ -46,7 +46,7 @@ public class UIDownloading : DialogBase
 
         // The downloader object must exist in the scene, or this throws.
         GameObject rdobj = GameObject.Find("ResourceDownloader");
-        m_Downloder = rdobj.GetComponent<ResourceDownloader>();
+        m_Downloader = rdobj.GetComponent<ResourceDownloader>();
 
         StartCoroutine(UpdateProgressText());
     }

@@ -302,7 +302,7 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 
 	/// <summary>
 	/// Restores the default full view (size 5, centred) without touching the slider or the stored
-	/// offsets, which RestratZoom can reapply later.
+	/// offsets, which RestartZoom can reapply later.
 	/// </summary>
 	public static void ResetZoom() {
 
@@ -313,7 +313,7 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 		Camera.main.orthographicSize = 5.0f;
 	}
 
-	public static void RestratZoom() {
+	public static void RestartZoom() {
 
 		if(m_Instance == null)
 			return;

@@ -44,7 +44,7 @@ namespace Game.Tests
 				Assert.Equal("uuid-たろう", (string)server.State.Calls.Single(c => c.Path == "/user/auth").Request["uu_id"]);
 				Assert.Equal("000000077", QCraftWebApiPreference.DisplayId);
 				Assert.Equal(77, server.State.Sessions[QCraftWebApiPreference.SessionId]);
-				Assert.Equal(new[] { "ころがし", "つみあげ", "はこび" }, CategoryTagManager.GetTagListToUseble());
+				Assert.Equal(new[] { "ころがし", "つみあげ", "はこび" }, CategoryTagManager.GetTagListToUsable());
 				Assert.DoesNotContain(server.State.Calls, c => c.Path == "/user/create");
 				// Then the content, and the title is ready.
 				Assert.True(EngineHost.RunUntil(() => GameObject.Find("Canvas/TitleManager/TapToStart") != null));

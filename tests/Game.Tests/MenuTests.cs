@@ -87,7 +87,7 @@ namespace Game.Tests
 				MenuScene.Settle();
 				Assert.Single(server.State.Calls, c => c.Path == "/craft/thumbnail");
 
-				MenuScene.Slot(1).SlotData.CreatedAd = "2016-03-02 09:00:00";
+				MenuScene.Slot(1).SlotData.CreatedAt = "2016-03-02 09:00:00";
 				SlotThumbnailLoader.StartLoadThumbnail(slots);
 				MenuScene.Settle();
 				Assert.Equal(2, server.State.Calls.Count(c => c.Path == "/craft/thumbnail"));

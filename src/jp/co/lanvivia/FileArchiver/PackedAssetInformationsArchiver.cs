@@ -113,16 +113,16 @@ namespace jp.co.lanvivia.FileArchiver
 
             // File entries follow the header in the same order, and the reader depends on that
             // order.
-            using (var outputStrem = new FileStream(targetPath, FileMode.CreateNew))
+            using (var outputStream = new FileStream(targetPath, FileMode.CreateNew))
             {
-                FileArchiver.WriteHeaderInfo(outputStrem, headerInfos);
+                FileArchiver.WriteHeaderInfo(outputStream, headerInfos);
 
                 for (int i = 0; i < infos.Count; i++)
                 {
                     var item = infos[i];
                     using (var itemStream = new FileStream(item.path, FileMode.Open))
                     {
-                        IOUtility.ReadAndWriteBytes(outputStrem, itemStream, buf);
+                        IOUtility.ReadAndWriteBytes(outputStream, itemStream, buf);
                     }
                 }
             }

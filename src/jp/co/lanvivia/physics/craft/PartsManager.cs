@@ -74,7 +74,7 @@ namespace jp.co.lanvivia.physics.craft {
 			if (CraftStateManager.CraftStartMode == CraftStateManager.PLAY_MODE.LOAD_CRAFT) {
 				CraftStateManager.PlayMode = CraftStateManager.PLAY_MODE.LOAD_CRAFT;
 				CraftModeUIManager.CheckUseSelectUI();
-				CraftModeUIManager.CheckGotoPysics();
+				CraftModeUIManager.CheckGotoPhysics();
 				CraftDataConnectLoader.StartDownloadOwnCraftData(SceneStraideData.SlotData.SlotNo);
 			}
 			else if (CraftStateManager.CraftStartMode == CraftStateManager.PLAY_MODE.LOAD_PHYSICS) {
@@ -83,7 +83,7 @@ namespace jp.co.lanvivia.physics.craft {
 			else {
 				CraftStateManager.PlayMode = CraftStateManager.PLAY_MODE.CRAFT;
 				CraftModeUIManager.CheckUseSelectUI();
-				CraftModeUIManager.CheckGotoPysics();
+				CraftModeUIManager.CheckGotoPhysics();
 			}
 			SoundManager.PlayBGM(SoundManager.BGMDATA.BGM_BUILD);
 
@@ -676,15 +676,15 @@ namespace jp.co.lanvivia.physics.craft {
 			SelectCursor.StartCloseCursor();
 
 			SortParts();
-			m_Instance.StartCoroutine(m_Instance.CheckGotoPysics(uuid));
+			m_Instance.StartCoroutine(m_Instance.CheckGotoPhysics(uuid));
 		}
-		private IEnumerator CheckGotoPysics(string _uuid) {
+		private IEnumerator CheckGotoPhysics(string _uuid) {
 			// Waits one frame so the Destroy takes effect. Otherwise RemoveDeployGameAsset would
 			// still find the deleted part and keep its asset.
 			yield return null;
 
 			RemoveDeployGameAsset(_uuid);
-			CraftModeUIManager.CheckGotoPysics();
+			CraftModeUIManager.CheckGotoPhysics();
 		}
 		public static void AllDeleteParts() {
 			if(m_Instance == null)
@@ -809,7 +809,7 @@ namespace jp.co.lanvivia.physics.craft {
 			GoalManager.ParseFromJSON(PhysicsPersonalManager.EditData.GoalConditon);
 			FloorManager.ParseFromJSON(PhysicsPersonalManager.EditData.FloorConditon);
 			ChangeCraftMode();
-			CraftModeUIManager.CheckGotoPysics();
+			CraftModeUIManager.CheckGotoPhysics();
 			CraftModeUIManager.CheckUseSelectUI();
 			if (CraftStateManager.PlayMode == CraftStateManager.PLAY_MODE.CRAFT && PhysicsModeUIManager.IsClearEnd) {
 				DialogManager.StartDialogCheckUpload();

@@ -86,7 +86,7 @@ namespace jp.co.zenvelia.resman.res {
             int startTime = DateTime.Now.Millisecond;
 
             //ビジーポーリングチェッカー
-            Func<bool> IsTrrigerYield = () => {
+            Func<bool> IsTriggerYield = () => {
                 // Yields roughly every 50 ms of work so large lists do not stall a frame. Example:
                 // start 980, now 40 gives -940, which forces a yield and a restart of the timer.
                 int now = DateTime.Now.Millisecond - startTime;
@@ -104,7 +104,7 @@ namespace jp.co.zenvelia.resman.res {
                 questionAssetList.Clear ();
 
                 foreach (AssetInformation inf in list) {
-                    if (IsTrrigerYield.Invoke ()) {
+                    if (IsTriggerYield.Invoke ()) {
                         yield return null;
                     }
 
@@ -176,7 +176,7 @@ namespace jp.co.zenvelia.resman.res {
                 questionAssetList.Clear ();
 
                 foreach (AssetInformation i in list) {
-                    if (IsTrrigerYield.Invoke ()) {
+                    if (IsTriggerYield.Invoke ()) {
                         yield return null;
                     }
 
