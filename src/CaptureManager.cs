@@ -24,7 +24,7 @@ public class CaptureManager : MonoBehaviour {
         m_CaptureCamera = GetComponent<Camera>();
         // The camera's own target texture is kept so each capture can restore it afterwards.
         m_ZoomRenderTexture = m_CaptureCamera.targetTexture;
-        // Kept off so it only draws when Render is called explicitly or when EnablendCamera turns
+        // Kept off so it only draws when Render is called explicitly or when EnableCamera turns
         // it on.
         m_CaptureCamera.enabled = false;
     }
@@ -165,7 +165,7 @@ public class CaptureManager : MonoBehaviour {
     //==================================================
     // カメラ有効化 
     //==================================================
-    public static void EnablendCamera( bool _flag ) {
+    public static void EnableCamera( bool _flag ) {
         
         // Instance無し
         if( m_Instance == null ) {

@@ -59,7 +59,7 @@ public class CraftHistory {
         //==========================================================
         public List<DeployParts> PartsList;
         public Dictionary<string, object> GoalCondition;
-	    public Dictionary<string, object> FloorContidion;
+	    public Dictionary<string, object> FloorCondition;
 
         //==================================================
         // コンストラクタ
@@ -70,7 +70,7 @@ public class CraftHistory {
             // Goal and floor conditions start null; null means no condition was recorded for this
             // step.
             GoalCondition = null;
-			FloorContidion = null;
+			FloorCondition = null;
         }
 
         //==================================================

@@ -57,7 +57,7 @@ public class CraftInformationConnecter : MonoBehaviour
 	//==================================================
 	public static void StartReleaseCraftData(string _title, int _tagID, string _description)
 	{
-		StartUpdataCraftInformation(_title, _tagID, _description, true);
+		StartUpdateCraftInformation(_title, _tagID, _description, true);
 	}
 
 	//==================================================
@@ -71,15 +71,15 @@ public class CraftInformationConnecter : MonoBehaviour
 	//==================================================
 	// 情報更新開始 : _public なら更新後に公開する
 	//==================================================
-	public static void StartUpdataCraftInformation(string _title, int _tagID, string _description, bool _public)
+	public static void StartUpdateCraftInformation(string _title, int _tagID, string _description, bool _public)
 	{
-		Instance.StartCoroutine(Instance.UpdataCraftInformation(_title, _tagID, _description, _public));
+		Instance.StartCoroutine(Instance.UpdateCraftInformation(_title, _tagID, _description, _public));
 	}
 
 	//==================================================
 	// 情報更新 (/craft/update)
 	//==================================================
-	private IEnumerator UpdataCraftInformation(string _title, int _tagID, string _description, bool _public)
+	private IEnumerator UpdateCraftInformation(string _title, int _tagID, string _description, bool _public)
 	{
 		bool isUpdated = false;
 		QCraftWebApiUpdateCraftInformation webApi = WebApiFactory.CreateWebApi<QCraftWebApiUpdateCraftInformation>();

@@ -191,12 +191,12 @@ public class CraftModeUIManager : MonoBehaviour {
 			SelectCursor.SetActive(false);
 		}
 
-		ChengePhysics();
+		ChangePhysics();
 	}
 	/// <summary>
 	/// 物理エンジンに切り替える
 	/// </summary>
-	public void ChengePhysics() {
+	public void ChangePhysics() {
 		// The mode is set to CHANGE first, which also turns off the event system through
 		// ChangeStateUI while the switch runs.
 		CraftStateManager.PlayMode = CraftStateManager.PLAY_MODE.CHANGE;
@@ -287,7 +287,7 @@ public class CraftModeUIManager : MonoBehaviour {
 		if (!SelectCursor.IsSelect()) { return; }
 
 		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON); // SE(通常ボタン)
-		PartsManager.SelectPartsTempPhysiscs();
+		PartsManager.SelectPartsTempPhysics();
 		CraftStateManager.PlayMode = CraftStateManager.PLAY_MODE.TEMP_PHYSICS;
 	}
 

@@ -100,14 +100,14 @@ public class CraftParts : PhysicsParts
 		// group moves as one body.
 		if ( CompareTag(Tag.TAG_GROUP) || CompareTag(Tag.TAG_GROUP_TEMP) )
 		{
-			Rigidbody2D[] rbodyies = gameObject.GetComponentsInChildren<Rigidbody2D>();
-			for( int i = 0; i < rbodyies.Length; ++i )
+			Rigidbody2D[] rigidbodies = gameObject.GetComponentsInChildren<Rigidbody2D>();
+			for( int i = 0; i < rigidbodies.Length; ++i )
 			{
-				if( rbodyies[i] == PartsRigidbody )
+				if( rigidbodies[i] == PartsRigidbody )
 				{
 					continue;
 				}
-				Destroy( rbodyies[i] );
+				Destroy( rigidbodies[i] );
 			}
 		}
 	}

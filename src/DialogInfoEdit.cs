@@ -49,7 +49,7 @@ public class DialogInfoEdit : DialogBase
         SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 
         // The tag ID is looked up from the caption text, not from the dropdown index.
-        CraftInformationConnecter.StartUpdataCraftInformation(m_TitleEdit.text, 
+        CraftInformationConnecter.StartUpdateCraftInformation(m_TitleEdit.text, 
                                                               CategoryTagManager.GetTagID(m_Tag.captionText.text), 
                                                               m_CommentEdit.text, 
                                                               false);

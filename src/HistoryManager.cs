@@ -156,9 +156,9 @@ public class HistoryManager
         CraftHistory ch = new CraftHistory();
         ch.ActionType = define.ACTION_TYPE.SETTING;
         ch.PrevData.GoalCondition = _prevGoal;
-        ch.PrevData.FloorContidion = _prevFloor;
+        ch.PrevData.FloorCondition = _prevFloor;
         ch.NextData.GoalCondition = _nextGoal;
-        ch.NextData.FloorContidion = _nextFloor;
+        ch.NextData.FloorCondition = _nextFloor;
         Instance.AddHistory(ch);
     }
 

@@ -385,7 +385,7 @@ public class HistoryModeUIManager : MonoBehaviour
             jp.co.lanvivia.physics.craft.GoalManager.ParseFromJSON(_ch.PrevData.GoalCondition);
 
             // フィールドのパラメータを変更する
-            jp.co.lanvivia.physics.craft.FloorManager.ParseFromJSON(_ch.PrevData.FloorContidion);
+            jp.co.lanvivia.physics.craft.FloorManager.ParseFromJSON(_ch.PrevData.FloorCondition);
         }
         else
         {
@@ -393,7 +393,7 @@ public class HistoryModeUIManager : MonoBehaviour
             jp.co.lanvivia.physics.craft.GoalManager.ParseFromJSON(_ch.NextData.GoalCondition);
 
             // フィールドのパラメータを変更する
-            jp.co.lanvivia.physics.craft.FloorManager.ParseFromJSON(_ch.NextData.FloorContidion);
+            jp.co.lanvivia.physics.craft.FloorManager.ParseFromJSON(_ch.NextData.FloorCondition);
         }
     }
 

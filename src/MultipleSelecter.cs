@@ -5,7 +5,7 @@ using jp.co.lanvivia.physics.craft;
 public class MultipleSelecter : MonoBehaviour
 {
     private BoxCollider2D m_Collider;
-    private GameObject m_VewImage;
+    private GameObject m_ViewImage;
     [SerializeField]
     private List<GameObject> m_SelectList = new List<GameObject>();
 
@@ -20,7 +20,7 @@ public class MultipleSelecter : MonoBehaviour
     {
         m_Collider = GetComponent<BoxCollider2D>();
         Transform viewImageObj = transform.FindChild("ViewImage");
-        m_VewImage = viewImageObj.gameObject;
+        m_ViewImage = viewImageObj.gameObject;
     }
 
     // Use this for initialization
@@ -45,7 +45,7 @@ public class MultipleSelecter : MonoBehaviour
         float y = Mathf.Abs(_rect.size.y);
         m_Collider.size = new Vector2(x, y);
         // ビューイメージは中心から伸びるので2で割っておく
-        m_VewImage.transform.localScale = new Vector3( x / 2.0f, y / 2.0f, 1.0f);
+        m_ViewImage.transform.localScale = new Vector3( x / 2.0f, y / 2.0f, 1.0f);
     }
 
     /** 選択リストに追加 */

@@ -43,7 +43,7 @@ public class SettingsClearCondition : MonoBehaviour {
 		m_Instance.CheckClearTargetNum();
 
 		// 設定内容を順番に反映させる
-		m_Instance.m_ClearTarget.value		= (int)GoalManager.ClearTargerType;
+		m_Instance.m_ClearTarget.value		= (int)GoalManager.ClearTargetType;
 		m_Instance.m_ClearRange.value		= (int)GoalManager.GetClearType();
 		m_Instance.m_ClearCondition.value	= (int)GoalManager.ClearCondition;
 		m_Instance.m_ClearNum.value			= GoalManager.ClearTargetNum;
@@ -191,7 +191,7 @@ public class SettingsClearCondition : MonoBehaviour {
 
 		bool isUpdate = false;
 		// 更新が入ったかチェック
-		if( (int)GoalManager.ClearTargerType != m_Instance.m_ClearTarget.value )
+		if( (int)GoalManager.ClearTargetType != m_Instance.m_ClearTarget.value )
 			isUpdate = true;
 		if( (int)GoalManager.GetClearType() != m_Instance.m_ClearRange.value )
 			isUpdate = true;
@@ -203,7 +203,7 @@ public class SettingsClearCondition : MonoBehaviour {
 			isUpdate = true;
 
 		// まとめて更新しておく
-		GoalManager.ClearTargerType	= (define.TARGET_TYPE)m_Instance.m_ClearTarget.value;
+		GoalManager.ClearTargetType	= (define.TARGET_TYPE)m_Instance.m_ClearTarget.value;
 		GoalManager.SetClearType(m_Instance.m_ClearRange.value);
 		GoalManager.ClearCondition	= (define.CONDITION)m_Instance.m_ClearCondition.value;
 		GoalManager.ClearTargetNum	= m_Instance.m_ClearNum.value;

@@ -75,10 +75,10 @@ public class ShareSnsConnector : MonoBehaviour
 
 	public void PostToTwitterWithPicture(string _msg, long _craftID)
 	{
-		this.StartCoroutine(this.TweerWithImage(_msg, _craftID));
+		this.StartCoroutine(this.TweetWithImage(_msg, _craftID));
 	}
 
-	private IEnumerator TweerWithImage(string _msg, long _craftID)
+	private IEnumerator TweetWithImage(string _msg, long _craftID)
 	{
 		// 何故か1フレーム待たないとSharedJpgImageがnullになるしそのまま通信しようとしてエラーになるのでこの下に記述しないで下さい
 		yield return null;

@@ -29,7 +29,7 @@ public class TempPhysicsModeUIManager : MonoBehaviour {
 	{
 		SoundManager.PlaySE(SoundManager.SEDATA.SE_BUTTON);
 		// 物理演算前の状態に戻す
-		PartsManager.TempPhysiscsReturnCraft();
+		PartsManager.TempPhysicsReturnCraft();
 
 		// ステート移動
 		CraftStateManager.PlayMode = CraftStateManager.PLAY_MODE.CRAFT;

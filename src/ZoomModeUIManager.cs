@@ -24,7 +24,7 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 	private bool m_IsDrag;
 	private List<PointerEventData> m_EventDataList = new List<PointerEventData>();
 	[SerializeField] private float m_TwoPointDistance = -1;
-	private Vector3 m_ZoomPositon = Vector3.zero;
+	private Vector3 m_ZoomPosition = Vector3.zero;
 
 
 	[SerializeField] private RectTransform m_Canvas;
@@ -91,7 +91,7 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 		// matches the view on return to craft mode.
 		GridManager.ChangeCameraScale(-m_CameraX , -m_CameraY , Camera.main.orthographicSize);
 
-		CaptureManager.EnablendCamera(false);
+		CaptureManager.EnableCamera(false);
 		
 		CraftStateManager.PlayMode = CraftStateManager.PLAY_MODE.CRAFT;
 	}
@@ -144,7 +144,7 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 			// instead of jumping.
 			m_Slider.value = Camera.main.orthographicSize;
 
-			CaptureManager.EnablendCamera(true);
+			CaptureManager.EnableCamera(true);
 
 			ZoomGuideFrame.SetActive(true);
 		} else {
@@ -174,7 +174,7 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 
 		this.gameObject.SetActive(false);
 
-		CaptureManager.EnablendCamera(false);
+		CaptureManager.EnableCamera(false);
 
 		ZoomGuideFrame.SetActive(false);
 	}
@@ -230,17 +230,17 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 	private void TwoPointTouchZoom() {
 
 		Vector2 firstTouchPosition = m_EventDataList[0].position;
-		Vector2 secondTouchPositon = m_EventDataList[1].position;
+		Vector2 secondTouchPosition = m_EventDataList[1].position;
 
 		// A negative distance marks the first pinch frame: the spread and the world point under
 		// the midpoint are recorded without zooming.
 		if(m_TwoPointDistance < 0.0f) {
-			m_TwoPointDistance = Mathf.Abs(Vector2.Distance(firstTouchPosition , secondTouchPositon));
+			m_TwoPointDistance = Mathf.Abs(Vector2.Distance(firstTouchPosition , secondTouchPosition));
 
-			Vector2 calcPos = (firstTouchPosition + secondTouchPositon) / 2.0f ;
-			m_ZoomPositon = Camera.main.ScreenToWorldPoint(calcPos);
+			Vector2 calcPos = (firstTouchPosition + secondTouchPosition) / 2.0f ;
+			m_ZoomPosition = Camera.main.ScreenToWorldPoint(calcPos);
 		} else {
-			float distance = Mathf.Abs(Vector2.Distance(firstTouchPosition , secondTouchPositon));
+			float distance = Mathf.Abs(Vector2.Distance(firstTouchPosition , secondTouchPosition));
 			
 			// Spreading the fingers shrinks the orthographic size (zooms in). Every 200 screen
 			// pixels of change moves the zoom by 1.
@@ -248,7 +248,7 @@ public class ZoomModeUIManager : MonoBehaviour , IDragHandler , IPointerDownHand
 
 			// The camera snaps to the pinch midpoint first; ChangeZoomValue then clamps that
 			// position to the new pan limits.
-			Camera.main.transform.position = m_ZoomPositon;
+			Camera.main.transform.position = m_ZoomPosition;
 
 			ChangeZoomValue(m_Slider.value);
 

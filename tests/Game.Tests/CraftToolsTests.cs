@@ -148,7 +148,7 @@ namespace Game.Tests
 				Assert.Null(GameObject.Find("FloorManager/BlockLeft"));
 				Assert.Equal(ACTION_TYPE.SETTING, CraftScene.Last().ActionType);
 				Assert.Equal(0L, CraftScene.Last().PrevData.GoalCondition["clear_condition"]);
-				Assert.Equal(true, CraftScene.Last().NextData.FloorContidion["is_floor_top"]);
+				Assert.Equal(true, CraftScene.Last().NextData.FloorCondition["is_floor_top"]);
 				Assert.Equal(0, EngineHost.Exceptions);
 			}
 		}
@@ -167,10 +167,10 @@ namespace Game.Tests
 				CraftScene.Tap("ButtonHistory");
 
 				Step("ButtonPrev");
-				Assert.Equal(TARGET_TYPE.CLEAR_TARGET, GoalManager.ClearTargerType);
+				Assert.Equal(TARGET_TYPE.CLEAR_TARGET, GoalManager.ClearTargetType);
 				Assert.True(FloorManager.IsUseBottom);
 				Step("ButtonNext");
-				Assert.Equal(TARGET_TYPE.DRAW_OBJECT, GoalManager.ClearTargerType);
+				Assert.Equal(TARGET_TYPE.DRAW_OBJECT, GoalManager.ClearTargetType);
 				Assert.False(FloorManager.IsUseBottom);
 				Assert.Equal(0, EngineHost.Exceptions);
 			}
@@ -330,7 +330,7 @@ namespace Game.Tests
 
 			GoalManager.ParseFromJSON((Dictionary<string, object>)MiniJSON.Json.Deserialize(json));
 			Assert.Equal(CONDITION.LEAVE_CONTINUE, GoalManager.ClearCondition);
-			Assert.Equal(TARGET_TYPE.DRAW_OBJECT, GoalManager.ClearTargerType);
+			Assert.Equal(TARGET_TYPE.DRAW_OBJECT, GoalManager.ClearTargetType);
 			Assert.Equal(2, GoalManager.ClearTargetNum);
 			Assert.Equal(COMPARE_SIGN.OR_LESS, GoalManager.CompareSign);
 			Assert.Equal(1, (int)GoalManager.GetClearType());

@@ -16,7 +16,7 @@ namespace jp.co.lanvivia.physics.craft
 
 		// クリア条件の設定
 		public static CONDITION ClearCondition { get; set; }
-		public static TARGET_TYPE ClearTargerType { get; set; }
+		public static TARGET_TYPE ClearTargetType { get; set; }
 		public static int ClearTargetNum { get; set; }
 		public static COMPARE_SIGN CompareSign { get; set; }
 		// クリア範囲（設定の番号: MY_IN_WHITEAREA(0)が白いエリアの中、1が外）
@@ -47,7 +47,7 @@ namespace jp.co.lanvivia.physics.craft
 			m_HitList.Clear();
 			IsCleared = false;
 			ClearCondition = CONDITION.MY_IN_WHITEAREA;
-			ClearTargerType = TARGET_TYPE.CLEAR_TARGET;
+			ClearTargetType = TARGET_TYPE.CLEAR_TARGET;
 			ClearTargetNum = 0;
 			CompareSign = COMPARE_SIGN.OR_MORE;
 			m_ClearType = CONDITION.MY_IN_WHITEAREA;
@@ -60,7 +60,7 @@ namespace jp.co.lanvivia.physics.craft
 		public static Dictionary<string, System.Object> ToJSON() {
 			Dictionary<string, System.Object> param = new Dictionary<string, System.Object>();
 			param.Add("clear_condition",	(long)ClearCondition);
-			param.Add("clear_target_type",	(long)ClearTargerType);
+			param.Add("clear_target_type",	(long)ClearTargetType);
 			param.Add("clear_target_num",	(long)ClearTargetNum);
 			param.Add("compare_sign",		(long)CompareSign);
 			param.Add("clear_type",			(long)m_ClearType);
@@ -76,7 +76,7 @@ namespace jp.co.lanvivia.physics.craft
 			if(_data == null){ return; }
 
 			if(_data.ContainsKey("clear_condition"))	{ ClearCondition	= (CONDITION)Convert.ToInt32(_data["clear_condition"]); }
-			if(_data.ContainsKey("clear_target_type"))	{ ClearTargerType	= (TARGET_TYPE)Convert.ToInt32(_data["clear_target_type"]); }
+			if(_data.ContainsKey("clear_target_type"))	{ ClearTargetType	= (TARGET_TYPE)Convert.ToInt32(_data["clear_target_type"]); }
 			if(_data.ContainsKey("clear_target_num"))	{ ClearTargetNum	= Convert.ToInt32(_data["clear_target_num"]); }
 			if(_data.ContainsKey("compare_sign"))		{ CompareSign		= (COMPARE_SIGN)Convert.ToInt32(_data["compare_sign"]); }
 			if(_data.ContainsKey("clear_type"))			{ m_ClearType		= (CONDITION)Convert.ToInt32(_data["clear_type"]); }
@@ -101,7 +101,7 @@ namespace jp.co.lanvivia.physics.craft
 		/// as clear target, or the drawn object, by the target type.
 		/// </summary>
 		public static void SetHit(Collider2D _collider, bool _isHit) {
-			string targetTag = ( ClearTargerType == TARGET_TYPE.DRAW_OBJECT ) ? Tag.TAG_DRAW_ROOT : Tag.TAG_CLEAR_TARGET;
+			string targetTag = ( ClearTargetType == TARGET_TYPE.DRAW_OBJECT ) ? Tag.TAG_DRAW_ROOT : Tag.TAG_CLEAR_TARGET;
 			for( Transform t = _collider.transform; t != null; t = t.parent ) {
 				if( !t.CompareTag(targetTag) ) { continue; }
 				if( _isHit ) { m_HitList.Add(t.gameObject); } else { m_HitList.Remove(t.gameObject); }
@@ -131,7 +131,7 @@ namespace jp.co.lanvivia.physics.craft
 		/// any one, for clear targets all of them when the count is 0, else the count or more (or less).
 		/// </summary>
 		private static bool IsMet() {
-			bool isDraw = ( ClearTargerType == TARGET_TYPE.DRAW_OBJECT );
+			bool isDraw = ( ClearTargetType == TARGET_TYPE.DRAW_OBJECT );
 			GameObject[] targets = GameObject.FindGameObjectsWithTag(isDraw ? Tag.TAG_DRAW_ROOT : Tag.TAG_CLEAR_TARGET);
 			bool isInside = ( m_ClearType == CONDITION.MY_IN_WHITEAREA ) != ( ClearCondition == CONDITION.LEAVE || ClearCondition == CONDITION.LEAVE_CONTINUE );
 			int num = 0;

@@ -24,7 +24,7 @@ namespace jp.co.lanvivia.physics.craft {
 		/// </summary>
 		private Dictionary<String, GameAsset> m_DeployedGameAssetList = new Dictionary<string, GameAsset>();
 		[SerializeField] private GameObject m_PhysicsPartsYard = null;
-		private GameAsset m_PartsMastarDataGameAsset = null;
+		private GameAsset m_PartsMasterDataGameAsset = null;
 		private CraftPartsMaster m_PartsMasterData = null;
 		//--------------------------------------------------------------
 		private bool m_IsLoadFail = false;
@@ -52,7 +52,7 @@ namespace jp.co.lanvivia.physics.craft {
 			
 		}
 		private void OnDestroy() {
-			AssetLoadManager.Instance.ReleaseAssetRef(m_PartsMastarDataGameAsset);
+			AssetLoadManager.Instance.ReleaseAssetRef(m_PartsMasterDataGameAsset);
 			RemoveAllDeployGameAsset();
 			AssetLoadManager.Instance.GC();
 			Resources.UnloadUnusedAssets();
@@ -806,8 +806,8 @@ namespace jp.co.lanvivia.physics.craft {
 			// parts take effect before the goal conditions are parsed. Otherwise hit checks from
 			// leftover parts could still register against the goal.
 			yield return null; //今のタイミングだと、再配置不可能なパーツがゴール設定後にヒットする判定が残ったままだとバグるので、1frame空ける
-			GoalManager.ParseFromJSON(PhysicsPersonalManager.EditData.GoalConditon);
-			FloorManager.ParseFromJSON(PhysicsPersonalManager.EditData.FloorConditon);
+			GoalManager.ParseFromJSON(PhysicsPersonalManager.EditData.GoalCondition);
+			FloorManager.ParseFromJSON(PhysicsPersonalManager.EditData.FloorCondition);
 			ChangeCraftMode();
 			CraftModeUIManager.CheckGotoPhysics();
 			CraftModeUIManager.CheckUseSelectUI();
@@ -862,8 +862,8 @@ namespace jp.co.lanvivia.physics.craft {
 
 			if(m_PhysicsPartsYard.transform.childCount <= 0) {
 				// yard
-				GoalManager.ParseFromJSON(PhysicsPersonalManager.EditData.GoalConditon);
-				FloorManager.ParseFromJSON(PhysicsPersonalManager.EditData.FloorConditon);
+				GoalManager.ParseFromJSON(PhysicsPersonalManager.EditData.GoalCondition);
+				FloorManager.ParseFromJSON(PhysicsPersonalManager.EditData.FloorCondition);
 				foreach(var dp in PhysicsPersonalManager.EditData.PartsList) {
 					AddPhysicsParts(dp, m_PhysicsPartsYard.transform);
 					if(m_IsLoadFail)
@@ -1172,7 +1172,7 @@ namespace jp.co.lanvivia.physics.craft {
 			return panelComponent;
 		}
 		private static GameObject LoadTextObjectPrefab(string _objName) {
-			GameObject go = Instantiate(Resources.Load(CraftPrefabPath.TEXT_PASRTS)) as GameObject;
+			GameObject go = Instantiate(Resources.Load(CraftPrefabPath.TEXT_PARTS)) as GameObject;
 			if(go == null)
 				return null;
 
@@ -1194,7 +1194,7 @@ namespace jp.co.lanvivia.physics.craft {
 		/// <summary>
 		/// 一時的に物理挙動を開始させる
 		/// </summary>
-		public static void SelectPartsTempPhysiscs() {
+		public static void SelectPartsTempPhysics() {
 			if(m_Instance == null)
 				return;
 
@@ -1241,7 +1241,7 @@ namespace jp.co.lanvivia.physics.craft {
 				}
 			}
 		}
-		public static void TempPhysiscsReturnCraft() {
+		public static void TempPhysicsReturnCraft() {
 			// tempとして作ったジョイントを削除
 			HingeJoint2D[] tempJoint = m_Instance.GetComponentsInChildren<HingeJoint2D>();
 			// Destroys the body each joint connects to, along with the joint. These are treated as
@@ -1306,12 +1306,12 @@ namespace jp.co.lanvivia.physics.craft {
 			DialogManager.StartLoading();
 
 			var ai = Resources.Load<AssetInformation>("AssetInformation/CraftPartsMaster");
-			m_Instance.m_PartsMastarDataGameAsset = AssetLoadManager.Instance.GetAsset(ai);
-			while(!m_Instance.m_PartsMastarDataGameAsset.Available) {
+			m_Instance.m_PartsMasterDataGameAsset = AssetLoadManager.Instance.GetAsset(ai);
+			while(!m_Instance.m_PartsMasterDataGameAsset.Available) {
 				yield return null;
 			}
 
-			m_Instance.m_PartsMasterData = m_Instance.m_PartsMastarDataGameAsset.Asset as CraftPartsMaster;
+			m_Instance.m_PartsMasterData = m_Instance.m_PartsMasterDataGameAsset.Asset as CraftPartsMaster;
 			DialogManager.CloseLoading();
 		}
 		public static void RemovePhysicsPartsYard() {

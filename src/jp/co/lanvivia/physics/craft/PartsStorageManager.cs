@@ -14,10 +14,10 @@ namespace jp.co.lanvivia.physics.craft
         public string SaveTime { get { return m_SaveTime; } }
         public int PartsNum { get { return m_PartsNum; } }
         public List<DeployParts> PartsList { get { return m_PartsList; } }
-        public Dictionary<string, object> GoalConditon { get { return m_GoalCondition; } }
-        public Dictionary<string, object> FloorConditon { get { return m_FloorConditon; } }
+        public Dictionary<string, object> GoalCondition { get { return m_GoalCondition; } }
+        public Dictionary<string, object> FloorCondition { get { return m_FloorCondition; } }
         public Dictionary<string, object> ThumbnailSmall { get { return m_ThumbnailSmall; } }
-        public Dictionary<string, object> ThumbnailLearge { get { return m_ThumbnailLarge; } }
+        public Dictionary<string, object> ThumbnailLarge { get { return m_ThumbnailLarge; } }
         public bool IsCleared { get { return m_IsCleared; } }
         public string TitleText { get { return m_TitleText; } }
         public int CategoryTag { get { return m_CategoryTag; } }
@@ -55,7 +55,7 @@ namespace jp.co.lanvivia.physics.craft
         private string                      m_CommentText = string.Empty;                   //!< 説明文
 
         private Dictionary<string, object>  m_GoalCondition = null;         //!< ゴール条件データ
-        private Dictionary<string, object>  m_FloorConditon = null;         //!< 床条件データ
+        private Dictionary<string, object>  m_FloorCondition = null;         //!< 床条件データ
         private Dictionary<string, object>  m_ThumbnailSmall = null;        //!< スクリーンショット(小)
         private Dictionary<string, object>  m_ThumbnailLarge = null;        //!< スクリーンショット(大)
 
@@ -64,7 +64,7 @@ namespace jp.co.lanvivia.physics.craft
 
 		/** 作成
 		 */
-        public static PartsStorageManager CreateData(int _length, List<DeployParts> _list, Dictionary<string, object> _goal, Dictionary<string, object> _floor, bool _isCleard,
+        public static PartsStorageManager CreateData(int _length, List<DeployParts> _list, Dictionary<string, object> _goal, Dictionary<string, object> _floor, bool _isCleared,
             Dictionary<string, object> _captureSmall, Dictionary<string, object> _captureLarge, string _title, int _tag, string _comment)
         {
             PartsStorageManager storage = new PartsStorageManager();
@@ -80,8 +80,8 @@ namespace jp.co.lanvivia.physics.craft
 			// show up in this object.
 			storage.m_PartsList = _list;
             storage.m_GoalCondition = _goal;
-            storage.m_FloorConditon = _floor;
-            storage.m_IsCleared = _isCleard;
+            storage.m_FloorCondition = _floor;
+            storage.m_IsCleared = _isCleared;
             storage.m_ThumbnailSmall = _captureSmall;
             storage.m_ThumbnailLarge = _captureLarge;
             storage.m_TitleText = _title;
@@ -141,7 +141,7 @@ namespace jp.co.lanvivia.physics.craft
             }
             if (_craftData.ContainsKey(KEY_FLOOR_CONDITION))
             {
-                m_FloorConditon = (Dictionary<string, object>)_craftData[KEY_FLOOR_CONDITION];
+                m_FloorCondition = (Dictionary<string, object>)_craftData[KEY_FLOOR_CONDITION];
             }
             if (_craftData.ContainsKey(KEY_CLEARED_FLAG))
             {
@@ -184,7 +184,7 @@ namespace jp.co.lanvivia.physics.craft
             _craftData.Add(KEY_PARTS_LIST, DeployParts.ToJsonArray(m_PartsList));
             // These may be null when never set, and null is then stored under the key.
             _craftData.Add(KEY_GOAL_CONDITION, m_GoalCondition);
-            _craftData.Add(KEY_FLOOR_CONDITION, m_FloorConditon);
+            _craftData.Add(KEY_FLOOR_CONDITION, m_FloorCondition);
             _craftData.Add(KEY_CLEARED_FLAG, m_IsCleared);
             _craftData.Add(KEY_THUMBNAIL, m_ThumbnailSmall);
             _craftData.Add(KEY_THUMBNAIL_LARGE, m_ThumbnailLarge);

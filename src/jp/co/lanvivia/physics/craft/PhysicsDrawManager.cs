@@ -34,7 +34,7 @@ namespace jp.co.lanvivia.physics.craft
 		private GameObject m_CreateParent;
 		private Transform m_PrevObject;
 		private int m_AddMass;
-		private System.Collections.Generic.List<Transform> m_HistroyList;
+		private System.Collections.Generic.List<Transform> m_HistoryList;
 		[SerializeField] private int m_DrawCnt;
 		[SerializeField] private int m_DrawMass;
 		private bool m_IsCreateRoot;
@@ -74,7 +74,7 @@ namespace jp.co.lanvivia.physics.craft
 			m_DrawCnt = 0;
 			m_DrawMass = 0;
 			m_PrevObject = null;
-			m_HistroyList = new System.Collections.Generic.List<Transform>();
+			m_HistoryList = new System.Collections.Generic.List<Transform>();
 			m_IsCreateRoot = false;
 
 			// カメラ設定を取得
@@ -142,7 +142,7 @@ namespace jp.co.lanvivia.physics.craft
 				m_CreateParent.layer = LayerMask.NameToLayer( jp.co.lanvivia.physics.craft.define.Layer.DRAW_AREA_LAYER );
 				m_LastPos = Vector3.zero;
 				m_AddMass = 0;
-				m_HistroyList.Clear();
+				m_HistoryList.Clear();
 
 				// Update finishes this root into a body once the goal state leaves PLAYING, even
 				// if the pointer is still down.
@@ -178,14 +178,14 @@ namespace jp.co.lanvivia.physics.craft
 			}
 
 			// 履歴を参照して描画距離と貯まっているオブジェクトの距離が0.15に満たない場合
-			for( int i = 0 , max = m_HistroyList.Count ; i < max ; ++i )
+			for( int i = 0 , max = m_HistoryList.Count ; i < max ; ++i )
 			{
 				// 現在地と比較して重なりがある場合
-				if( Vector3.Distance( m_HistroyList[i].position , _touch ) < 0.15f )
+				if( Vector3.Distance( m_HistoryList[i].position , _touch ) < 0.15f )
 				{
 					// 描画を行わなくても生成したオブジェクトと重なるので
 					// 重なった場合の生成オブジェクトをカウント
-					m_PrevObject = m_HistroyList[i];
+					m_PrevObject = m_HistoryList[i];
 					m_AddMass++;
 					return;
 				}
@@ -233,7 +233,7 @@ namespace jp.co.lanvivia.physics.craft
 			}
 
 			// ペンのルートの子として登録
-			m_HistroyList.Add( add.transform );
+			m_HistoryList.Add( add.transform );
 			add.transform.parent = m_CreateParent.transform;
 			m_PrevObject = add.transform;
 			m_LastPos = _touch;
@@ -291,7 +291,7 @@ namespace jp.co.lanvivia.physics.craft
 				add.transform.parent = m_CreateParent.transform;
 
 				// 線が繋がったように見えるように、履歴リストへ登録
-				m_HistroyList.Add( add.transform );
+				m_HistoryList.Add( add.transform );
 
                 count += 1;
 

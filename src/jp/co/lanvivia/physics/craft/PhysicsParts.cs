@@ -204,7 +204,7 @@ namespace jp.co.lanvivia.physics.craft
 		/// <summary>
 		/// Joins the part at its hinge anchor to a new kinematic body placed beside it under the
 		/// same parent; the part's own body is dynamic, so it turns about that anchor.
-		/// TempPhysiscsReturnCraft destroys that body with the joint.
+		/// TempPhysicsReturnCraft destroys that body with the joint.
 		/// </summary>
 		public void AddHingeAxis()
 		{

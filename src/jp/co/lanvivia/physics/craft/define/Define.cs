@@ -92,7 +92,7 @@ namespace jp.co.lanvivia.physics.craft.define
 		public const string NOT_DRAW_AREA = "Prefab/02_Craft/SpecialParts/NotDrawArea";
 		
 		/// <summary> テキストエリア </summary>
-		public const string TEXT_PASRTS = "Prefab/02_Craft/SpecialParts/TextParts";
+		public const string TEXT_PARTS = "Prefab/02_Craft/SpecialParts/TextParts";
 
 		/// <summary> ズーム用の背景 </summary>
 		public const string ZOOM_FRAME = "Prefab/02_Craft/UI/ZoomFrame";
